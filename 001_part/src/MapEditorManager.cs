@@ -1,0 +1,90 @@
+using UnityEngine;
+
+public class MapEditorManager : MonoBehaviour {
+	[SerializeField] private GameObject _mapEditorUIPrefab;
+	[SerializeField] private UIPanel _mainPanel;
+	private UIInput UIInputWidth;
+	private UIInput UIInputHeight;
+	[SerializeField] private GameObject _cellEditPrefab;
+
+	[SerializeField] string _modelName;
+
+	private static MapEditorManager _instance;
+
+	/// <summary>
+	/// Looked up lazily on first access; stays null if no manager exists in the scene.
+	/// </summary>
+	public static MapEditorManager instance {
+		get {
+			if (_instance == null) {
+				_instance = FindObjectOfType<MapEditorManager>();
+			}
+			return _instance;
+		}
+	}
+
+	public GameObject CellEditPrefab {
+		get { return _cellEditPrefab; }
+	}
+
+	MapEditor _mapEditor;
+
+	public MapEditor MapEditor {
+		get { return _mapEditor; }
+	}
+
+	string _mapName;
+
+	void AddBrushColor(int id, Color color) {
+		_mapEditor.AddColor(id, color);
+	}
+
+	/// <summary>
+	/// The id arrives as text, so input that fails to parse leaves the selected colour unchanged
+	/// instead of selecting colour 0.
+	/// </summary>
+	void ColorClick(string idStr) {
+		int id = 0;
+		if (int.TryParse(idStr, out id)) {
+			_mapEditor.MapContainer.SelectDrawColorId(id);
+			Debug.Log("Selected id = " + id);
+		}
+	}
+	
+	public void Initialize(int[,] mapArray) {
+	}
+	
+	public void RegisterCell(int xPos, int yPos, CellEdit cellEdit) {
+		_mapEditor.RegisterCell(xPos, yPos, cellEdit);
+	}
+
+	public void Radius1() {
+		_mapEditor.MapContainer.SetBrush(new RadiusBrush(1));
+	}
+
+	public void Radius3() {
+		_mapEditor.MapContainer.SetBrush(new RadiusBrush(3));
+	}
+
+	/// <summary>
+	/// Nothing happens unless both fields parse as integers; no range check is made here, so zero
+	/// or negative sizes reach CreateNewMapData. A new map is saved as soon as it is created.
+	/// </summary>
+	public void CreateMap() {
+		int width = 0;
+		int height = 0;
+		if (!int.TryParse(UIInputWidth.value, out width)) {
+			return;
+		}
+
+		if (!int.TryParse(UIInputHeight.value, out height)) {
+			return;
+		}
+		_mapEditor.CreateNewMapData(width, height);
+		_mapEditor.SaveMap();
+	}
+
+	public void SaveMap() {
+		_mapEditor.SaveMap();
+	}
+}

@@ -1,0 +1,6 @@
+using Networking.Data;
+
+public class DefaultItemRequestData : IItemRequestData
+{
+    public string MId { get; set; }
+}

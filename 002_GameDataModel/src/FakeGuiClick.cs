@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class FakeGuiClick : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+using LitJson;
+
+namespace GameDataModel {
+    [Serializable]
+    public class ResourceDataCollection : SerializableDictionary<int, ResourceData> {}
+}

@@ -1,0 +1,7 @@
+namespace GameDataModel.ShopDataSet
+{
+    /// <summary>
+    /// Buy is 0, so an unset field reads Buy.
+    /// </summary>
+    public enum ShopItemGetMethod{Buy,EventCurrency}
+}

@@ -1,0 +1,14 @@
+namespace IAP.IAPSystem.IAPBridge.NetworkBridge
+{
+    public class ConsumeData
+    {
+        public string OrderId;
+        public StatData StatisticsData;
+
+        public ConsumeData(OrderData orderData, PurchaseData data)
+        {
+            OrderId = data.OrderId;
+            StatisticsData = new StatData(orderData);
+        }
+    }
+}

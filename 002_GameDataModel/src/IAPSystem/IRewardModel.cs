@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace IAPSystem
+{
+    /// <summary>
+    /// Turns a reward sid into a map of reward ID to amount.
+    /// </summary>
+    public interface IRewardModel
+    {
+        Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false);
+    }
+}

@@ -1,0 +1,6 @@
+using GameServices;
+
+public class LocalFarmNotifications
+{
+    
+}

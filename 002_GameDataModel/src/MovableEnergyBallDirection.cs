@@ -1,0 +1,8 @@
+/// <summary>
+/// Forward is 0, the value an unset field holds.
+/// </summary>
+public enum MovableEnergyBallDirection
+{
+    Forward,
+    Backward
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Data for an item the user can produce now.
+/// </summary>
+public class ProductionItemAvailableData : ProductionWindowItemData
+{
+    public ProductionItemAvailableData()
+    {
+        State = ProductionWindowItemState.Available;
+    }
+}

@@ -1,0 +1,16 @@
+using CustomLogger;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Recipe hidden behind a level requirement.
+/// </summary>
+public class RecipeLockedData : RecipeData
+{
+	public RecipeLockedData()
+	{
+		State = RecipeWindowState.Locked;
+	}
+
+	public string requiredLevelText { get; set; }
+}

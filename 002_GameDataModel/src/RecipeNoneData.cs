@@ -1,0 +1,14 @@
+using CustomLogger;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Empty selection; the factory shows the empty view for it.
+/// </summary>
+public class RecipeNoneData : RecipeData
+{
+	public RecipeNoneData()
+	{
+		State = RecipeWindowState.None;
+	}
+}

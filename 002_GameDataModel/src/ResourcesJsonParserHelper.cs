@@ -1,0 +1,9 @@
+using LitJson;
+
+
+public class ResourcesJsonParserHelper : JsonParserHelper {
+
+    public ResourcesJsonParserHelper(JsonData dataToSearch) {
+        this.dataToSearch = dataToSearch;
+    }
+}
