@@ -35,6 +35,27 @@ public class MapEditorManager : MonoBehaviour {
 
 	string _mapName;
 
+	/// <summary>
+	/// Puts the editor's UI under the main panel and takes the editor and the two size fields
+	/// (named after the fields) from it; the map is saved under the model name.
+	/// </summary>
+	void Awake() {
+		GameObject editorUI = NGUITools.AddChild(_mainPanel.gameObject, _mapEditorUIPrefab);
+		_mapEditor = editorUI.GetComponentInChildren<MapEditor>(true);
+		if (_mapEditor == null) {
+			_mapEditor = editorUI.AddComponent<MapEditor>();
+		}
+		_mapName = _modelName;
+		_mapEditor.MapName = _mapName;
+		foreach (UIInput input in editorUI.GetComponentsInChildren<UIInput>(true)) {
+			if (input.name == "UIInputWidth") {
+				UIInputWidth = input;
+			} else if (input.name == "UIInputHeight") {
+				UIInputHeight = input;
+			}
+		}
+	}
+
 	void AddBrushColor(int id, Color color) {
 		_mapEditor.AddColor(id, color);
 	}

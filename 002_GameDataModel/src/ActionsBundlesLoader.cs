@@ -1,5 +1,4 @@
 using System.Collections;
-using GameResources;
 using LitJson;
 using UnityEngine;
 

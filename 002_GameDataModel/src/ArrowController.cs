@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleFramework;
 
 /// <summary>
 /// Shows a bobbing arrow over a unit, hides it while any window is open and rebuilds it when field

@@ -170,7 +170,7 @@ public class BearWindowController : Window
     public void FindJamButtonClick()
     {
         SoundManager.Instance.PlaySingle("Click");
-        FindManager.Find(5, null);
+        FindManager.Find(5);
     }
 
     public void OpenHelpWindow()

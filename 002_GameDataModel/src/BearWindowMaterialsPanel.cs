@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using NGUI.Bear;
-using SharpScroll;
+using static SharpScroll;
 
 /// <summary>
 /// Pairs a materials panel with the position marker it was opened against.

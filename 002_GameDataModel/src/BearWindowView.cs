@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using Bears;
-using NGUI.Bear;
-using Support;
 
 /// <summary>
 /// Hut window view: fills one BearWindowItem per bear and owns the shared materials panel.

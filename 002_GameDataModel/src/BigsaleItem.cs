@@ -1,6 +1,6 @@
 using System;
 using IAPSystem;
-using IAPSystem.IapTypes;
+using IapTypes = IAPSystem.IapTypes;
 using CustomLogger;
 using UnityEngine;
 

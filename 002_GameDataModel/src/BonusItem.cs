@@ -37,7 +37,7 @@ public class BonusItem : Cloud
 
     public void MakeBonus(Dictionary<int, int> bonus)
     {
-        TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(bonus), transform.position, true, TreasuresManager.targetFlight.Material));
+        TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(bonus), transform.position, true));
         // The object is destroyed straight after the reward flight starts. The coroutine runs on
         // TreasuresManager, so destroying this object does not stop it.
         Destroy(gameObject);

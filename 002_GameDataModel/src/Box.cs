@@ -74,7 +74,7 @@ public class Box : Unit {
         BoxData box = GameData.GetModel<BoxDataModels>().GetBox(sid);
         treasure = box.Treasure;
         Dictionary<int, int> resDic = new Dictionary<int, int>();
-        List<TreasuresItemVO> compStrings = TreasuresManager.instance.Generate(treasure, false, out resDic, TreasuresManager.TreasureType.SIMPLE);
+        List<TreasuresItemVO> compStrings = TreasuresManager.instance.Generate(treasure, false, ref resDic, TreasuresManager.TreasureType.SIMPLE);
         // Rewards go into the stock before the bonus visuals are spawned, so the visuals only
         // display what is already granted.
         Stock.instance.AddAll(resDic);      

@@ -214,7 +214,7 @@ public class Building : Unit, EventDrivenCore.IProduct
         // A building below level 1 also opens the help sub-window.
         if (unitLevel <= 0)
         {
-            UnitWindowHelp.Instance.WindowHelpSub();
+            UnitWindowHelp.Instance.WindowHelpSub(incomeData, UnitWindowHelp.WindowType.ConstructionWindow);
         }
     }
 
@@ -745,7 +745,7 @@ public class Building : Unit, EventDrivenCore.IProduct
         
         currentHudText.transform.position = transform.position;
         
-        HUDText.SetTextParams(currentHudText, color);
+        HUDText.SetTextParams(currentHudText, color, 0.04f);
     }
     
     /// <summary>

@@ -1,5 +1,4 @@
 using CustomLogger;
-using Zenject;
 
 /// <summary>
 /// Buys missing recipe materials with the currency given by the caller, then refreshes the recipe

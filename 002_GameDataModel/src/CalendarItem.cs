@@ -156,7 +156,7 @@ public class CalendarItem : MonoBehaviour
         // Listeners are told before the state becomes Bought, so they still see the previous state
         // while they run.
         if (OnBuy!= null) OnBuy(_itemId);
-        PurchaseTip.InitHint(_buttonBuy.transform);
+        PurchaseTip.InitHint(_buttonBuy.transform, CalendarItemHardPrice * -1);
 		State = CallendarDayState.Bought;
     }
 

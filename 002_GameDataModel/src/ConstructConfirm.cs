@@ -20,7 +20,7 @@ public class ConstructConfirm : Cloud
             rewardWithSid.Add(sid, rewardCount[sid]);
         }
 
-        TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(rewardWithSid), transform.position, true, TreasuresManager.targetFlight.Material));
+        TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(rewardWithSid), transform.position, true));
         // Unlike the overload below, this one also adds the rewards to the stock, as well as
         // playing the flight animation.
         Stock.instance.AddAll(rewardWithSid);
@@ -29,7 +29,7 @@ public class ConstructConfirm : Cloud
 
 	public void Take(Dictionary<int,int> rewards)
 	{
-		TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(rewards), transform.position, true, TreasuresManager.targetFlight.Material));
+		TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(TreasuresManager.instance.ConvertToTreasureFormat(rewards), transform.position, true));
         Destroy(gameObject);
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 using Random = UnityEngine.Random;
 
 /// <summary>

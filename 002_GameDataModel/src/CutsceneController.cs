@@ -17,7 +17,6 @@ using TutorialScripts.NewCutScene.Tween;
 using TutorialScripts.NewCutScene.UIHighlight;
 using TutorialScripts.NewCutScene.WalkTo;
 using TutorialScripts.NewCutScene.Destroy;
-using TutorialScripts.NewCutScene.Animation;
 using TutorialScripts.NewCutScene.MarkUI;
 using TutorialScripts.NewCutScene.UseAnimation;
 using TutorialScripts.NewCutScene.GetMaterials;
@@ -25,7 +24,6 @@ using TutorialScripts.NewCutScene.BlockTarget;
 using TutorialScripts.NewCutScene.UnblockTarget;
 using TutorialScripts.NewCutScene.Fade;
 using TutorialScripts.NewCutScene.UnFade;
-using TutorialScripts.NewCutScene.MoveTo;
 using TutorialScripts.NewCutScene.BlockInterface;
 using TutorialScripts.NewCutScene.UnblockInterface;
 

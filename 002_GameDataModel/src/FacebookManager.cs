@@ -100,7 +100,7 @@ public class FacebookManager : MonoBehaviour
     {
         // A cancelled or failed login falls back to syncing user data without Facebook.
         if (!FB.IsLoggedIn)
-            SocialNetworkingManager.instance.SyncUserDataWebRequest();
+            SocialNetworkingManager.instance.SyncUserDataWebRequest(null);
         else 
         {
             object needFBObj = SaveManagerNamespace.PrefsManager.GetObj(SaveManagerNamespace.PrefsTypes.NeedConnectFb);
@@ -208,12 +208,12 @@ public class FacebookManager : MonoBehaviour
                 // FriendsReadComplete once.
                 if (isNeedSaveSync == 0)
                 {
-                    SocialNetworkingManager.instance.GetSyncInfoFromServerWebRequest();
+                    SocialNetworkingManager.instance.GetSyncInfoFromServerWebRequest(null);
                     FriendsReadComplete();
                     yield break;
                 }
 
-                SocialNetworkingManager.instance.SyncUserDataWebRequest();
+                SocialNetworkingManager.instance.SyncUserDataWebRequest(null);
             }
 
             FriendsReadComplete();

@@ -1,4 +1,3 @@
-using Zenject;
 
 /// <summary>
 /// Points the player to a material in the world. It does nothing during the tutorial.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SimpleFramework;
 
 /// <summary>
 /// A finger sprite at a fixed local position on an object; destroying removes both the sprite and

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SimpleFramework;
 
 /// <summary>
 /// A finger looping between two points, made once at Initialize.
@@ -23,7 +22,7 @@ public class FingerSlideTipController : TipController
         tip = Tip.PutTip(unit, this.fingerPrefab, new object[] {
             "from", from,
             "to", to,
-            "tweenType", Tip.TweenType.Loop,
+            "tweenType", FingerTip.TweenType.Slide,
             "speed", speed
         });
     }
@@ -46,7 +45,7 @@ public class FingerSlideTipController : TipController
         tip = Tip.PutTip(parent, this.fingerPrefab, new object[] {
             "from", from,
             "to", to,
-            "tweenType", Tip.TweenType.Loop,
+            "tweenType", FingerTip.TweenType.Slide,
             "scaleFrom", scaleFrom,
             "scaleTo", scaleTo,
             "speed", speed

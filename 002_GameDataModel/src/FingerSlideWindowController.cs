@@ -17,7 +17,7 @@ public class FingerSlideWindowController : TipController
     private Vector3 to;
     private Vector3 end;
 
-    public void Initialize(string windowName, Unit unit, GameObject fingerPrefab, Vector3 from, Vector3 to, int itemIndex)
+    public void Initialize(string windowName, Unit unit, GameObject fingerPrefab, Vector3 from, Vector3 to, int itemIndex = 0)
     {
         this.unit = unit;
         this.fingerPrefab = fingerPrefab;
@@ -31,7 +31,7 @@ public class FingerSlideWindowController : TipController
     /// Same as the shorter overload but also sets the end point of a second slide stage; the
     /// shorter one leaves end at Vector3.zero.
     /// </summary>
-    public void Initialize(string windowName, Unit unit, GameObject fingerPrefab, Vector3 from, Vector3 to, Vector3 end, int itemIndex)
+    public void Initialize(string windowName, Unit unit, GameObject fingerPrefab, Vector3 from, Vector3 to, Vector3 end, int itemIndex = 0)
     {
         this.unit = unit;
         this.fingerPrefab = fingerPrefab;

@@ -450,7 +450,7 @@ public class FoodPlant : Unit, IHandCaller
         }
         else if (takeSid == inSid) 
         { 
-            if (unitState == UnitState.NoState || unitState == UnitState.Initializing) 
+            if (unitState == UnitState.None || unitState == UnitState.Initializing) 
             {
                 Action("Feed");
             }
@@ -472,7 +472,7 @@ public class FoodPlant : Unit, IHandCaller
             return;
         if (takeSid == inSid)
         {
-            if (unitState == UnitState.NoState || unitState == UnitState.Initializing)
+            if (unitState == UnitState.None || unitState == UnitState.Initializing)
             {
                 Action("Feed");
             }

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SocialFriends;
 using System.Linq;
 using System;
 using LitJson;
-using ModulesFacebook;
-using AppodealAds.Unity.Api;
 using SaveManagerNamespace;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Gaming.Tools;
 
 /// <summary>
 /// Shows friends as reused tiles in a horizontal strip and recycles tiles as the strip is dragged,

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Gaming.Tools;
 
 /// <summary>
 /// Shows friends in pooled rows of four and moves a whole row at a time with arrow buttons, using

@@ -4,8 +4,9 @@ using System;
 public enum GameDataType
 {
 	/// <summary>
-	/// Starts at 1, so the 0 of an unset field matches no member.
+	/// Nothing is 0, the value of an unset field and of an unknown ID.
 	/// </summary>
+	Nothing = 0,
 	All = 1,
 	Animal = 2,
 	Barter = 3,

@@ -156,11 +156,11 @@ public abstract class JsonParserHelper {
         return listToReturn;
     }
 
-    public virtual DictString_String GetDictStringFromJson(string key) {
-        DictString_String dictToReturn = new DictString_String();
+    public virtual SerializableDictionaryStrStr GetDictStringFromJson(string key) {
+        SerializableDictionaryStrStr dictToReturn = new SerializableDictionaryStrStr();
 
         if (IsDataToSearchValid(key))
-            dictToReturn = JsonMapper.ToObject<DictString_String>(dataToSearch[key].ToJson());
+            dictToReturn = JsonMapper.ToObject<SerializableDictionaryStrStr>(dataToSearch[key].ToJson());
 
         return dictToReturn;
     }

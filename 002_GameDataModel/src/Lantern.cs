@@ -174,7 +174,7 @@ public class Lantern : Unit
 		    }
 
             GameObject obj = HUDText.CreateTextUnparent(amount, 32000, position,transform, false);
-            HUDText.SetTextParams(obj, Color.white);
+            HUDText.SetTextParams(obj, Color.white, 0.03f);
 			HUDText.AttachSprite(obj, item.Key, Vector2.one * 0.5f);
 		}
 	    

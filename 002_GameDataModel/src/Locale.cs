@@ -15,7 +15,7 @@ public class Locale : MonoBehaviour
     /// <param name="text">input text</param>
     /// <param name="p">dynamic parameters</param>
     /// <returns></returns>
-    public static string Concat(string text, string[] p = null)
+    public static string Concat(string text, params string[] p)
     {
         if (p != null)
         {

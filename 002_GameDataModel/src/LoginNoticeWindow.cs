@@ -86,7 +86,7 @@ public class LoginNoticeWindow : Window
         }
         else
         {
-            WindowManager.instance.AddWindowToQueue(WindowUtility.noInternetWindow);
+            WindowManager.instance.AddWindowToQueue(WindowUtility.noInternetWindow, WindowPriority.OverOtherWindows);
             CloseWindow(false);
         }
     }

@@ -75,7 +75,7 @@ public class MGGalaxyDataManager : MonoBehaviour {
     /// Static, so all instances share one play state.
     /// </summary>
     public static MGGalaxyGameState state { get { return _state; } }
-    public enum MGGalaxyGameState { Play, Stop }
+    public enum MGGalaxyGameState { Play, Stop, Start = Play }
     static MGGalaxyGameState _state;
 
     /// <summary>

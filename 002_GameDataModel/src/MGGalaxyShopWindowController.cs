@@ -1,5 +1,4 @@
 using GameDataModel;
-using MinigameSupport;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using ApplicationConsts;
 using GameDataModel;
 using UnityEngine;
-using DebugLogger;
 
 /// <summary>
 /// One row of the quest window: shows a task's progress, offers a paid skip, and routes the help

@@ -1,12 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum MovableEnergyBallDirection
-{
-  Right,
-  Left
-}
-
 public class MovableEnergyBall : MonoBehaviour
 {
   [SerializeField]

@@ -4,5 +4,7 @@
 public enum MovableEnergyBallDirection
 {
     Forward,
-    Backward
+    Backward,
+    Right = Forward,
+    Left = Backward
 }

@@ -6,7 +6,7 @@ public static class NGUIExtension
     /// The clone gets the parent's layer so the same camera draws it. Its local transform is reset
     /// to the parent's origin. With a null parent, it stays at the root unchanged.
     /// </summary>
-    public static T AddChild<T>(GameObject parent, T prefab) where T : MonoBehaviour
+    public static T AddChild<T>(this GameObject parent, T prefab) where T : MonoBehaviour
 	{
 		T go = Object.Instantiate( prefab ) as T;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using ServerRequestData;
-using Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Logger = CustomLogger.Logger;

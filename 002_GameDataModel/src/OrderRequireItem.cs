@@ -123,6 +123,6 @@ public class OrderRequireItem : MonoBehaviour
     public void Search()
     {
         if (Stock.instance.CheckMaterial(sid, need)) return;
-        Others.FindManager.Find(sid, null);
+        Others.FindManager.Find(sid);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameDataEditor;
 using GameDataModel;
 using UnityEngine;
 using Enumerable = System.Linq.Enumerable;

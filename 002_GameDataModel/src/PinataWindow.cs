@@ -1,4 +1,3 @@
-using GameDataModel.Configuration;
 using GameDataModel;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SoundManagment;
 using System;
 using UnityEngine;
 

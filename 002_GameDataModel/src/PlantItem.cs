@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using BiomeConnector.Localization;
-using UI;
 
 /// <summary>
 /// A draggable crop card. Pressing it shows a tip and lifts the sprite. Dragging it onto a field

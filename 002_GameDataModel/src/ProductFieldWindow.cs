@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameDataModel; 
 using UnityEngine; 
-using UnityEngine.PostProcessing; 
 using UnityEngine.SceneManagement;
 
 

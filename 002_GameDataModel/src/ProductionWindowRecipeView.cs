@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 using CustomLogger;
 
-using Fibers;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Recipe panel of the production window. It parses the selection and hands the data to the state

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using Boosts;
-using Events;
 using UnityAds;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Progress view for a building that is crafting. It follows the building's remaining work time on
@@ -110,7 +107,7 @@ public class ProgressBarWorkStateUI : ProgressBarStateUI
 
 		var workTime = _progressBarWorkData.TargetBuilding.workTime;
 
-		_finishedItem.Initialization(progressBarWorkData.Sid,delayReward: 100, taxSweepstakes: 100);
+		_finishedItem.Initialization(progressBarWorkData.Sid,spriteSizeX: 100, spriteSizeY: 100);
 		// The bar runs from 0 to the full craft time and starts at the building's remaining work
 		// time.
 		_progressBarExtComponent.Initialize(workTime, 0, progressBarWorkData.FullCraftTime, true, true, true);
@@ -135,7 +132,7 @@ public class ProgressBarWorkStateUI : ProgressBarStateUI
 	private void UpdateBar()
 	{
 		var workTime = _progressBarWorkData.TargetBuilding.workTime;
-		_progressBarExtComponent.SetProgress(workTime);
+		_progressBarExtComponent.SetProgress(workTime, true);
 
 		// With two or fewer units of work left, both boost buttons are hidden so a boost cannot
 		// start while the craft is finishing.

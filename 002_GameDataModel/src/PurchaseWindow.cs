@@ -2,15 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using CustomLogger;
 using GameDataModel;
-using GameEnums;
 using System.Linq;
-using AdColony;
 using Facebook.Unity;
-using Purchasing.Advertisement;
-using Purchasing.Commands;
-using RabbitsCommand.CommonCommands;
-using RabbitsCore.Services.QueueCommandExecutionSystem;
-using StateGame;
 using UnityEngine;
 
 /// <summary>

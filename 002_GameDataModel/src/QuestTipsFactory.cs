@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using GameDataModel;
 
 /// <summary>
 /// Builds the tutorial tip sets for specific quests and keeps them per quest id so completion can

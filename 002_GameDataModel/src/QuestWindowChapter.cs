@@ -182,7 +182,7 @@ public class QuestWindowChapter : Window
 			// do not overlap.
 			gameObject.transform.position = base.transform.position + new Vector3(Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f), 0f);
 			CollectedItem component = gameObject.GetComponent<CollectedItem>();
-			component.StartCoroutine(component.boom());
+			component.StartCoroutine(component.boom(true, Vector3.zero));
 			OverDepthItems.instance.LastObjectSpawned(gameObject);
 		}
 		CloseWindow();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Recipe the player can craft: its materials, the result count, stock sufficiency and whether the

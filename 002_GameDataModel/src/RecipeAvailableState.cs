@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GameDataModel;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// View for a craftable recipe: one row per material plus a result item with the craft button.

@@ -1,6 +1,5 @@
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Base for what the recipe panel shows. State picks the panel view.

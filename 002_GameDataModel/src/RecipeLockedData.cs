@@ -1,6 +1,5 @@
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Recipe hidden behind a level requirement.

@@ -1,7 +1,6 @@
 using System;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// View for a recipe below the player's level.

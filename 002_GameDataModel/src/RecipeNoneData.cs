@@ -1,6 +1,5 @@
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Empty selection; the factory shows the empty view for it.

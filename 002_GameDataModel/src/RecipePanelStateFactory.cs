@@ -1,6 +1,5 @@
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Switches the recipe panel between its empty, available and locked views.

@@ -1,7 +1,6 @@
 using System;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Base for recipe panel views. Subclasses cast the data to their own type and throw when it does

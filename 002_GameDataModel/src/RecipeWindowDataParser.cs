@@ -4,7 +4,6 @@ using System.Linq;
 using GameDataModel;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Turns a production item into recipe panel data, using the game data models and the current

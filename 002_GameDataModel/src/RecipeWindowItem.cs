@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Assets.Scripts.Libraries.NGUI.Scripts;
 using CustomLogger;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// One material row: its stock, the amount needed, and the price for buying one.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using Assets.Scripts.Libraries.NGUI.Scripts;
 using CustomLogger;
 using UnityEngine;
 

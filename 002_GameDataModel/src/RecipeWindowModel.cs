@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Holds the current material list and reports whether its length changed since the last call.

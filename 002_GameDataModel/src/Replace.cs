@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameDataModel;
-using GameDataModel.GameData.Model;
 using StateMachine;
 using UI.Managers;
 using UI.Messages;

@@ -28,7 +28,7 @@ public class Resource : Unit{
 	private ResourceData unitInfo {
 		get {
 			if (_unitInfo == null) {
-				_unitInfo = GameDataModel.GameData.GetModel< ResourceDataModels >().GetResource(sid);
+				_unitInfo = GameData.GetModel< ResourceDataModels >().GetResource(sid);
 			}
 			return _unitInfo;
 		}

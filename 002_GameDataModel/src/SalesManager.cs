@@ -1,13 +1,11 @@
 using System;
 using GameDataModel;
-using SocialPlatforms;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using SaveManagerNamespace;
 using TimeExtensions;
 using UnityEngine;
-using QuestActions;
 
 /// <summary>
 /// Loads promo and sale definitions, merges saved purchase state and keeps the current offer list.

@@ -1,9 +1,6 @@
-using Assets.Scripts.Loader;
-using DataExchange.Meta.Server;
 using System.Linq;
 using System.Collections;
 using UnityEngine;
-using Valdavio;
 
 /// <summary>
 /// Paged sale window: a pool of containers, each holding saleScrollItems slots, is recycled as the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Valdavio;
 
 /// <summary>
 /// Shows each story bonus in turn with particles and tweens, then closes itself after the last one.

@@ -1,5 +1,4 @@
 using System.Collections;
-using SoundManagment;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SharpScroll;
+using static SharpScroll;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using LitJson;
-using SerializableDictionary;
 using GameDataModel;
 
 /// <summary>

@@ -370,7 +370,7 @@ public class SocialNetworkingManager : MonoBehaviour
     private bool CheckBan()
     {
         BanType banType = UnixTime.instance.GetBanType();
-        if(banType != BanType.NONE)
+        if(banType != BanType.NO_BAN)
         {
             WindowManager.instance.ClearQueue();
         }

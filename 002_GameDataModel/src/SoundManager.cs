@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GALNERELGameEditorApp;
 using Facebook.Unity;
 using SaveManagerNamespace;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using GameDataModel;
-using SerializableDictionary;
 using UnityEngine;
 
 [System.Serializable]

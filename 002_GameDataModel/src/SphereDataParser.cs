@@ -1,6 +1,5 @@
 using System;
 using LitJson;
-using SerializableDictionary;
 
 /// <summary>
 /// Collects enabled entries of type "Sphere" with the key of their treasure.

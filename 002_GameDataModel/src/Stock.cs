@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using CustomLogger;
-using Doozy.Engine;
-using FullSerializer.Internal;
 using GameDataModel;
 using JetBrains.Annotations;
 using UnityEngine;
 using LitJson;
 using System;
-using UnityEngine.Analytics;
 
 
 
@@ -54,6 +51,13 @@ public class Stock
     public const int HUT = 90;
 
     public const int AD = 359;
+
+    public const int EXP_SID = EXP;
+    public const int COINS_SID = COINS;
+    public const int ENERGY_SID = FANTASY;
+    // The friend and treasure panels show gems (3) in the slot they call FANTASY_SID.
+    public const int FANTASY_SID = GEMS;
+    public const int GUEST_ACTION_RESOURCE_SID = GUEST_ACTIONS;
 
 
     #endregion

@@ -1,5 +1,3 @@
-using AdsManagment;
-using SoundManagment;
 using UnityEngine;
 
 /// <summary>

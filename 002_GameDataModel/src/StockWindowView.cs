@@ -1,5 +1,5 @@
 using System;
-using SharpScroll;
+using static SharpScroll;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using LitJson;
-using Quests;
 
 public class StorehouseWindow : Window
 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using SaveManagerNamespace;
-using GALNERELGameEditorApp;
 using DefaultNamespace;
 using CustomLogger;
-using I2.Loc;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,8 +1,6 @@
-using MovementEffects;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zenject;
 
 /// <summary>
 /// Turns a zone's configuration into the data one of the two dialog states shows.

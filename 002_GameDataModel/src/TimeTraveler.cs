@@ -127,7 +127,7 @@ public class TimeTraveler : MonoBehaviour
     {
         if (!NetworkManager.checkInternetQuick())
         {
-            WindowManager.instance.AddWindowToQueue(WindowUtility.noInternetWindow);
+            WindowManager.instance.AddWindowToQueue(WindowUtility.noInternetWindow, WindowPriority.OverOtherWindows);
             return;
         }
         requestUnban = new Dictionary<string, string>();

@@ -1,4 +1,4 @@
-using LoggerBridge.Runtime.LoggerBridge;
+using GameDataModel;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Game.Components.TutorialSystem;
 using LitJson;
 
 using UnityEngine;
@@ -92,7 +91,7 @@ public class TopPanelFriends : MonoBehaviour, UserInterfacePanel
 		}
 		// The touch blocker window is queued one frame after setup.
 		yield return null;
-		WindowManager.instance.AddWindowToQueue(WindowUtility.touchBlockerWindow);
+		WindowManager.instance.AddWindowToQueue(WindowUtility.touchBlockerWindow, WindowPriority.OverOtherWindows);
 	}
 
 	private void StartSettings() {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Components.TutorialSystem;
 
 using UnityEngine;
 
@@ -73,7 +72,7 @@ public class TopPanelTreasure : MonoBehaviour, UserInterfacePanel
 		StartCoroutine(FillPositions());
 		Stock.OnStockUpdate += Refresh;
 		yield return null;
-		WindowManager.instance.AddWindowToQueue(WindowUtility.touchBlockerWindow);
+		WindowManager.instance.AddWindowToQueue(WindowUtility.touchBlockerWindow, WindowPriority.OverOtherWindows);
 	}
 
 	private void SetLocales() {

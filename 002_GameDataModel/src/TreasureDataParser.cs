@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using LitJson;
-using SerializableDictionary;
 using GameDataModel;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.EventSystems;
 /// <summary>
 /// Passes trigger entries on to subscribers, so tutorial steps can react to collisions without
 /// subclassing.

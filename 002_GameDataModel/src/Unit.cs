@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GameDataModel;
-using Timer = WorldTimeModel.Timer;
 using CustomLogger;
 using System.ComponentModel;
 using SearchUnit;

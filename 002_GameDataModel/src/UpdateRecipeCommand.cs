@@ -1,8 +1,6 @@
 using System;
-using CI.QuickSave;
 using CustomLogger;
 using UnityEngine;
-using Zenject;
 
 public class UpdateRecipeCommand
 {

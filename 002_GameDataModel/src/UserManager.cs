@@ -1,10 +1,7 @@
-using Doozy.Engine;
 using GameDataModel;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FullSerializer;
-using Doozy.Engine.UI;
 using JetBrains.Annotations;
 using LitJson;
 using System;
@@ -103,7 +100,7 @@ public class UserManager : MonoBehaviour
 
         // User data is synced only in the player's own world, not while visiting a friend.
         if (!WorldManager.instance.IsFriendWorld)
-            SocialNetworkingManager.instance.SyncUserDataWebRequest();
+            SocialNetworkingManager.instance.SyncUserDataWebRequest(null);
     }
 
     private static UserManager _instance;

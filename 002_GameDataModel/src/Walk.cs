@@ -3,23 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum WalkState
-{
-    Stay,
-    Walk,
-    Run,
-    SneakWalk,
-    PathNotFound,
-    AwayRun,
-    WalkNCarry,
-    DropAndPickUp,
-    WalkWithSack,
-    TakeAShower,
-    WaterDrinking,
-    FullInteraction,
-    WalkCustom
-}
-
 /// <summary>
 /// Moves a unit over the island grid one tile at a time, interpolating between tile positions and
 /// switching walk, run, carry or custom animations by direction.

@@ -222,7 +222,7 @@ public class WatchAddRewardItem : MonoBehaviour
                 var window = WindowManager.instance.GetWindow(WindowUtility.watchAddWindow) as WatchAddWindow;
                 if (window != null)
                 {
-                    window.Reroll(callButtonClick: true, itemNumberArgument: itemNumber);
+                    window.Reroll(value: true, itemNumber: itemNumber);
                     window.DisableButtons();
                 }
                 isShownFromSecondPool = true;

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Text;
-using MainThread = UnityThreadHelper.MainThread;
 
 [System.Serializable]
 public class WebRequestObject {

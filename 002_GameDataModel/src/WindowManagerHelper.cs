@@ -324,7 +324,7 @@ public class WindowManagerHelper {
 		// If GetWindow does not yield a HoldWindow right after queuing, the cast gives null and
 		// the subscription throws.
 		HoldWindow window = WindowManager.instance.GetWindow(WindowUtility.holdWindow) as HoldWindow;
-		window.onClose += del;
+		window.AddCallback(del);
 	}
 
 	public void OpenBankWindowFull(string currency)

@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using AssemblyCSharp;
-using JalmetraLogger;
 using LitJson;
 using Newtonsoft.Json;
 using SaveManagerNamespace;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Worlds;
 using Logger = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using Assets.Main.Scripts.Bears;
-using Assets.Scripts.NewBear;
 using CustomLogger;
-using DatabaseControl.BearMine;
 using GameDataModel;
 using SettlersEngine;
 using UnityEngine;

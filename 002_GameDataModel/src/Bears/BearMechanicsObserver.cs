@@ -1,6 +1,4 @@
 using System;
-using Assets.Main.Scripts.Bears;
-using DatabaseControl.BearMine;
 using UnityEngine;
 
 namespace Bears

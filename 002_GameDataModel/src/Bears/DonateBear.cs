@@ -1,4 +1,3 @@
-using Assets.Main.Scripts.Bears;
 using GameDataModel;
 
 namespace Bears

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Main.Scripts.Bears;
 using GameDataModel;
 using UnityEngine;
 

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using cymevio.SocialNetwhorks.FriendsManager;
-using cymevio.SocialNetwhorks;
-using cymevio.FriendsViral;
 using GameDataModel;
 
 namespace FriendsViral

@@ -1,4 +1,3 @@
-using SerializableDictionary;
 
 [System.Serializable]
 public class SingledecorDataCollection : SerializableDictionary<int, GameDataModel.SingledecorData> { }

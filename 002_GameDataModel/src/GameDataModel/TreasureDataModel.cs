@@ -1,4 +1,3 @@
-using SerializableDictionary;
 
 /// <summary>
 /// Serializable dictionary of treasures keyed by string ID.

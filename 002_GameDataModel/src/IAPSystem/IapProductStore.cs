@@ -13,7 +13,7 @@ namespace IAPSystem
         /// Looks up the store's formatted price for the item's product ID, or a fallback built from
         /// the digits in that ID.
         /// </summary>
-        public static string GetSimpleCostPrice(IIapItem item)
+        public static string GetSimpleCostPrice(this IIapItem item)
         {
             var itemType = item.GetIapType().IapName;
             var name = GetCostPrice(itemType);
@@ -24,7 +24,7 @@ namespace IAPSystem
         /// Same lookup as GetSimpleCostPrice, but keyed by the old-price type so a crossed-out
         /// price can be shown.
         /// </summary>
-        public static string GetAdditionalCostPrice(IIapOldPrice itemOldPrice)
+        public static string GetAdditionalCostPrice(this IIapOldPrice itemOldPrice)
         {
             var itemType = itemOldPrice.GetOldPriceType().IapName;
             var name = GetCostPrice(itemType);
@@ -35,7 +35,7 @@ namespace IAPSystem
         /// Returns the first matching product's PriceWithFormat. If no product matches, or that
         /// text is empty, it falls back to GetDefaultName.
         /// </summary>
-        private static string GetCostPrice(string name)
+        public static string GetCostPrice(string name)
         {
             string str = string.Empty;
             var list = IapManager.Instance.GetIapProducts();
@@ -73,7 +73,7 @@ namespace IAPSystem
         /// <summary>
         /// Returns null when the product list has no entry for this item's ID.
         /// </summary>
-        public static IapProductStoreItem GetProductStoreItem(IapItem item)
+        public static IapProductStoreItem GetProductStoreItem(this IapItem item)
         {
             var name = item.CurType.IapName;
             var list = IapManager.Instance.GetIapProducts();

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using CustomLogger;
-using Extensions;
 
 namespace Personages
 {

@@ -223,7 +223,7 @@ namespace Personages
             // walks out.
             yield return new WaitForSeconds(_animationStartDelay);
             
-            var path = attachedUnit.LocalPathGrid.CreateLocalPath(_model.replace.positionInGrid);
+            var path = attachedUnit.LocalPathGrid.CreateLocalPath(_model.replace.positionInGrid, true);
             walk.WalkWithPath(path);
             // Subscribes after WalkWithPath, then unsubscribes itself on the first Stay state.
             walk.OnStateChange += OnArrivedToPlace;

@@ -113,7 +113,7 @@ namespace SearchUnit
 
         private static bool CheckForFree(Unit unit)
         {
-            bool res = (unit.unitState == Unit.UnitState.Free) && !unit.replace.isBlocked;
+            bool res = (unit.unitState == Unit.UnitState.None) && !unit.replace.isBlocked;
             return res;
         }
 
@@ -517,7 +517,7 @@ namespace SearchUnit
                     res1.UnderAll();
                     res = true;
                     RaycastThrow.Instance.pickedUnit = ret.gameObject;
-                    ret.OnHelp();
+                    ret.OnHelp(new OnHelpParameter { Unit = ret });
                     break;
                 }
             }

@@ -1,4 +1,4 @@
-namespace GameDataModel.ShopDataSet
+namespace GameDataModel
 {
     /// <summary>
     /// Buy is 0, so an unset field reads Buy.

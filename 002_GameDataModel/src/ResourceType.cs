@@ -1,0 +1,10 @@
+/// <summary>
+/// Stock sids of the main resources, as the HUD buttons and purchase windows name them.
+/// </summary>
+public static class ResourceType
+{
+	public const int Exp = Stock.EXP;
+	public const int Coins = Stock.COINS;
+	public const int Gems = Stock.GEMS;
+	public const int Energy = Stock.FANTASY;
+}
