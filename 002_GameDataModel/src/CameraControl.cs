@@ -276,6 +276,12 @@ public class CameraControl : MonoBehaviour
 		{
 			return false;
 		}
+		// Input goes to an open window, as for RaycastThrow.
+		WindowManager windowManager = WindowManager.instance;
+		if (windowManager != null && windowManager.WindowsQueue != null && !windowManager.IsQueueEmpty())
+		{
+			return false;
+		}
 		// A unit being carried moves with the finger, the camera stays.
 		AppManager app = AppManager.instance;
 		return app == null || app.CatchReplace == null;

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameDataModel;
 using StateMachine;
-using UI.Managers;
-using UI.Messages;
-using UI.Windows;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameDataModel;
-using SocialPanelNamespace;
-using ArtPanelNamespace;
 
 public class WindowManagerHelper {
 

@@ -89,6 +89,8 @@ namespace UnityEngine
 				Debug.LogError("AddComponent asking for invalid type " + type);
 				return null;
 			}
+			if (type == typeof(RectTransform) && !(go.transformRef is RectTransform))
+				return ReplaceTransform(go);
 			if (typeof(Transform).IsAssignableFrom(type))
 				return go.transform;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -99,6 +101,30 @@ namespace UnityEngine
 			if (c != null && withMessages)
 				Refresh(c);
 			return c;
+		}
+
+		/// <summary>Like Unity, adding a RectTransform replaces the object's Transform (same place in the hierarchy).</summary>
+		internal static Component ReplaceTransform(GameObject go)
+		{
+			Transform old = go.transformRef;
+			RectTransform rt = new RectTransform();
+			rt.gameObjectRef = go;
+			rt.localPositionValue = old.localPositionValue;
+			rt.localRotationValue = old.localRotationValue;
+			rt.localScaleValue = old.localScaleValue;
+			rt.parentRef = old.parentRef;
+			if (old.parentRef != null)
+				old.parentRef.children[old.parentRef.children.IndexOf(old)] = rt;
+			foreach (Transform child in old.children)
+			{
+				child.parentRef = rt;
+				rt.children.Add(child);
+			}
+			old.children.Clear();
+			go.components[go.components.IndexOf(old)] = rt;
+			go.transformRef = rt;
+			old.MarkDestroyed();
+			return rt;
 		}
 
 		/// <summary>Constructs the component and attaches it, without messages.</summary>
@@ -127,7 +153,7 @@ namespace UnityEngine
 		internal static void Refresh(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null || mb.destroyed || mb.gameObjectRef == null)
+			if (mb == null || mb.destroyed || mb.destroying || mb.gameObjectRef == null)
 				return;
 			GameObject go = mb.gameObjectRef;
 			if (!mb.awoken && go.IsLive)
@@ -574,6 +600,14 @@ namespace UnityEngine
 				UnityEngine.SceneManagement.SceneManager.RaiseSceneUnloaded(old);
 			}
 			active = new SceneData { name = name, loadTime = Time.timeValue };
+			// objects made while the old scene was torn down (e.g. by OnDestroy) land in the new one
+			if (old != null)
+				foreach (Object o in Object.Snapshot())
+				{
+					GameObject go = o as GameObject;
+					if (go != null && !go.destroyed && go.sceneHandle == old)
+						go.sceneHandle = active;
+				}
 			try
 			{
 				build();

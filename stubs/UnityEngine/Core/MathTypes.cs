@@ -280,9 +280,13 @@ namespace UnityEngine
 
 	public struct Rect : IEquatable<Rect>
 	{
+		[Newtonsoft.Json.JsonProperty("x")]
 		float m_XMin;
+		[Newtonsoft.Json.JsonProperty("y")]
 		float m_YMin;
+		[Newtonsoft.Json.JsonProperty("width")]
 		float m_Width;
+		[Newtonsoft.Json.JsonProperty("height")]
 		float m_Height;
 
 		public Rect(float x, float y, float width, float height)
@@ -331,7 +335,9 @@ namespace UnityEngine
 
 	public struct Bounds : IEquatable<Bounds>
 	{
+		[Newtonsoft.Json.JsonProperty("center")]
 		Vector3 m_Center;
+		[Newtonsoft.Json.JsonProperty("extents")]
 		Vector3 m_Extents;
 
 		public Bounds(Vector3 center, Vector3 size)

@@ -75,6 +75,8 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
+			if (!IsAlive())
+				return "null";
 			return name + " (" + GetType().FullName + ")";
 		}
 

@@ -138,7 +138,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sets the serialized fields named in <paramref name="data"/> (a JSON object) on the target.</summary>
-		internal static void Fill(object target, Newtonsoft.Json.Linq.JToken data)
+		/// <summary>Fields that hold object references, left for the prefab builder to resolve (<paramref name="refs"/> may be null: then skipped).</summary>
+		internal static void Fill(object target, Newtonsoft.Json.Linq.JToken data, List<KeyValuePair<KeyValuePair<object, FieldInfo>, Newtonsoft.Json.Linq.JToken>> refs = null)
 		{
 			Newtonsoft.Json.Linq.JObject o = data as Newtonsoft.Json.Linq.JObject;
 			if (o == null || target == null)
@@ -146,8 +147,14 @@ namespace UnityEngine
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Newtonsoft.Json.Linq.JToken token;
-				if (!o.TryGetValue(f.Name, out token) || IsUnityObjectType(f.FieldType))
+				if (!o.TryGetValue(f.Name, out token))
 					continue;
+				if (IsUnityObjectType(f.FieldType))
+				{
+					if (refs != null)
+						refs.Add(new KeyValuePair<KeyValuePair<object, FieldInfo>, Newtonsoft.Json.Linq.JToken>(new KeyValuePair<object, FieldInfo>(target, f), token));
+					continue;
+				}
 				try
 				{
 					f.SetValue(target, token.ToObject(f.FieldType, Serializer));
@@ -190,7 +197,7 @@ namespace UnityEngine
 			if (depth > 10)
 				return Skip;
 			if (v is Delegate)
-				return engineField ? v : Skip;
+				return Skip;
 			if (t.IsArray && t.GetArrayRank() == 1)
 			{
 				Array src = (Array)v;
@@ -309,8 +316,13 @@ namespace UnityEngine
 			go.tag = src.tag;
 			go.layer = src.layer;
 			map[src] = go;
-			Transform t = go.transformRef;
 			Transform st = src.transformRef;
+			if (st is RectTransform)
+			{
+				Lifecycle.ReplaceTransform(go);
+				((RectTransform)go.transformRef).rectValue = ((RectTransform)st).rectValue;
+			}
+			Transform t = go.transformRef;
 			map[st] = t;
 			t.localPositionValue = st.localPositionValue;
 			t.localRotationValue = st.localRotationValue;

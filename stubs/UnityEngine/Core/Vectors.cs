@@ -111,7 +111,9 @@ namespace UnityEngine
 
 	public struct Vector2Int : IEquatable<Vector2Int>
 	{
+		[Newtonsoft.Json.JsonProperty("x")]
 		int m_X;
+		[Newtonsoft.Json.JsonProperty("y")]
 		int m_Y;
 
 		public Vector2Int(int x, int y)
