@@ -183,8 +183,8 @@ public class Builder : Unit, IProduct
 		if (_unitData.capacity <= 0) return ;
 		// One treasure per click; capacity counts the remaining hand-outs.
 		_unitData.capacity--;
-		Dictionary<int, int> resDic;
-        List<TreasuresItemVO> compStrings = TreasuresManager.instance.Generate(_unitInfo.Treasure, false, out resDic, TreasuresManager.TreasureType.SIMPLE);
+		Dictionary<int, int> resDic = new Dictionary<int, int>();
+        List<TreasuresItemVO> compStrings = TreasuresManager.instance.Generate(_unitInfo.Treasure, false, ref resDic, TreasuresManager.TreasureType.SIMPLE);
 		Stock.instance.AddAll(resDic);      
         TreasuresManager.instance.StartCoroutine(TreasuresManager.instance.InstantiateBonus(compStrings, transform.position, true, 2));
 		WorldManager.instance.UpdateUnit(replace.unitIsland.name, this);

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LitJson;
 using SaveManagerNamespace;
+using UserSaveExtensions;
 using Core;
 using Core.GameServices;
 using StateMachine;
