@@ -120,7 +120,7 @@ namespace GameServer
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Serve(client));
+				new Thread(() => Serve(client)) { IsBackground = true, Name = "GameServerStandIn connection" }.Start();
 			}
 		}
 

@@ -19,9 +19,10 @@ namespace UnityEngine
 			get { return timeValue; }
 		}
 
+		/// <summary>The frame's step; inside a physics step (FixedUpdate, WaitForFixedUpdate) the fixed step, as in Unity.</summary>
 		public static float deltaTime
 		{
-			get { return deltaTimeValue; }
+			get { return EngineLoop.inFrame && EngineLoop.phase == Coroutines.Phase.FixedUpdate ? fixedDeltaTimeValue : deltaTimeValue; }
 		}
 
 		public static float fixedDeltaTime

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// SDK stand-ins under the game's own callers.
+public class SdkTests : IDisposable
+{
+	private readonly string prefsPath = Path.Combine(Path.GetTempPath(), "sdk-tests-" + Guid.NewGuid().ToString("N") + ".json");
+
+	public SdkTests()
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.StoragePath = prefsPath;
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		File.Delete(prefsPath);
+	}
+
+	[Fact]
+	public void IslandPathSearchGoesRoundAWallAndFindsNoneOnceTheGapIsClosed()
+	{
+		// A 7 x 7 island split by a wall at x = 3, with one gap at the top (y = 6).
+		GameObject go = new GameObject("island");
+		go.SetActive(false);
+		Island island = go.AddComponent<Island>();
+		island.cells = 7;
+		island.rows = 7;
+		island.grid = new GridNode[7, 7];
+		for (int x = 0; x < 7; x++)
+			for (int y = 0; y < 7; y++)
+				island.grid[x, y] = new GridNode(0, x == 3 && y < 6);
+		island.UpdatePathGrid();
+
+		LinkedList<MyPathNode> path = BearPathService.Instance.GetPathToTargetZone(new Vector2(0, 0), new Vector2(6, 0), island.aStar, island.grid);
+
+		Assert.NotNull(path);
+		Assert.Equal((0, 0), (path.First.Value.X, path.First.Value.Y));
+		Assert.Equal((6, 0), (path.Last.Value.X, path.Last.Value.Y));
+		Assert.Contains(path, node => node.X == 3 && node.Y == 6);
+		Assert.DoesNotContain(path, node => island.grid[node.X, node.Y].IsWall);
+		MyPathNode[] steps = path.ToArray();
+		for (int i = 1; i < steps.Length; i++)
+			Assert.Equal(1, Math.Max(Math.Abs(steps[i].X - steps[i - 1].X), Math.Abs(steps[i].Y - steps[i - 1].Y)));
+
+		// The search works on the copy UpdatePathGrid takes: closing the gap counts only after another call.
+		island.grid[3, 6].IsWall = true;
+		Assert.NotNull(BearPathService.Instance.GetPathToTargetZone(new Vector2(0, 0), new Vector2(6, 0), island.aStar, island.grid));
+		island.UpdatePathGrid();
+		Assert.Null(BearPathService.Instance.GetPathToTargetZone(new Vector2(0, 0), new Vector2(6, 0), island.aStar, island.grid));
+	}
+}

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 7: a field growing on the one-second Timer, a server answer handed to the game through MainThread, and
+/// the map editor's painted map read back by the island model.
+/// </summary>
+public class TimeAndUnitsTests : IDisposable
+{
+	static GameServerStandIn server;
+
+	readonly string prefsPath;
+
+	public TimeAndUnitsTests()
+	{
+		prefsPath = DataAndSaveTests.StartClean();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		File.Delete(prefsPath);
+	}
+
+	[Fact]
+	public void FieldGrowsOnTimerTicksAndRipens()
+	{
+		DataAndSaveTests.LoadGameDataBundles();
+		GameObject island = null;
+		DataAndSaveTests.EnterScene("143", () =>
+		{
+			DataAndSaveTests.AddSceneObjects(typeof(WorldManager), typeof(UnitsManager), typeof(PrefabsManager));
+			// The island the field stands on (only its name is read here), kept asleep.
+			island = new GameObject("143");
+			island.SetActive(false);
+			island.AddComponent<Island>();
+		});
+
+		// As Island.AddUnit and PlaceOnIsland do for a saved field sown with wheat (210, 60 s) that ripens in 60 s.
+		AssetBundleLoader loader = AssetBundleLoader.instance;
+		loader.StartCoroutine(loader.AddToPrefabsManager(300));
+		DataAndSaveTests.RunUntil(() => PrefabsManager.instance.ContainsUnit(300), 500);
+		GameObject unit = (GameObject)UnityEngine.Object.Instantiate(PrefabsManager.instance.GetUnit(300), Vector3.zero, Quaternion.identity);
+		FieldTile field = unit.GetComponentInChildren<FieldTile>();
+		int now = UnixTime.instance.GetNowTime();
+		field.unitData = new UnitData("300", 2, 5, 5, 0, 0, 0, now + 60, new List<string> { "210" }, 0);
+		field.replace.unitIsland = island.GetComponent<Island>();
+		field.replace.id = 2;
+		// Replace.Start only readies dragging (and then switches itself off) for a unit that is not being placed.
+		field.replace.enabled = false;
+		EngineLoop.RunFrame();
+		UnitsManager.instance.InvokedAllUnitsLoad();
+		EngineLoop.RunFrames(5);
+		Assert.Equal(Unit.UnitState.Product, field.unitState);
+		// What is left is counted from the server clock, which has gone on ticking while the island loaded.
+		int left = field.workTime;
+		Assert.Equal(now + 60 - UnixTime.instance.GetNowTime(), left);
+		Assert.InRange(left, 55, 60);
+
+		// Half a second a frame: 40 frames are 20 ticks.
+		EngineLoop.FrameTime = 0.5f;
+		EngineLoop.RunFrames(40);
+		Assert.Equal(left - 20, field.workTime);
+		Assert.Equal(Unit.UnitState.Product, field.unitState);
+		Assert.False(field.markerElement.activeSelf);
+
+		EngineLoop.RunFrames(2 * (left - 20));
+		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
+		Assert.Equal(0, field.workTime);
+		Assert.True(field.markerElement.activeSelf);
+		// Ripe at the planned server time, and among the changes the next save writes.
+		Assert.Equal(now + 60, field.crafted);
+		Assert.Equal(now + 60, UnixTime.instance.GetNowTime());
+		Assert.Same(field.unitData, WorldManager.instance.helper.CurrentUnitChanges["143"]["2"]);
+
+		// Ripe means done: further ticks leave it alone.
+		EngineLoop.RunFrames(10);
+		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
+		Assert.Equal(now + 60, field.crafted);
+	}
+
+	[Fact]
+	public void ServerAnswerReachesTheGameOnTheFrameLoop()
+	{
+		DataAndSaveTests.EnterScene("143", () => DataAndSaveTests.AddSceneObjects(typeof(NetworkManager)));
+		// WebRequestPost's static constructor makes the one MainThread object of a run; a clean engine has lost it.
+		RuntimeHelpers.RunClassConstructor(typeof(WebRequestPost).TypeHandle);
+		if (UnityEngine.Object.FindObjectOfType<MainThread>() == null)
+			new GameObject("MainThread").AddComponent<MainThread>().Init();
+		// ActionsFromServer asks once per run.
+		typeof(ActionsFromServer).GetField("isReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+
+		IWebProxy proxy = WebRequest.DefaultWebProxy;
+		WebRequest.DefaultWebProxy = new WebProxy(Server.Url);
+		try
+		{
+			int received = Server.Received.Count;
+			long asked = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			ActionsFromServer.TryLoadActions(0, "1");
+
+			// The answer comes on a worker thread; without a frame it waits.
+			for (int i = 0; i < 500 && !Server.Received.Skip(received).Any(r => r["ctr"] == "user" && r["act"] == "actions"); i++)
+				Thread.Sleep(10);
+			Thread.Sleep(300);
+			Assert.False(ActionsFromServer.IsReady);
+
+			DataAndSaveTests.RunUntil(() => ActionsFromServer.IsReady, 500);
+			int serverTime = PlayerPrefs.GetInt("ActionsUpdateTime", 0);
+			Assert.InRange(serverTime, asked, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		}
+		finally
+		{
+			WebRequest.DefaultWebProxy = proxy;
+		}
+	}
+
+	[Fact]
+	public void MapEditorSavesAPaintedMapTheIslandModelReads()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "map-editor-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		string oldDirectory = Directory.GetCurrentDirectory();
+		// The editor and the model use project-relative paths (Assets/Resources/GameData/Islands/).
+		Directory.SetCurrentDirectory(dir);
+		try
+		{
+			// The editor's scene: the main panel, the editor UI prefab with its two size fields, the cell prefab.
+			UIPanel panel = new GameObject("MainPanel").AddComponent<UIPanel>();
+			GameObject editorUI = new GameObject("MapEditorUI");
+			editorUI.SetActive(false);
+			new GameObject("UIInputWidth").AddComponent<UIInput>().transform.parent = editorUI.transform;
+			new GameObject("UIInputHeight").AddComponent<UIInput>().transform.parent = editorUI.transform;
+			GameObject cellPrefab = new GameObject("CellEdit");
+			cellPrefab.SetActive(false);
+			cellPrefab.AddComponent<UISprite>();
+			cellPrefab.AddComponent<CellEdit>();
+
+			GameObject managerObject = new GameObject("MapEditorManager");
+			managerObject.SetActive(false);
+			MapEditorManager manager = managerObject.AddComponent<MapEditorManager>();
+			DataAndSaveTests.SetField(manager, "_mainPanel", panel);
+			DataAndSaveTests.SetField(manager, "_mapEditorUIPrefab", editorUI);
+			DataAndSaveTests.SetField(manager, "_cellEditPrefab", cellPrefab);
+			DataAndSaveTests.SetField(manager, "_modelName", "TestIsland");
+			managerObject.SetActive(true);
+
+			// Type 6 x 4, press "create", pick colour 5 with the big brush, paint, colour 9 with the small one, paint, save.
+			foreach (UIInput input in panel.GetComponentsInChildren<UIInput>(true))
+				input.value = input.name == "UIInputWidth" ? "6" : "4";
+			manager.CreateMap();
+			CellEdit[] cells = panel.GetComponentsInChildren<CellEdit>(true);
+			Assert.Equal(24, cells.Length);
+			Func<int, int, CellEdit> cell = (x, y) => cells.Single(c => c.transform.localPosition == new Vector3(x * 10f, -y * 10f, 0f));
+			MethodInfo colorClick = typeof(MapEditorManager).GetMethod("ColorClick", BindingFlags.Instance | BindingFlags.NonPublic);
+			colorClick.Invoke(manager, new object[] { "5" });
+			manager.Radius3();
+			cell(2, 1).Paint();
+			colorClick.Invoke(manager, new object[] { "9" });
+			manager.Radius1();
+			cell(5, 3).Paint();
+			manager.SaveMap();
+
+			GameDataModel.IslandCellDataModel model = ScriptableObject.CreateInstance<GameDataModel.IslandCellDataModel>();
+			model.name = "TestIsland";
+			model.UpdateObject();
+			Assert.Equal(6, model.cells);
+			Assert.Equal(4, model.rows);
+			// Column by column: cell (x, y) is entry x * rows + y.
+			List<int> map = model.GetIslandCells();
+			// The radius-3 brush at (2, 1) reached two cells every way (columns 0 to 4); column 5 holds the one 9.
+			Assert.Equal(Enumerable.Repeat(5, 20).Concat(new[] { 0, 0, 0, 9 }), map);
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(oldDirectory);
+			Directory.Delete(dir, true);
+		}
+	}
+
+	/// <summary>The game-server stand-in, one per run.</summary>
+	static GameServerStandIn Server
+	{
+		get
+		{
+			if (server == null)
+			{
+				server = new GameServerStandIn(Path.Combine(DataAndSaveTests.RepoRoot, "Assets", "AssetBundles")) { WriteToConsole = false };
+				server.Start();
+			}
+			return server;
+		}
+	}
+}
