@@ -29,6 +29,8 @@ public class GameData
             if (_instance == null)
             {
                 _instance = new GameData();
+                _instance.jsonData = JsonMapper.ToObject(_instance.ReadFromResources("dataJSON/game"));
+                _instance.ReadBigSaleRubbyData();
             }
             return _instance;
         }

@@ -34,7 +34,9 @@ namespace GameServer
 		private readonly Dictionary<string, Dictionary<string, List<string>>> _helpRequests = new Dictionary<string, Dictionary<string, List<string>>>();
 		private readonly Dictionary<string, Dictionary<string, Dictionary<string, int>>> _gifts = new Dictionary<string, Dictionary<string, Dictionary<string, int>>>();
 
+		/// <summary>Every request's fields, in arrival order.</summary>
 		public readonly List<Dictionary<string, string>> Received = new List<Dictionary<string, string>>();
+		/// <summary>One line per exchange (ctr/act or GET path), as written to the console.</summary>
 		public readonly List<string> Log = new List<string>();
 
 		/// <summary>Folder whose files are served for asset-bundle GETs.</summary>
@@ -57,16 +59,14 @@ namespace GameServer
 
 		public string Url { get; private set; }
 
-		public int Port
-		{
-			get { return _listener == null ? 0 : ((IPEndPoint)_listener.LocalEndpoint).Port; }
-		}
+		public int Port { get; private set; }
 
 		public string Start()
 		{
 			_listener = new TcpListener(IPAddress.Loopback, _port);
 			_listener.Start();
 			_running = true;
+			Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
 			Url = "http://127.0.0.1:" + Port + "/";
 			_acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServerStandIn" };
 			_acceptThread.Start();
