@@ -137,21 +137,25 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Sets the serialized fields named in <paramref name="data"/> (a JSON object) on the target.</summary>
+		/// <summary>Sets the serialized fields named in <paramref name="data"/> (a JSON object) on the target; a name in an
+		/// art field gives a blank placeholder (AssetJson.TryNamedArt); fields the data lacks get Unity's empty defaults.</summary>
 		/// <summary>Fields that hold object references, left for the prefab builder to resolve (<paramref name="refs"/> may be null: then skipped).</summary>
 		internal static void Fill(object target, Newtonsoft.Json.Linq.JToken data, List<KeyValuePair<KeyValuePair<object, FieldInfo>, Newtonsoft.Json.Linq.JToken>> refs = null)
 		{
 			Newtonsoft.Json.Linq.JObject o = data as Newtonsoft.Json.Linq.JObject;
-			if (o == null || target == null)
+			if (target == null)
 				return;
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Newtonsoft.Json.Linq.JToken token;
-				if (!o.TryGetValue(f.Name, out token))
+				if (o == null || !o.TryGetValue(f.Name, out token))
 					continue;
 				if (IsUnityObjectType(f.FieldType))
 				{
-					if (refs != null)
+					object art;
+					if (AssetJson.TryNamedArt(token, f.FieldType, out art))
+						f.SetValue(target, art);
+					else if (refs != null)
 						refs.Add(new KeyValuePair<KeyValuePair<object, FieldInfo>, Newtonsoft.Json.Linq.JToken>(new KeyValuePair<object, FieldInfo>(target, f), token));
 					continue;
 				}
@@ -164,6 +168,51 @@ namespace UnityEngine
 					Debug.LogError("Cannot read field " + f.DeclaringType.Name + "." + f.Name + ": " + e.Message);
 				}
 			}
+			FillDefaults(target, 0);
+		}
+
+		/// <summary>Like Unity's serializer, leaves no serialized string, array, list or plain [Serializable] class null
+		/// (engine fields and object references aside): "", an empty one, or a new instance filled the same way,
+		/// down to Unity's depth limit; the same inside the plain objects and lists read from data.</summary>
+		static void FillDefaults(object target, int depth)
+		{
+			if (depth > 7)
+				return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+			{
+				if (IsEngineType(f.DeclaringType) || IsUnityObjectType(f.FieldType))
+					continue;
+				object v = f.GetValue(target);
+				if (v == null)
+				{
+					Type t = f.FieldType;
+					if (t == typeof(string))
+						v = string.Empty;
+					else if (t.IsArray && t.GetArrayRank() == 1)
+						v = Array.CreateInstance(t.GetElementType(), 0);
+					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+						v = Activator.CreateInstance(t);
+					else if (IsPlainSerializable(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+						v = Activator.CreateInstance(t, true);
+					if (v == null)
+						continue;
+					f.SetValue(target, v);
+				}
+				if (IsPlainSerializable(v.GetType()))
+					FillDefaults(v, depth + 1);
+				else if (v is Array ? IsPlainSerializable(v.GetType().GetElementType())
+					: f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && IsPlainSerializable(f.FieldType.GetGenericArguments()[0]))
+					foreach (object item in (IList)v)
+						if (item != null)
+							FillDefaults(item, depth + 1);
+			}
+		}
+
+		static bool IsPlainSerializable(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+				&& !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t)
+				&& (t.Namespace == null || !t.Namespace.StartsWith("System", StringComparison.Ordinal));
 		}
 
 		// ---------------- copying (Instantiate) ----------------

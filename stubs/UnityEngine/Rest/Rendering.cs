@@ -361,7 +361,8 @@ namespace UnityEngine
 	}
 
 	// A sprite's pixel rect on its texture. Only blank placeholders exist here (no texture atlas is at hand):
-	// an empty rect on an empty texture, at Unity's default 100 pixels per unit, pivot in the centre.
+	// an empty rect (or the size given by the asset loader) on a blank texture, at Unity's default 100 pixels
+	// per unit, pivot in the centre.
 	public sealed class Sprite : Object
 	{
 		private Rect m_Rect;
@@ -370,6 +371,11 @@ namespace UnityEngine
 
 		public Sprite()
 		{
+		}
+
+		internal Sprite(Rect rect)
+		{
+			m_Rect = rect;
 		}
 
 		public Rect rect { get { return m_Rect; } }

@@ -1,0 +1,37 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 10: the start boots through the loader scene into island 143.</summary>
+public class BootTests
+{
+	[Fact]
+	public void StartBootsIntoTheIslandWithItsUnitsAndTheSavedStock()
+	{
+		Host.GameHost host = IslandBoot.Boot();
+
+		Assert.Equal("143", Application.loadedLevelName);
+		Assert.Null(Object.FindObjectOfType<LoaderWait>());
+		Assert.Equal("143", Island.CurrentIsland.name);
+		// the world's units (Resources Worlds/143) are placed on the island
+		Assert.Equal(8, UnitPool.Instance.Units.Count);
+		Assert.Equal(new[] { "300", "300", "400", "500", "500", "6", "600", "700" },
+			UnitPool.Instance.Units.Values.Select(u => u.sid.ToString()).OrderBy(s => s));
+		// the stock is the one the default save holds
+		Assert.Equal(500, Stock.instance.GetMaterialCount(Stock.COINS));
+		Assert.Equal(4, Stock.instance.GetMaterialCount(211));
+		// the server exchange: time, bundles, save sync
+		string[] log = host.Server.Log.ToArray();
+		Assert.Contains(log, l => l.Contains("user/time"));
+		Assert.Contains(log, l => l.Contains("Dependencies.json"));
+		Assert.Contains(log, l => l.Contains("sync/push"));
+	}
+
+	[Fact]
+	public void SecondBootInTheSameRunComesUpToo()
+	{
+		IslandBoot.Boot();
+		IslandBoot.Boot();
+		Assert.Equal(8, UnitPool.Instance.Units.Count);
+	}
+}
