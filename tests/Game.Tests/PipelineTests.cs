@@ -290,7 +290,10 @@ public class PipelineTests : IDisposable
 		AssetBundleLoader loader = Manager<AssetBundleLoader>();
 		CutSceneDataModel model = ScriptableObject.CreateInstance<CutSceneDataModel>();
 		model._cutSceneDatas = new CutScenesDataCollection();
-		loader.dataFromBundles = new Dictionary<string, ScriptableObject> { { "cutscenedatamodel", model } };
+		// GameData reads the big-sale settings (the money table) on first use.
+		MoneyDataModels money = JsonUtility.FromJson<MoneyDataModels>(JObject.Parse(File.ReadAllText(
+			Path.Combine(RepoRoot(), "Assets", "AssetBundles", "moneydatamodels")))["moneydatamodels"]["data"].ToString());
+		loader.dataFromBundles = new Dictionary<string, ScriptableObject> { { "cutscenedatamodel", model }, { "moneydatamodels", money } };
 		CutSceneDataModel served = GameData.GetModel<CutSceneDataModel>();
 		Assert.NotNull(served);
 		// Steps are listed by kind; "order" sets the play order (block, destroy the crate, unblock).
