@@ -323,7 +323,7 @@ public class TopPanelFriends : MonoBehaviour, UserInterfacePanel
 
 		guestActionsLabel.text = "x" + Stock.instance.GetMaterialCount(Stock.GUEST_ACTION_RESOURCE_SID);
 
-		freeGuestsActions.GetComponentInChildren<UILabel>().text = "x" + Stock.instance.freeGuestAction;
+		freeGuestsActions.GetComponentInChildren<UILabel>(true).text = "x" + Stock.instance.freeGuestAction;
 
 		// The free guest actions group is only ever hidden here, never shown again by this method.
 		if (Stock.instance.freeGuestAction <= 0)

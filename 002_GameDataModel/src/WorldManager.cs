@@ -251,7 +251,7 @@ public class WorldManager : MonoBehaviour
         // territory.
         if (unitData.ContainsKey(currentWorldName))
         {
-            o.Add("units", unitData[currentWorldName]);
+            o.Add("units", new Dictionary<string, Dictionary<string, UnitData>> { { currentWorldName, unitData[currentWorldName] } });
         }
         else
         {

@@ -1,27 +1,198 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>Jobs 1-5 of jobs.md §2 (the farm): fields, animals, map resources, factories, construction.</summary>
-public class JobsFarmTests
+public class JobsFarmTests : IDisposable
 {
+	/// <summary>The game's static events outlive a scene. A hand made twice (tap, then double tap) stays
+	/// subscribed to the first-window event after it is gone; a later boot in this process would call it. Handlers
+	/// of destroyed objects are dropped, as a fresh start of the program begins without them.</summary>
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
+				if (handlers == null)
+					continue;
+				foreach (Delegate handler in handlers.GetInvocationList())
+					if (handler.Target is Object target && target == null)
+						handlers = Delegate.Remove(handlers, handler);
+				f.SetValue(null, handlers);
+			}
+	}
+
 	[Fact]
 	public void Job1_PlantAFieldLetItRipenAndHarvest()
 	{
-		Host.GameHost host = IslandBoot.Boot();
-		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2);
+		Host.GameHost host = Boot();
+		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2), other = (FieldTile)UnitPool.Instance.GetUnit(3);
 		int coins = Stock.instance.GetMaterialCount(Stock.COINS);
-		int wheat = Stock.instance.GetMaterialCount(211);
+		int wheat = Stock.instance.GetMaterialCount(211), exp = Stock.instance.GetMaterialCount(Stock.EXP);
 
-		// A tap on the bare field opens the plant window.
-		RaycastThrow.Instance.pickedUnit = field.gameObject;
-		field.Clicked();
-		host.Run(10, null);
+		// A tap on the bare field opens the plant window; the player drags the wheat card (210: 5 coins, 60 s)
+		// out, and the hand it becomes over both fields.
+		Tap(field);
 		ProductFieldWindow window = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow);
-		Assert.True(window.isWindowOpened);
+		PlantItem wheatCard = window.plantItems.Single(i => i.sid == 210);
+		host.Run(1, null);
+		Message(wheatCard, "OnPress", true);
+		Message(wheatCard, "OnDragStart");
+		Assert.False(window.isWindowOpened);
+		HandTrigger trigger = Object.FindObjectOfType<HandTrigger>();
+		Message(trigger, "OnTriggerEnter", field.GetComponent<Collider>());
+		Message(trigger, "OnTriggerEnter", other.GetComponent<Collider>());
+		Hand.instance.MouseUp();
+		Assert.Equal(coins - 10, Stock.instance.GetMaterialCount(Stock.COINS));
+		Assert.Equal(Unit.UnitState.Product, field.unitState);
+		Assert.Equal(Unit.UnitState.Product, other.unitState);
+		JObject saved = SavedUnit(2);
+		Assert.Equal("210", (string)saved["extraInfo"][0]);
+		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
+
+		// A minute later both are ripe; a tap gives the harvest hand, pressed and pulled over both.
+		Pass(host, 61);
+		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
+		Tap(field);
+		Hand.instance.MouseDown();
+		Message(trigger, "OnTriggerEnter", field.GetComponent<Collider>());
+		Message(trigger, "OnTriggerEnter", other.GetComponent<Collider>());
+		Hand.instance.MouseUp();
+		Assert.Equal(wheat + 4, Stock.instance.GetMaterialCount(211));
+		Assert.Equal(exp + 2, Stock.instance.GetMaterialCount(Stock.EXP));
+		Assert.Equal(Unit.UnitState.None, other.unitState);
+		Assert.Equal("0", (string)SavedUnit(2)["extraInfo"][0]);
+	}
+
+	[Fact]
+	public void Job2_FeedAnAnimalAndCollectItsProduct()
+	{
+		Host.GameHost host = Boot();
+		Animal hen = (Animal)UnitPool.Instance.GetUnit(4);
+		int wheat = Stock.instance.GetMaterialCount(211), eggs = Stock.instance.GetMaterialCount(411);
+
+		// A double tap feeds the hen its level's food (one wheat); two minutes later a double tap collects the egg.
+		Tap(hen);
+		Tap(hen);
+		Assert.Equal(wheat - 1, Stock.instance.GetMaterialCount(211));
+		Assert.Equal(Unit.UnitState.Product, hen.unitState);
+		Pass(host, 121);
+		Assert.Equal(Unit.UnitState.NeedCollect, hen.unitState);
+		Tap(hen);
+		Tap(hen);
+		Assert.Equal(eggs + 1, Stock.instance.GetMaterialCount(411));
+		Assert.Equal(Unit.UnitState.None, hen.unitState);
+		Assert.Equal(9, (int)SavedUnit(4)["capacity"]);
+	}
+
+	[Fact]
+	public void Job3_WorkerClearsATreeTapByTap()
+	{
+		Host.GameHost host = Boot();
+		Resource tree = (Resource)UnitPool.Instance.GetUnit(5);
+		int energy = Stock.instance.GetMaterialCount(4), wood = Stock.instance.GetMaterialCount(501);
+
+		// Three taps on the tree (capacity 3): the hero walks there and kicks it three times, one energy each.
+		for (int i = 0; i < 3; i++)
+			Tap(tree);
+		Pass(host, 30);
+		Assert.Equal(energy - 3, Stock.instance.GetMaterialCount(4));
+		Assert.True(Stock.instance.GetMaterialCount(501) >= wood + 3);
+		Assert.Null(UnitPool.Instance.GetUnit(5));
+	}
+
+	/// <summary>Lets game time pass, a second a frame.</summary>
+	static void Pass(Host.GameHost host, int seconds)
+	{
+		float frame = EngineLoop.FrameTime;
+		EngineLoop.FrameTime = 1f;
+		host.Run(seconds, null);
+		EngineLoop.FrameTime = frame;
+	}
+
+	/// <summary>A short tap on a unit: what RaycastThrow and Replace do for a press under 0.2 s on it.</summary>
+	static void Tap(Unit unit)
+	{
+		RaycastThrow.Instance.canEnter = true;
+		RaycastThrow.Instance.pickedUnit = unit.gameObject;
+		unit.Clicked();
+	}
+
+	/// <summary>Boots into island 143 and waits until its units have started (the touch blocker is gone).</summary>
+	static Host.GameHost Boot()
+	{
+		Host.GameHost host = IslandBoot.Boot();
+		// The scene's sprite lists hold an icon for every stock item (blank art here).
+		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
+			if (!SpriteManager.instance.materials.ContainsKey(item.Preview))
+				SpriteManager.instance.materials.Add(item.Preview, new Sprite { name = item.Preview });
+		// The hand's icon fades in; its count is a text mesh drawn with an outline.
+		Hand hand = Hand.instance;
+		SpriteRenderer icon = (SpriteRenderer)Field(hand, "_itemSprite");
+		if (icon.GetComponent<TweenAlpha>() == null)
+			icon.gameObject.AddComponent<TweenAlpha>();
+		TextMesh count = (TextMesh)Field(hand, "_textMesh");
+		if (count.GetComponent<FontOutline>() == null)
+			count.gameObject.AddComponent<FontOutline>();
+		// The scene's particle manager holds an effect prefab for every particle type.
+		var particles = (System.Collections.Generic.List<GameObject>)Field(ParticleManager.instance, "particlesPrefabs");
+		if (particles.Count == 0)
+		{
+			GameObject holder = new GameObject("Particles");
+			holder.SetActive(false);
+			foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
+			{
+				GameObject effect = new GameObject(type.ToString());
+				effect.transform.SetParent(holder.transform, false);
+				particles.Add(effect);
+			}
+		}
+		// The bubble over a resource being cleared: its icon and count (Resource finds it by name).
+		if (GameObject.Find("ResourceHand") == null)
+		{
+			GameObject bubble = new GameObject("ResourceHand");
+			bubble.SetActive(false);
+			bubble.AddComponent<SpriteRenderer>();
+			ResourceHand resourceHand = bubble.AddComponent<ResourceHand>();
+			resourceHand.spriteShadow = new GameObject("spriteShadow").AddComponent<SpriteRenderer>();
+			resourceHand.background = new GameObject("background").AddComponent<SpriteRenderer>();
+			resourceHand.text = new GameObject("text").AddComponent<TextMesh>();
+			resourceHand.textShadow = new GameObject("textShadow").AddComponent<TextMesh>();
+			foreach (Component part in new Component[] { resourceHand.spriteShadow, resourceHand.background, resourceHand.text, resourceHand.textShadow })
+				part.transform.SetParent(bubble.transform, false);
+			bubble.SetActive(true);
+		}
+		// The feed bubble is tappable: its prefab has a collider (FeedSample switches it on and off).
+		foreach (GameObject bubble in new[] { PrefabsManager.instance.feedSample }.Concat(UnitPool.Instance.Units.Values
+			.SelectMany(u => u.GetComponentsInChildren<FeedSample>(true)).Select(f => f.gameObject)))
+			if (bubble.GetComponent<Collider>() == null)
+				bubble.AddComponent<BoxCollider>();
+		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
+		return host;
+	}
+
+	/// <summary>The unit as the game saves it (SaveManager.SaveGame writes the island's units to prefs "143").</summary>
+	static JObject SavedUnit(int id)
+	{
+		Assert.True(SaveManager.instance.SaveGame());
+		return (JObject)JObject.Parse(PlayerPrefs.GetString("143"))["143"]["units"]["143"][id.ToString()];
+	}
+
+	static object Field(object owner, string name)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+				return f.GetValue(owner);
+		}
+		throw new MissingFieldException(owner.GetType().Name, name);
 	}
 
 	/// <summary>Calls a script message by name, as the engine (physics, NGUI's UICamera) sends it.</summary>

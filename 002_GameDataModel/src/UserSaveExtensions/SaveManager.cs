@@ -337,7 +337,7 @@ namespace UserSaveExtensions
                     path = "data/json/stock";
                     break;
                 case UserSaveType.Quests:
-                    path = "data/json/quest";
+                    path = "data/json/quests";
                     break;
             }
 

@@ -540,6 +540,7 @@ namespace UnityEngine
 		MiddleLeft = 3
 	}
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public sealed class TextMesh : Component
 	{
 		private string m_Text = string.Empty;

@@ -1,0 +1,148 @@
+// The start's part for the world jobs (6-11): the windows they open hold more than their own serialized
+// parts — the shop's and the stock's pages of item slots in a swiped scroll view, the rows the orders,
+// barter, expedition and zone windows add from their prefabs, and the map's territory buttons.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	public partial class GameHost
+	{
+		/// <summary>The parts of the live island's PrefabsManager the world jobs need and the scene does not give it
+		/// yet: the cells and arrows drawn under a unit being placed, the icon that flies from a reward to its
+		/// counter, and the colliders through which the bubbles over units are tapped. Call once the island is up.</summary>
+		public void WireWorldParts()
+		{
+			PrefabsManager manager = PrefabsManager.instance;
+			GameObject holder = new GameObject("WorldPrefabs");
+			holder.SetActive(false);
+			if (manager.cell == null)
+			{
+				manager.cell = Child(holder, "cell");
+				manager.cell.AddComponent<SpriteRenderer>().sprite = new Sprite();
+			}
+			if (manager.replaceArrows == null)
+			{
+				manager.replaceArrows = Child(holder, "replaceArrows");
+				UnitCellGridArrows arrows = manager.replaceArrows.AddComponent<UnitCellGridArrows>();
+				foreach (string arrow in new[] { "arrowTopLeft", "arrowTopRight", "arrowBottomLeft", "arrowBottomRight" })
+				{
+					Wire(arrows, arrow);
+					((SpriteRenderer)FindField(arrows.GetType(), arrow).GetValue(arrows)).sprite = new Sprite();
+				}
+			}
+			if (manager.buyedItem == null)
+			{
+				manager.buyedItem = Child(holder, "buyedItem");
+				manager.buyedItem.AddComponent<UI2DSprite>();
+				WireAll(manager.buyedItem.AddComponent<CollectedItem>());
+			}
+			// one effect per particle type (blank: the engine draws nothing)
+			List<GameObject> effects = (List<GameObject>)FindField(typeof(ParticleManager), "particlesPrefabs").GetValue(ParticleManager.instance);
+			if (effects.Count == 0)
+				foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)).Cast<ParticleType>().OrderBy(t => (int)t))
+					effects.Add(Child(holder, type.ToString()));
+			// the placing bar's buttons: a button's name is its role, its sprite and collider go grey and off
+			// while the unit cannot be placed
+			ConfirmReplacePanel panel = ConfirmReplacePanel.Instance;
+			string[] roles = { "ConfirmButton", "CancelButton", "DeleteButton", "RotateButton" };
+			ConfirmReplace[] buttons = { panel.confirm, panel.cancel, panel.delete, panel.rotate };
+			for (int i = 0; i < buttons.Length; i++)
+				if (buttons[i].name != roles[i])
+				{
+					buttons[i].name = roles[i];
+					buttons[i].isConfirmButton = i == 0;
+					buttons[i].gameObject.AddComponent<UISprite>();
+					buttons[i].gameObject.AddComponent<BoxCollider>();
+				}
+			// the cost and hint a batch of copies shows
+			DuplicateManager duplicates = DuplicateManager.instance;
+			if (duplicates.duplicateView == null)
+				duplicates.duplicateView = WireAll(Child(duplicates.gameObject, "DuplicateView").AddComponent<DuplicateView>());
+			foreach (GameObject bubble in new[] { manager.feedSample, manager.constructConfirm }
+				.Concat(Resources.FindObjectsOfTypeAll<FeedSample>().Select(b => b.gameObject)))
+				if (bubble.GetComponent<Collider>() == null)
+					bubble.AddComponent<BoxCollider>();
+		}
+
+		/// <summary>The shop: tabs, and a pool of pages of six slots, each slot showing one of its item states.</summary>
+		void WireShopWindow(Window window)
+		{
+			ShopWindowView view = WireAll((ShopWindowView)FindField(window.GetType(), "view").GetValue(window));
+			ShopWindowItemsContainer page = Prefab("ShopPage").AddComponent<ShopWindowItemsContainer>();
+			Set(page, "items", Enumerable.Range(0, page.ItemsPerContainer).Select(i =>
+			{
+				ShopWindowItem slot = Child(page.gameObject, "Slot" + i).AddComponent<ShopWindowItem>();
+				slot.gameObject.AddComponent<UIWidget>();
+				WireParts(slot);
+				return slot;
+			}).ToList());
+			WirePagePool((UIContainersPool)FindField(view.GetType(), "containersPool").GetValue(view), page);
+			WireParts(view);
+		}
+
+		/// <summary>The warehouse: tabs, and a pool of pages of six stock cells.</summary>
+		void WireStockWindow(Window window)
+		{
+			StockWindowView view = WireAll((StockWindowView)FindField(window.GetType(), "view").GetValue(window));
+			StockWindowItemsContainer page = Prefab("StockPage").AddComponent<StockWindowItemsContainer>();
+			Set(page, "items", Enumerable.Range(0, page.ItemsPerContainer)
+				.Select(i => WireParts(Child(page.gameObject, "Cell" + i).AddComponent<StockWindowItem>())).ToList());
+			WirePagePool((UIContainersPool)FindField(view.GetType(), "containersPool").GetValue(view), page);
+			WireParts(view);
+		}
+
+		/// <summary>The sell dialog of one stock item: its view's labels and buttons.</summary>
+		void WireStockSellWindow(Window window)
+		{
+			WireParts((Component)FindField(window.GetType(), "view").GetValue(window));
+		}
+
+		/// <summary>A pool of three pages: a clipped scroll view that pages by swipes and springs to the centred
+		/// page, over the grid the pages sit in.</summary>
+		void WirePagePool(UIContainersPool pool, UIContainer page)
+		{
+			page.gameObject.AddComponent<UIGrid>();
+			GameObject scroll = Child(pool.gameObject, "ScrollView");
+			scroll.AddComponent<UIPanel>();
+			UIScrollView view = scroll.AddComponent<CWScrollView>();
+			UIFastSpringPanel spring = scroll.AddComponent<UIFastSpringPanel>();
+			spring.enabled = false;
+			UIPoolSharpScroll sharp = scroll.AddComponent<UIPoolSharpScroll>();
+			GameObject grid = Child(scroll, "Grid");
+			sharp.grid = grid.AddComponent<UIGrid>();
+			Set(pool, "containerPrefab", page);
+			Set(pool, "sharpScroll", sharp);
+			Set(pool, "containersGrid", sharp.grid);
+			Set(pool, "centerOnChild", grid.AddComponent<UICenterOnChild>());
+			Set(pool, "scrollView", view);
+			Set(pool, "fastSpringPanel", spring);
+		}
+
+		/// <summary>Wires a part of a window and, in turn, the game's own parts it holds.</summary>
+		static T WireParts<T>(T part) where T : Component
+		{
+			WireAll(part);
+			for (Type t = part.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Component inner = f.GetValue(part) as Component;
+					if (IsSerialized(f) && inner != null && inner != part && inner.GetType().Assembly == typeof(Window).Assembly
+						&& inner.transform.parent != null && Below(inner.transform.parent, part.transform))
+						WireParts(inner);
+				}
+			return part;
+		}
+
+		static bool Below(Transform t, Transform ancestor)
+		{
+			for (; t != null; t = t.parent)
+				if (t == ancestor)
+					return true;
+			return false;
+		}
+	}
+}
