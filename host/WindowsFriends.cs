@@ -1,5 +1,7 @@
 // The start's part for the friends' jobs (21-25): the keeper island every friend visit lands on, with the
 // interface a friend world shows (the friends' top panel and its guest-bonus button).
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -59,6 +61,114 @@ namespace Host
 				((Component)FindField(typeof(GuestActionRewardItem), icon).GetValue(item)).gameObject.AddComponent<ClickTipOnCollider>();
 			Set(window, "guestRewardItem", card);
 			card.SetActive(true); // its copies come out active; the prefab holder keeps it asleep
+		}
+
+		/// <summary>The friends' gifts window lists who sent gifts and what, a row per friend (name, photo, striped
+		/// backing) and a card per material (icon, count), each in its own grid.</summary>
+		void WireResourcesFromFriendsWindow(Window window)
+		{
+			GameObject friend = Prefab("ResourcesFromFriendsFriendItem");
+			WireAll(friend.AddComponent<ResourcesFromFriendsFriendItem>());
+			friend.SetActive(true);
+			GameObject resource = Prefab("ResourcesFromFriendsResourceItem");
+			WireAll(resource.AddComponent<ResourcesFromFriendsResourceItem>());
+			resource.SetActive(true);
+			Set(window, "friendPrefab", friend);
+			Set(window, "resourcePrefab", resource);
+		}
+
+		/// <summary>The pinata window: the reward icons along its progress bar (a tip each), and the game: the blade
+		/// following the pointer on a body of its own, the pinata (a swinging body with its hit capsule), a prefab of
+		/// the pinata's look for each level (its animated parts each on a part of its own, balloons, tweens), and the
+		/// hit sparks and final explosion.</summary>
+		void WirePinataWindow(Window window)
+		{
+			Set(window, "icons", Enumerable.Range(0, 5).Select(i =>
+			{
+				GameObject icon = Child(window.gameObject, "icon" + i);
+				Child(icon, "tip").AddComponent<PinataRewardIcon>();
+				return WireAll(icon.AddComponent<GrayscaleSwitcher>());
+			}).ToArray());
+			PinataGameController game = (PinataGameController)FindField(typeof(PinataWindow), "pinataGameController").GetValue(window);
+
+			Wire(game, "blade");
+			Blade blade = (Blade)FindField(typeof(PinataGameController), "blade").GetValue(game);
+			GameObject pointer = Child(blade.gameObject, "pointer");
+			pointer.AddComponent<Rigidbody2D>();
+			pointer.AddComponent<CircleCollider2D>();
+			Set(blade, "followTransform", pointer.transform);
+
+			Wire(game, "pinataContoller");
+			PinataController controller = (PinataController)FindField(typeof(PinataGameController), "pinataContoller").GetValue(game);
+			GameObject body = Child(controller.gameObject, "Pinata");
+			Set(body.AddComponent<Pinata>(), "rb", body.AddComponent<Rigidbody2D>());
+			body.GetComponent<Pinata>().collider = body.AddComponent<CapsuleCollider2D>();
+			Set(controller, "pinata", body.GetComponent<Pinata>());
+			Wire(controller, "particleController");
+			WireAll(FindField(typeof(PinataController), "particleController").GetValue(controller) as PinataParticleController);
+			Set(controller, "pinataPrefabs", Enumerable.Range(0, 3).Select(level =>
+			{
+				GameObject look = Prefab("PinataLevel" + level);
+				PinataAnimationController anim = look.AddComponent<PinataAnimationController>();
+				foreach (string part in new[] { "leftHand", "rightHand", "leftPaw", "rightPaw", "head", "body" })
+					Set(anim, part, Child(Child(look, part + "Part"), part).AddComponent<Animator>());
+				Set(anim, "bodyTweenScale", Child(look, "bodyScale").AddComponent<TweenScale>());
+				Set(anim, "allPartsShakeTween", Child(look, "shake").AddComponent<TweenPosition>());
+				GameObject balloons = Child(look, "Ballons");
+				for (int i = 0; i < 3; i++)
+					Child(balloons, "Ballon" + i);
+				look.SetActive(true); // its copies come out active; the prefab holder keeps it asleep
+				return look;
+			}).ToArray());
+			WireAll(game);
+		}
+
+		/// <summary>The daily gift window deals a card per day (day label, backing, icon, count, glows, the mark of a
+		/// day taken, a face and a back that flip, stars with their trail) into its grid; its take and confirm buttons
+		/// carry their labels, and today's big panel shows the gift.</summary>
+		void WireEverydayBonusWindow(Window window)
+		{
+			GameObject card = Prefab("EverydayBonusItem");
+			EverydayBonusItem item = card.AddComponent<EverydayBonusItem>();
+			item.glow = new[] { Child(card, "glow0"), Child(card, "glow1") };
+			foreach (GameObject glow in item.glow)
+				glow.AddComponent<UISprite>();
+			WireAll(item);
+			Child(item.back, "backing").AddComponent<UISprite>();
+			Child(item._stars.gameObject, "trail").AddComponent<ParticleSystem>();
+			Set(window, "item", card);
+			card.SetActive(true); // its copies come out active; the prefab holder keeps it asleep
+
+			GameObject take = (GameObject)FindField(typeof(EverydayBonusWindow), "takeButton").GetValue(window);
+			take.AddComponent<UIButton>();
+			Child(take, "label").AddComponent<UILabel>();
+			Child((GameObject)FindField(typeof(EverydayBonusWindow), "confirmButton").GetValue(window), "label").AddComponent<UILabel>();
+			WireAll((EverydayBonusTodayItem)FindField(typeof(EverydayBonusWindow), "everydayCloudTodayItem").GetValue(window));
+		}
+
+		/// <summary>The calendar window: a cell for each day of a month (its day number, get and buy controls with
+		/// their labels and buttons, price, count, marks, backing, icon), the month's reward icon with its tip, the
+		/// collect button's label and the window's backing sprite.</summary>
+		void WireCalendarWindow(Window window)
+		{
+			CalendarWindowView calendar = (CalendarWindowView)window;
+			GameObject days = Child(window.gameObject, "days");
+			List<CalendarItem> cells = Enumerable.Range(1, 31).Select(day =>
+			{
+				GameObject cell = Child(days, "day" + day);
+				CalendarItem item = WireAll(cell.AddComponent<CalendarItem>());
+				Set(item, "_itemId", day);
+				foreach (string control in new[] { "_buyControl", "_getTodayControl" })
+					((GameObject)FindField(typeof(CalendarItem), control).GetValue(item)).AddComponent<UILabel>();
+				return item;
+			}).ToList();
+			Set(calendar, "_children", cells);
+			calendar.itemTransform = cells.Select(cell => cell.transform).ToArray();
+			calendar.rewardTransform = Child(window.gameObject, "reward").transform;
+			WireAll(calendar);
+			window.Background.AddComponent<UISprite>(); // the cells' sparkles play over it
+			((Component)FindField(typeof(CalendarWindowView), "_rewardItemIcon").GetValue(calendar)).gameObject.AddComponent<ClickTipOnCollider>();
+			Child(((Component)FindField(typeof(CalendarWindowView), "_buttonCollectReward").GetValue(calendar)).gameObject, "label").AddComponent<UILabel>();
 		}
 	}
 }

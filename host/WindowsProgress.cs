@@ -1,5 +1,7 @@
 // The start's part for the progress jobs (12-15): the window parts the level-up, quest and bear windows hold
 // in their prefabs beyond what WindowPrefabs wires (item prefabs, clipping panels, buttons' colliders).
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -112,6 +114,70 @@ namespace Host
 			WireTree((QuestWindowView)FindField(window.GetType(), "view").GetValue(window));
 			Set(window, "questItemPrefab", row);
 			AddFade(window);
+		}
+
+		/// <summary>The mining window's view: a grid of one small icon per unit of the mine's capacity (the grid holds
+		/// enough for any mine), the counter and rest-time labels and the take button.</summary>
+		void WireMiningWindow(Window window)
+		{
+			MiningWindowView view = WireTree((MiningWindowView)FindField(window.GetType(), "view").GetValue(window));
+			UIGrid grid = (UIGrid)FindField(typeof(MiningWindowView), "itemsGrid").GetValue(view);
+			for (int i = 0; i < 8; i++)
+				Child(grid.gameObject, "Item" + i).AddComponent<UI2DSprite>();
+		}
+
+		/// <summary>The hut's bear window. Its parts talk through one shared observer asset. The view shows a card
+		/// per bear of the hut (three): its feed button, lock, cloud and four slot views built from a slot prefab that
+		/// holds one view per slot state; below is the materials panel, a paged pool of four-cell pages a free slot
+		/// opens to pick what the bear mines.</summary>
+		void WireBearWindow(Window window)
+		{
+			BearWindowObserver observer = new BearWindowObserver { name = "BearWindowObserver" };
+			Set(window, "_windowObserver", observer);
+			BearWindowView view = (BearWindowView)FindField(typeof(BearWindowController), "view").GetValue(window);
+			Set(view, "_windowObserver", observer);
+			BearWindowMaterialsPanel panel = Child(view.gameObject, "MaterialsPanel").AddComponent<BearWindowMaterialsPanel>();
+			Set(view, "_materialsPanel", panel);
+			UIContainersPoolHighlightable pool = Child(panel.gameObject, "MaterialsPool").AddComponent<UIContainersPoolHighlightable>();
+			GameObject page = Child(prefabs, "BearMaterialsPage");
+			BearWindowMaterialsContainer container = page.AddComponent<BearWindowMaterialsContainer>();
+			Set(container, "_bearWindowObserver", observer);
+			Set(container, "materialItems", Enumerable.Range(0, container.ItemsPerContainer)
+				.Select(i => WireAll(Child(page, "Material" + i).AddComponent<BearWindowMaterialGridItem>())).ToList());
+			WirePagePool(pool, container);
+			Set(panel, "materialsPool", pool);
+			WireAll(panel);
+
+			GameObject slot = Child(prefabs, "BearSlot");
+			BearWindowSlotStatesController states = slot.AddComponent<BearWindowSlotStatesController>();
+			Set(states, "_windowObserver", observer);
+			foreach (KeyValuePair<string, System.Type> state in new Dictionary<string, System.Type>
+			{
+				{ "product", typeof(BearWindowProductSlotItem) }, { "locked", typeof(BearWindowLockedSlotItem) },
+				{ "inQueue", typeof(BearWindowInQueueSlotItem) }, { "harvest", typeof(BearWindowHarvestSlotItem) },
+				{ "free", typeof(BearWindowFreeSlotItem) }
+			})
+			{
+				Component item = Add(Child(slot, state.Key), state.Value);
+				Set(item, "_bearWindowObserver", observer);
+				Set(states, state.Key, WireAll(item));
+			}
+			WireAll(states);
+			GameObject food = Child(prefabs, "FlyingFood");
+			food.AddComponent<MiracleMove>();
+			List<BearWindowItem> cards = new List<BearWindowItem>();
+			for (int i = 0; i < 3; i++)
+			{
+				BearWindowItem card = Child(view.gameObject, "Bear" + i).AddComponent<BearWindowItem>();
+				Set(card, "_bearWindowObserver", observer);
+				Set(card, "_bearSlotItemPrefab", slot);
+				Set(card, "flyingFood", food);
+				WireAll(card);
+				((GameObject)FindField(typeof(BearWindowItem), "cloud").GetValue(card)).AddComponent<TweenColor>();
+				cards.Add(card);
+			}
+			Set(view, "bearItems", cards);
+			WireAll(view);
 		}
 	}
 }

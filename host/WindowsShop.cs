@@ -1,8 +1,6 @@
 // The start's part for the shop jobs (16-20): the window parts the purchase, offer, big-sale, create-animal
 // and video-reward windows hold in their prefabs beyond what WindowPrefabs wires (item prefabs, their
 // scroll panels and grids), and the island parts those jobs need that the scene builder does not make yet.
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -11,33 +9,26 @@ namespace Host
 {
 	public partial class GameHost
 	{
-		/// <summary>Island parts the shop jobs reach that BuildIslandScene does not hold yet (call it once the island
-		/// is up; it fills only what is empty): the effect prefabs ParticleManager lists (one blank effect per
-		/// ParticleType), the icon PrefabsManager flies from a bought pack to its counter, the offer and
-		/// bank-sale items the sales panel of the top panel lists, and the collider of the feed bubbles
-		/// (FeedSample.SetVisible reads it whenever a window switches the HUD).</summary>
+		/// <summary>Island parts the shop jobs reach that BuildIslandScene does not hold yet, beyond those of
+		/// WireWorldParts (call it once the island is up; it fills only what is empty): the offer and bank-sale
+		/// items the sales panel of the top panel lists, and the arrow QuestTipsControllerManager points a new
+		/// offer out with.</summary>
 		public void WireShopParts()
 		{
-			foreach (FeedSample bubble in Resources.FindObjectsOfTypeAll<FeedSample>())
-				if (bubble.GetComponent<Collider>() == null)
-					bubble.gameObject.AddComponent<BoxCollider>();
 			GameObject holder = new GameObject("ShopPrefabs");
 			holder.SetActive(false);
-			ParticleManager particles = Object.FindObjectOfType<ParticleManager>();
-			List<GameObject> effects = (List<GameObject>)FindField(typeof(ParticleManager), "particlesPrefabs").GetValue(particles);
-			if (effects.Count == 0)
-				effects.AddRange(Enum.GetNames(typeof(ParticleType)).Select(name => Child(holder, name)));
-			if (PrefabsManager.instance.buyedItem == null)
-			{
-				GameObject icon = Child(holder, "buyedItem");
-				icon.AddComponent<UI2DSprite>();
-				PrefabsManager.instance.buyedItem = WireAll(icon.AddComponent<CollectedItem>()).gameObject;
-			}
 			SalesPresenter sales = TopPanel.GetInstance().GetSalesPresenter();
 			if (FindField(typeof(SalesPresenter), "scrollItemPrefab").GetValue(sales) as GameObject == null)
 			{
 				Set(sales, "scrollItemPrefab", WireAll(Child(holder, "SaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
 				Set(sales, "bankItemPrefab", WireAll(Child(holder, "SaleBankItem").AddComponent<SaleBankItem>()).gameObject);
+			}
+			QuestTipsControllerManager tips = Object.FindObjectOfType<QuestTipsControllerManager>();
+			if (tips.ArrowQuestPrefab == null)
+			{
+				GameObject arrow = Child(holder, "ArrowQuest");
+				arrow.AddComponent<UISprite>();
+				tips.ArrowQuestPrefab = WireAll(arrow.AddComponent<ArrowUITip>()).gameObject;
 			}
 		}
 
@@ -71,6 +62,58 @@ namespace Host
 			GameObject reward = Child(prefabs, "CinemaRewardItem");
 			WireAll(reward.AddComponent<CinemaRewardItem>());
 			Set(window, "CinemaRewardItemPrefab", reward);
+		}
+	
+		/// <summary>The promo window lays the offer's items out in a grid (a card each, its picture with a tip on
+		/// touch) and the other running offers in a scroll of sale items like the sales panel's.</summary>
+		void WirePromoWindow(Window window)
+		{
+			GameObject card = Child(prefabs, "UIPromoItem");
+			UIPromoItem item = WireAll(card.AddComponent<UIPromoItem>());
+			((UI2DSprite)FindField(typeof(UIPromoItem), "image").GetValue(item)).gameObject.AddComponent<ClickTipOnCollider>();
+			Set(window, "itemsPrefab", card);
+			Set(window, "saleScrollPrefab", WireAll(Child(prefabs, "PromoSaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
+		}
+
+		/// <summary>The big-sale window lays its packs out in a grid; each pack row shows its counts and prices, its
+		/// picture (with a tip on touch) and its buy button.</summary>
+		void WireBigsaleWindow(Window window)
+		{
+			window.grid.AddComponent<UIGrid>();
+			GameObject row = Child(prefabs, "BigsaleItem");
+			BigsaleItem item = WireAll(row.AddComponent<BigsaleItem>());
+			((UI2DSprite)FindField(typeof(BigsaleItem), "itemSprite").GetValue(item)).gameObject.AddComponent<ClickTipOnCollider>();
+			Set(window, "bigsalePrefab", row);
+		}
+	
+		/// <summary>The create-animal window: a paged pool of animal cards (six a page), a paged pool of friend slots
+		/// (four a page, each giving its energy or taking it back), and the chosen animal's panel with its
+		/// energy bar (minus and plus buttons that take one energy from the stock a step, and the ball) and
+		/// the create button.</summary>
+		void WireCreateAnimalWindow(Window window)
+		{
+			CreateAnimalWindowView view = WireAll((CreateAnimalWindowView)FindField(window.GetType(), "view").GetValue(window));
+			AnimalItemsContainer animals = Prefab("CreateAnimalPage").AddComponent<AnimalItemsContainer>();
+			Set(animals, "items", Enumerable.Range(0, animals.ItemsPerContainer)
+				.Select(i => WireAll(Child(animals.gameObject, "Animal" + i).AddComponent<AnimalItem>())).ToList());
+			WirePool((UIContainersPool)FindField(typeof(CreateAnimalWindowView), "animalItemsContainer").GetValue(view), animals);
+			FriendsItemContainer friends = Prefab("CreateAnimalFriendsPage").AddComponent<FriendsItemContainer>();
+			Set(friends, "items", Enumerable.Range(0, friends.ItemsPerContainer)
+				.Select(i => WireAll(Child(friends.gameObject, "Friend" + i).AddComponent<FriendItem>())).ToList());
+			WirePool((UIContainersPool)FindField(typeof(CreateAnimalWindowView), "friendsPanel").GetValue(view), friends);
+			AnimalInfo info = WireAll((AnimalInfo)FindField(typeof(CreateAnimalWindowView), "animalInfo").GetValue(view));
+			EnergyBar bar = WireAll((EnergyBar)FindField(typeof(AnimalInfo), "energyBar").GetValue(info));
+			Set(FindField(typeof(EnergyBar), "minusEnergyButton").GetValue(bar), "takenEnergy", -1);
+			Set(FindField(typeof(EnergyBar), "plusEnergyButton").GetValue(bar), "takenEnergy", 1);
+			AnimalInfoCreateBtn create = WireAll((AnimalInfoCreateBtn)FindField(typeof(AnimalInfo), "createBtn").GetValue(info));
+			create.gameObject.AddComponent<UIButton>();
+		}
+
+		/// <summary>A paged pool (WirePagePool) and its arrows and page label.</summary>
+		void WirePool(UIContainersPool pool, UIContainer page)
+		{
+			WirePagePool(pool, page);
+			WireAll(pool);
 		}
 	}
 }

@@ -40,6 +40,9 @@ namespace Host
 				manager.buyedItem.AddComponent<UI2DSprite>();
 				WireAll(manager.buyedItem.AddComponent<CollectedItem>());
 			}
+			// the reward drops a treasure spawns over the map
+			if (TreasuresManager.instance.bonusItem == null)
+				TreasuresManager.instance.bonusItem = manager.bonusItemResource;
 			// one effect per particle type (blank: the engine draws nothing)
 			List<GameObject> effects = (List<GameObject>)FindField(typeof(ParticleManager), "particlesPrefabs").GetValue(ParticleManager.instance);
 			if (effects.Count == 0)
@@ -72,7 +75,7 @@ namespace Host
 		void WireShopWindow(Window window)
 		{
 			ShopWindowView view = WireAll((ShopWindowView)FindField(window.GetType(), "view").GetValue(window));
-			ShopWindowItemsContainer page = Prefab("ShopPage").AddComponent<ShopWindowItemsContainer>();
+			ShopWindowItemsContainer page = Part("ShopPage").AddComponent<ShopWindowItemsContainer>();
 			Set(page, "items", Enumerable.Range(0, page.ItemsPerContainer).Select(i =>
 			{
 				ShopWindowItem slot = Child(page.gameObject, "Slot" + i).AddComponent<ShopWindowItem>();
@@ -88,7 +91,7 @@ namespace Host
 		void WireStockWindow(Window window)
 		{
 			StockWindowView view = WireAll((StockWindowView)FindField(window.GetType(), "view").GetValue(window));
-			StockWindowItemsContainer page = Prefab("StockPage").AddComponent<StockWindowItemsContainer>();
+			StockWindowItemsContainer page = Part("StockPage").AddComponent<StockWindowItemsContainer>();
 			Set(page, "items", Enumerable.Range(0, page.ItemsPerContainer)
 				.Select(i => WireParts(Child(page.gameObject, "Cell" + i).AddComponent<StockWindowItem>())).ToList());
 			WirePagePool((UIContainersPool)FindField(view.GetType(), "containersPool").GetValue(view), page);
@@ -99,6 +102,30 @@ namespace Host
 		void WireStockSellWindow(Window window)
 		{
 			WireParts((Component)FindField(window.GetType(), "view").GetValue(window));
+		}
+
+		/// <summary>The orders board: a card per order slot and a row per required good, both from prefabs; the
+		/// reward counters sit on badges that show and hide with them.</summary>
+		void WireOrdersWindow(Window window)
+		{
+			foreach (string counter in new[] { "_CoinsRewardCountLabel", "_ExpRewardCountLabel" })
+				((Component)FindField(window.GetType(), counter).GetValue(window)).transform.SetParent(Child(window.gameObject, counter + "Badge").transform, false);
+			((GameObject)FindField(window.GetType(), "_RequireGrid").GetValue(window)).AddComponent<UIGrid>();
+			OrderItem card = WireAll(Part("OrderItem").AddComponent<OrderItem>());
+			foreach (UISprite backing in new[] { card.wholeBacking, card.tornBacking, card.tornBacking2 })
+				backing.gameObject.AddComponent<Animator>();
+			Set(window, "_OrderItemPrefab", card.gameObject);
+			Set(window, "_RequirePrefab", WireAll(Part("OrderRequireItem").AddComponent<OrderRequireItem>()).gameObject);
+		}
+
+		/// <summary>The fair: a row per offer from a prefab, with what is wanted, what is given and the exchange button.</summary>
+		void WireBarterWindow(Window window)
+		{
+			BarterItem row = WireParts(Part("BarterItem").AddComponent<BarterItem>());
+			// a press on a good's picture shows its tip
+			row.WantItem.itemSprite.gameObject.AddComponent<ClickTipOnCollider>();
+			row.OffersItem.itemSprite.gameObject.AddComponent<ClickTipOnCollider>();
+			((BarterWindowController)window).BarterItemPrefab = row.gameObject;
 		}
 
 		/// <summary>A pool of three pages: a clipped scroll view that pages by swipes and springs to the centred
@@ -120,6 +147,13 @@ namespace Host
 			Set(pool, "centerOnChild", grid.AddComponent<UICenterOnChild>());
 			Set(pool, "scrollView", view);
 			Set(pool, "fastSpringPanel", spring);
+		}
+
+		/// <summary>A prefab of a window's part (a page, a row, a card): active itself, as Unity keeps them, so the
+		/// copies the window adds wake; it sleeps under the scene's inactive prefab holder.</summary>
+		GameObject Part(string name)
+		{
+			return Child(prefabs, name);
 		}
 
 		/// <summary>Wires a part of a window and, in turn, the game's own parts it holds.</summary>

@@ -99,7 +99,7 @@ public class EverydayBonusWindow : Window
     private void SetLocales()
     {
         takeButton.GetComponentInChildren<UILabel>().text = Lang.localeDictionary["flash:1382952379737"];
-        confirmButton.GetComponentInChildren<UILabel>().text = Lang.localeDictionary["flash:1382952380298"];
+        confirmButton.GetComponentInChildren<UILabel>(true).text = Lang.localeDictionary["flash:1382952380298"];
     }
 
     public void TakeBonus()

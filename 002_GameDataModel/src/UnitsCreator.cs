@@ -22,7 +22,7 @@ public static class UnitsCreator
         // Assumes the prefab has a Unit in its children; a missing component makes the next lines
         // throw.
         GameObject parentGO = InstanctiateObject(unitSid);
-        Unit unit = parentGO.GetComponentInChildren<Unit>();
+        Unit unit = parentGO.GetComponentInChildren<Unit>(true);
 
         SetPositionSettings(parentGO, unit.replace, positionInGrid);
         unit.replace.isStatic = true;

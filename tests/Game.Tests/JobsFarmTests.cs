@@ -98,13 +98,160 @@ public class JobsFarmTests : IDisposable
 		Resource tree = (Resource)UnitPool.Instance.GetUnit(5);
 		int energy = Stock.instance.GetMaterialCount(4), wood = Stock.instance.GetMaterialCount(501);
 
-		// Three taps on the tree (capacity 3): the hero walks there and kicks it three times, one energy each.
+		// Three taps on the tree (capacity 3), a second or more apart: the hero walks there and kicks it three
+		// times, one energy each; the last kick clears it.
 		for (int i = 0; i < 3; i++)
+		{
 			Tap(tree);
+			host.Run(40, null);
+		}
 		Pass(host, 30);
 		Assert.Equal(energy - 3, Stock.instance.GetMaterialCount(4));
 		Assert.True(Stock.instance.GetMaterialCount(501) >= wood + 3);
-		Assert.Null(UnitPool.Instance.GetUnit(5));
+		Assert.True(tree == null, "the cleared tree is still on the island");
+		Assert.Null(SavedUnit(5));
+	}
+
+	[Fact]
+	public void Job4_BakeryCraftsARecipeAndItsProductIsTaken()
+	{
+		Host.GameHost host = Boot();
+		Building bakery = (Building)UnitPool.Instance.GetUnit(7);
+		int wheat = Stock.instance.GetMaterialCount(211), eggs = Stock.instance.GetMaterialCount(411), bread = Stock.instance.GetMaterialCount(602);
+
+		// A tap opens the bakery's production window; the player picks bread (recipe 601: two wheat and an egg,
+		// 90 s) in the pool and presses the craft button of the recipe panel.
+		Tap(bakery);
+		host.Run(10, null);
+		ProductionWindowController window = WindowManager.instance.GetWindow<ProductionWindowController>(WindowUtility.productionWindow);
+		Assert.True(window.isWindowOpened);
+		ProductionWindowPoolItem cell = window.GetComponentsInChildren<ProductionWindowPoolItem>().Single(i => i.Sid == 602);
+		cell.GetComponentInChildren<ProductionItemAvailableState>().SelectClick();
+		window.GetComponentInChildren<RecipeWindowItemResult>().CraftButonClick();
+		Assert.Equal(wheat - 2, Stock.instance.GetMaterialCount(211));
+		Assert.Equal(eggs - 1, Stock.instance.GetMaterialCount(411));
+		Assert.Equal(Unit.UnitState.Product, bakery.unitState);
+		Assert.Equal("601", (string)SavedUnit(7)["extraInfo"][0]);
+
+		// With the window still open, the bar runs out after 90 s and offers the bread; the take button collects it.
+		Pass(host, 91);
+		Assert.Equal(Unit.UnitState.NeedCollect, bakery.unitState);
+		window.GetComponentInChildren<ProgressBarTakeStateUI>().TakeButonClick();
+		Assert.Equal(bread + 1, Stock.instance.GetMaterialCount(602));
+		Assert.Equal(Unit.UnitState.None, bakery.unitState);
+		Assert.Equal("0", (string)SavedUnit(7)["extraInfo"][0]);
+	}
+
+	[Fact]
+	public void Job5_BuildingIsConstructedWithMaterialsAndOpensForProduction()
+	{
+		Host.GameHost host = Boot();
+		Building site = (Building)UnitPool.Instance.GetUnit(13);
+		int wood = Stock.instance.GetMaterialCount(501), exp = Stock.instance.GetMaterialCount(Stock.EXP);
+
+		// A tap on the bakery still at level 0 opens its construction window (two wood, 30 s); the build button
+		// takes the wood and starts the construction.
+		Tap(site);
+		ConstructWindowController window = WindowManager.instance.GetWindow<ConstructWindowController>(WindowUtility.constructWindow);
+		Assert.True(window.isWindowOpened);
+		Assert.Equal("6/2", window.GetComponentInChildren<ConstructionItem>().haveNeedCountLabel.text);
+		window.Click();
+		Assert.Equal(wood - 2, Stock.instance.GetMaterialCount(501));
+		Assert.Equal(Unit.UnitState.Upgrade, site.unitState);
+		Assert.Equal(UnixTime.instance.GetNowTime() + 30, (int)SavedUnit(13)["upgrade"]);
+
+		// Built 30 s later; a tap takes the building's reward and it is level 1, saved so, and a tap now opens
+		// its production window.
+		Pass(host, 31);
+		Tap(site);
+		Assert.Equal(1, site.unitLevel);
+		Assert.Equal(exp + 5, Stock.instance.GetMaterialCount(Stock.EXP));
+		Assert.Equal(1, (int)SavedUnit(13)["level"]);
+		Tap(site);
+		Assert.True(WindowManager.instance.GetWindow(WindowUtility.productionWindow).isWindowOpened);
+	}
+
+	[Fact]
+	public void FieldWithTooFewCoinsForTheSeedIsNotPlanted()
+	{
+		Host.GameHost host = Boot();
+		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2);
+		Stock.instance.Take(Stock.COINS, Stock.instance.GetMaterialCount(Stock.COINS) - 4);
+
+		// Wheat costs 5 coins; with 4 the hand over the field plants nothing and takes nothing.
+		Tap(field);
+		PlantItem wheatCard = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow).plantItems.Single(i => i.sid == 210);
+		host.Run(1, null);
+		Message(wheatCard, "OnPress", true);
+		Message(wheatCard, "OnDragStart");
+		Message(Object.FindObjectOfType<HandTrigger>(), "OnTriggerEnter", field.GetComponent<Collider>());
+		Assert.Equal(4, Stock.instance.GetMaterialCount(Stock.COINS));
+		Assert.Equal(Unit.UnitState.None, field.unitState);
+		Assert.Equal("0", field.ExtraInfo);
+	}
+
+	[Fact]
+	public void WorkerWithoutEnergyLeavesTheTreeStanding()
+	{
+		Host.GameHost host = Boot();
+		Resource tree = (Resource)UnitPool.Instance.GetUnit(5);
+		int wood = Stock.instance.GetMaterialCount(501);
+		Stock.instance.Take(4, Stock.instance.GetMaterialCount(4));
+
+		Tap(tree);
+		Pass(host, 10);
+		Assert.Equal(0, Stock.instance.GetMaterialCount(4));
+		Assert.Equal(wood, Stock.instance.GetMaterialCount(501));
+		Assert.Equal(3, tree.capacity);
+	}
+
+	[Fact]
+	public void FactoryBoostPaysGemsAndDeliversAtOnce()
+	{
+		Host.GameHost host = Boot();
+		Building bakery = (Building)UnitPool.Instance.GetUnit(7);
+		Tap(bakery);
+		host.Run(10, null);
+		ProductionWindowController window = WindowManager.instance.GetWindow<ProductionWindowController>(WindowUtility.productionWindow);
+		window.GetComponentsInChildren<ProductionWindowPoolItem>().Single(i => i.Sid == 602).GetComponentInChildren<ProductionItemAvailableState>().SelectClick();
+		window.GetComponentInChildren<RecipeWindowItemResult>().CraftButonClick();
+		int gems = Stock.instance.GetMaterialCount(Stock.GEMS), bread = Stock.instance.GetMaterialCount(602);
+
+		// The bar's boost button: bread at once, for the recipe's speed-up price in gems.
+		ProgressBarWorkStateUI bar = window.GetComponentInChildren<ProgressBarWorkStateUI>();
+		int price = int.Parse(((UILabel)Field(bar, "_speedUpLabel")).text);
+		bar.BoostClick();
+		host.Run(60, null);
+		Assert.Equal(gems - price, Stock.instance.GetMaterialCount(Stock.GEMS));
+		Assert.Equal(bread + 1, Stock.instance.GetMaterialCount(602));
+		Assert.Equal(Unit.UnitState.None, bakery.unitState);
+	}
+
+	[Fact]
+	public void ConstructionShortOfMaterialsTakesNothingUntilTheShortfallIsBought()
+	{
+		Host.GameHost host = Boot();
+		Building site = (Building)UnitPool.Instance.GetUnit(13);
+		Stock.instance.Take(501, Stock.instance.GetMaterialCount(501) - 1);
+		int gems = Stock.instance.GetMaterialCount(Stock.GEMS);
+
+		// One wood of two: the build button does nothing.
+		Tap(site);
+		ConstructWindowController window = WindowManager.instance.GetWindow<ConstructWindowController>(WindowUtility.constructWindow);
+		window.Click();
+		Assert.Equal(1, Stock.instance.GetMaterialCount(501));
+		Assert.Equal(Unit.UnitState.None, site.unitState);
+
+		// The row's buy button pays the missing wood in gems (its price per piece), then the build starts.
+		ConstructionItem row = window.GetComponentInChildren<ConstructionItem>();
+		int price = row.GetPriceForAllNeedCount();
+		Assert.True(price > 0);
+		row.BuyMaterials();
+		Assert.Equal(gems - price, Stock.instance.GetMaterialCount(Stock.GEMS));
+		Assert.Equal(2, Stock.instance.GetMaterialCount(501));
+		window.Click();
+		Assert.Equal(0, Stock.instance.GetMaterialCount(501));
+		Assert.Equal(Unit.UnitState.Upgrade, site.unitState);
 	}
 
 	/// <summary>Lets game time pass, a second a frame.</summary>
@@ -127,6 +274,9 @@ public class JobsFarmTests : IDisposable
 	/// <summary>Boots into island 143 and waits until its units have started (the touch blocker is gone).</summary>
 	static Host.GameHost Boot()
 	{
+		// The workers' registry lives for the run and empties itself when a scene unloads; a clean engine
+		// forgets that subscription, so the registry starts afresh here.
+		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Host.GameHost host = IslandBoot.Boot();
 		// The scene's sprite lists hold an icon for every stock item (blank art here).
 		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
@@ -150,6 +300,8 @@ public class JobsFarmTests : IDisposable
 			{
 				GameObject effect = new GameObject(type.ToString());
 				effect.transform.SetParent(holder.transform, false);
+				effect.AddComponent<ParticleSystem>();
+				effect.AddComponent<MeshRenderer>(); // drawn by its particle renderer
 				particles.Add(effect);
 			}
 		}
@@ -168,8 +320,23 @@ public class JobsFarmTests : IDisposable
 				part.transform.SetParent(bubble.transform, false);
 			bubble.SetActive(true);
 		}
-		// The feed bubble is tappable: its prefab has a collider (FeedSample switches it on and off).
-		foreach (GameObject bubble in new[] { PrefabsManager.instance.feedSample }.Concat(UnitPool.Instance.Units.Values
+		// What a taken product flies off as.
+		if (PrefabsManager.instance.buyedItem == null)
+		{
+			GameObject holder = new GameObject("FarmPrefabs");
+			holder.SetActive(false);
+			GameObject flying = new GameObject("BuyedItem");
+			flying.transform.SetParent(holder.transform, false);
+			flying.AddComponent<UI2DSprite>();
+			flying.AddComponent<CollectedItem>().shine = new GameObject("shine");
+			flying.GetComponent<CollectedItem>().shine.transform.SetParent(flying.transform, false);
+			PrefabsManager.instance.buyedItem = flying;
+		}
+		// Rewards drop as the resource-bonus prefab.
+		if (TreasuresManager.instance.bonusItem == null)
+			TreasuresManager.instance.bonusItem = PrefabsManager.instance.bonusItemResource;
+		// The feed bubble and the finished-construction sign are tappable: their prefabs have colliders.
+		foreach (GameObject bubble in new[] { PrefabsManager.instance.feedSample, PrefabsManager.instance.constructConfirm }.Concat(UnitPool.Instance.Units.Values
 			.SelectMany(u => u.GetComponentsInChildren<FeedSample>(true)).Select(f => f.gameObject)))
 			if (bubble.GetComponent<Collider>() == null)
 				bubble.AddComponent<BoxCollider>();

@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -8,16 +13,88 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 21-25 (jobs.md §2): Facebook login, friends, visits, friends' help, daily rewards, pinata; each run from the start.</summary>
 public class JobsFriendsTests
 {
-	/// <summary>The start (IslandBoot), with the host's feed bubble given the collider the game's prefab holds
-	/// (FeedSample.SetVisible reads it whenever a window switches the HUD), run until the island has settled.</summary>
+	/// <summary>The start (IslandBoot), then run until the island has settled. GameData's model cache lives for the
+	/// whole run like the unit registry IslandBoot clears: its tables died with the last test's engine (a dead table
+	/// reads as null, so PinataGameManager would find no pinata data); it is cleared to be filled again.</summary>
 	static GameHost Boot()
 	{
-		GameHost host = IslandBoot.Boot();
+		ForgetTables();
+		return Settle(IslandBoot.Boot());
+	}
+
+	static void ForgetTables()
+	{
+		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>The player quits (the game saves as it quits) and starts the game again on the same device: the same
+	/// prefs, on a clean engine with the run-long values cleared as IslandBoot clears them.</summary>
+	static GameHost Restart(GameHost host)
+	{
+		EngineLoop.Quit();
+		EngineLoop.Reset();
+		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		ForgetTables();
+		new GameObject("MainThread").AddComponent<MainThread>().Init();
+		GameHost again = new GameHost(host.PrefsPath);
+		Assert.True(again.Boot(3000, () => again.IslandLive), "island 143 did not come up again");
+		return Settle(again);
+	}
+
+	/// <summary>Mends of the host's scene parts that the game's scene holds and the host's lacks so far: the feed
+	/// bubble's collider (FeedSample.SetVisible reads it whenever a window switches the HUD), the flying reward icon
+	/// `buyedItem` (rewards fly from the windows) and an effect prefab for every particle type (the calendar's cells
+	/// sparkle); then frames until the island has settled.</summary>
+	static GameHost Settle(GameHost host)
+	{
 		foreach (FeedSample bubble in Resources.FindObjectsOfTypeAll<FeedSample>())
 			if (bubble.GetComponent<Collider>() == null)
 				bubble.gameObject.AddComponent<BoxCollider>();
+		PrefabsManager prefabs = PrefabsManager.instance;
+		if (prefabs.buyedItem == null)
+		{
+			GameObject item = new GameObject("buyedItem");
+			item.transform.SetParent(prefabs.feedSample.transform.parent, false);
+			item.AddComponent<UI2DSprite>();
+			CollectedItem collected = item.AddComponent<CollectedItem>();
+			collected.shine = new GameObject("shine");
+			collected.shine.transform.SetParent(item.transform, false);
+			prefabs.buyedItem = item;
+		}
+		List<GameObject> particles = Field<List<GameObject>>(ParticleManager.instance, "particlesPrefabs");
+		if (particles.Count == 0)
+		{
+			GameObject holder = new GameObject("Particles");
+			holder.SetActive(false);
+			foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
+			{
+				GameObject effect = new GameObject(type.ToString());
+				effect.transform.SetParent(holder.transform, false);
+				effect.AddComponent<ParticleSystem>();
+				effect.AddComponent<MeshRenderer>();
+				particles.Add(effect);
+			}
+		}
 		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
 		return host;
+	}
+
+	/// <summary>The HUD's buttons (ButtonManager on the interface).</summary>
+	static ButtonManager Hud()
+	{
+		return new GameObject("HUD").AddComponent<ButtonManager>();
+	}
+
+	static T Field<T>(object owner, string name)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+				return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(owner.GetType().Name, name);
 	}
 
 	static int Count(int sid)
@@ -35,6 +112,31 @@ public class JobsFriendsTests
 	static FriendScrollItem FriendTile(string id)
 	{
 		return Resources.FindObjectsOfTypeAll<FriendScrollItem>().Single(i => i.gameObject.activeInHierarchy && i.Id == id);
+	}
+
+	[Fact]
+	public void Job21_InvitingFromTheFriendsStripAsksForAFacebookLoginThatEndsNotSignedInAndLinksNothing()
+	{
+		GameHost host = Boot();
+		int links = Requests(host, "user/link"), pushes = Requests(host, "sync/push");
+		// a tap on a free tile of the friends strip (an invite): nobody is signed in, so the login notice comes up
+		Resources.FindObjectsOfTypeAll<FriendScrollItem>().First(i => i.gameObject.activeInHierarchy && i.Id == null).SendMessage("OnClick");
+		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.loginNoticeWindow));
+
+		// its Login: the SDK starts, the login comes back cancelled, and the game syncs without Facebook
+		((LoginNoticeWindow)WindowManager.instance.GetWindow(WindowUtility.loginNoticeWindow)).Login();
+		Assert.True(host.Run(30, () => Requests(host, "sync/push") > pushes));
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.loginNoticeWindow));
+		Assert.False(FacebookManager.IsLoggedToFB);
+		Assert.Equal(0, (int)PrefsManager.GetObj(PrefsTypes.NeedConnectFb));
+		Assert.Equal(links, Requests(host, "user/link"));
+		Dictionary<string, string> push;
+		lock (host.Server.Received)
+			push = host.Server.Received.Last(r => r["ctr"] == "sync" && r["act"] == "push");
+		Assert.Null(JObject.Parse(push["data"])["user"]["fk"]);
+		// no Facebook friends: the strip still holds the keeper alone
+		Assert.Empty(FacebookManager.instance.facebookFriends);
+		Assert.Equal(new[] { "1" }, FriendsManager.instance.inGameFacebookFriends.Keys);
 	}
 
 	[Fact]
@@ -80,5 +182,143 @@ public class JobsFriendsTests
 		{
 			FriendData.instance.ClearFriendData();
 		}
+	}
+
+	[Fact]
+	public void Job23_AFriendsHelpAskedForArrivesAtTheNextStartAndIsTakenFromTheGiftsWindowBeforeThePinata()
+	{
+		GameHost host = Boot();
+		string me = SystemInfo.deviceUniqueIdentifier, friend = "friend-" + Guid.NewGuid().ToString("N");
+		int requests = Requests(host, "help/request");
+		// the player asks a friend for help with the viral action (5 energy): the server gets the request,
+		// the save counts the friend as asked
+		Assert.True(FriendsViralManager.AskFriendForHelp(1, friend));
+		Assert.True(host.Run(30, () => Requests(host, "help/request") > requests));
+		Assert.False(FriendsViralManager.IsFreeFriendForAsk(1, friend));
+
+		// the friend's game answers it (help/send from the friend's device)
+		host.Server.HandlePost("data=" + JsonConvert.SerializeObject(new Dictionary<string, string>
+		{
+			{ "ctr", "help" }, { "act", "send" }, { "uID", friend }, { "fk", "" }, { "actID", "1" }, { "friend", me }
+		}));
+
+		// at the next start the gift is fetched, and the pinata button shows the gifts window first
+		host = Restart(host);
+		Assert.True(ResourcesFromFriendsManager.instance.IsResourcesAvalible());
+		Assert.Equal(1, FriendsViralManager.GetBisyFriendsAskCount(1));
+		int energy = Count(Stock.ENERGY_SID), confirms = Requests(host, "help/confirm");
+		Hud().OpenWindow(OpenWindowFromPanel.OpenPinataWindow);
+		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.resourcesFromFriendsWindow));
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
+		Assert.Equal(energy + 5, Count(Stock.ENERGY_SID));
+		Assert.True(host.Run(30, () => Requests(host, "help/confirm") > confirms));
+		Assert.Contains("[false]", host.Server.HandlePost("data=" + JsonConvert.SerializeObject(new Dictionary<string, string>
+		{
+			{ "ctr", "help" }, { "act", "check" }, { "uID", me }, { "fk", "" }
+		})));
+
+		// its OK button closes it and the pinata window follows
+		Field<UIButton>(WindowManager.instance.GetWindow(WindowUtility.resourcesFromFriendsWindow), "okButton").SendMessage("OnClick");
+		host.Run(3, null);
+		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
+		Assert.Equal(energy + 5, Count(Stock.ENERGY_SID));
+	}
+
+	[Fact]
+	public void Job24_TheDailyGiftComesAtTheNextStartOnceADayAndGivesTheDaysCoins()
+	{
+		// the gift is for players from level 2: the player reaches it and quits (the game saves)
+		GameHost host = Boot();
+		Stock.instance.Add(Stock.EXP, UserManager.instance.needExp - Count(Stock.EXP));
+		Assert.Equal(2, UserManager.instance.userLevel);
+
+		// the next start offers day 1's gift
+		host = Restart(host);
+		Assert.True(host.Run(90, () => WindowManager.instance.IsWindowOpen(WindowUtility.everydayBonusWindow)));
+		EverydayBonusWindow window = (EverydayBonusWindow)WindowManager.instance.GetWindow(WindowUtility.everydayBonusWindow);
+		UIButton take = Field<GameObject>(window, "takeButton").GetComponent<UIButton>();
+		Assert.True(host.Run(90, () => take.isEnabled));
+		int coins = Count(Stock.COINS);
+		window.TakeBonus();
+		Assert.Equal(coins + 10, Count(Stock.COINS));
+		Assert.Equal(2, (int)PrefsManager.GetObj(PrefsTypes.DayNumber));
+		Assert.Equal(UnixTime.instance.GetTommorowTime(), (int)PrefsManager.GetObj(PrefsTypes.TimeCheckpoint));
+		Assert.True(host.Run(150, () => !WindowManager.instance.IsWindowOpen(WindowUtility.everydayBonusWindow)));
+
+		// another start the same day offers nothing
+		host = Restart(host);
+		host.Run(90, null);
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.everydayBonusWindow));
+		Assert.Equal(coins + 10, Count(Stock.COINS));
+	}
+
+	[Fact]
+	public void Job24_TheCalendarGivesTodaysCellFreeOnceAndSellsAnotherDayForAGem()
+	{
+		GameHost host = Boot();
+		// the HUD's calendar button
+		CalendarManager.instance.StartInit();
+		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow));
+		host.Run(3, null);
+		CalendarWindowView window = (CalendarWindowView)WindowManager.instance.GetWindow(WindowUtility.calendarWindow);
+		List<CalendarItem> cells = Field<List<CalendarItem>>(window, "_children");
+		int today = UnixTime.instance.DateTimeFromUnixTime().Day, other = today == 1 ? 2 : 1;
+		CalendarItem todays = cells[today - 1];
+		Assert.Equal(CalendarItem.CallendarDayState.Current, todays.State);
+		int coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
+
+		// today's get button: the day's coins (10 a day number), free, once
+		Field<UIButton>(todays, "_buttonGetToday").SendMessage("OnClick");
+		Assert.Equal(coins + 10 * today, Count(Stock.COINS));
+		Assert.Equal(CalendarItem.CallendarDayState.Bought, todays.State);
+		Assert.Equal(UnixTime.instance.GetTommorowTime(), (int)PrefsManager.GetObj(PrefsTypes.TimeForCalendarShine));
+		window.GetTodayItem(today);
+		Assert.Equal(coins + 10 * today, Count(Stock.COINS));
+
+		// another day's buy button: its coins for a gem
+		Field<UIButton>(cells[other - 1], "_buttonBuy").SendMessage("OnClick");
+		Assert.Equal(coins + 10 * today + 10 * other, Count(Stock.COINS));
+		Assert.Equal(gems - 1, Count(Stock.GEMS));
+		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[UnixTime.instance.DateTimeFromUnixTime().Month]);
+	}
+
+	[Fact]
+	public void Job25_ThePinataTakesTheCoinsItNeedsAndTenBlowsBreakItForItsRewardsBeforeACooldown()
+	{
+		GameHost host = Boot();
+		Hud().OpenWindow(OpenWindowFromPanel.OpenPinataWindow);
+		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
+		PinataWindow window = (PinataWindow)WindowManager.instance.GetWindow(WindowUtility.pinataWindow);
+		PinataGameManager pinatas = PinataGameManager.instance;
+		Assert.True(pinatas.CanPlay);
+		int gems = Count(Stock.GEMS);
+
+		// its start button: the pinata level's material, the coins, is taken whole
+		Field<UIButton>(window, "startGameButton").SendMessage("OnClick");
+		Assert.Equal(0, Count(Stock.COINS));
+		Assert.False(pinatas.CanPlay);
+
+		// ten blows of the blade (the pinata holds 10, one per blow): the fifth gives the extra treasure (10 coins),
+		// the tenth breaks it for the final one (a gem)
+		PinataController pinata = Field<PinataController>(Field<PinataGameController>(window, "pinataGameController"), "pinataContoller");
+		Pinata body = Field<Pinata>(pinata, "pinata");
+		Collider2D blade = Field<Blade>(Field<PinataGameController>(window, "pinataGameController"), "blade").GetComponentInChildren<Collider2D>();
+		MethodInfo blow = typeof(Pinata).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic);
+		for (int i = 0; i < 10; i++)
+		{
+			blow.Invoke(body, new object[] { blade });
+			host.Run(3, null);
+		}
+		Assert.Equal(10, Count(Stock.COINS));
+		Assert.Equal(gems + 1, Count(Stock.GEMS));
+		Assert.False(body.CanHit);
+		// another blow gives nothing
+		blow.Invoke(body, new object[] { blade });
+		Assert.Equal(10, Count(Stock.COINS));
+
+		// the cooldown's end is saved
+		Assert.True(SaveManager.instance.SaveGame());
+		Assert.Equal(pinatas.CooldownEndTime, (int)JObject.Parse(PlayerPrefs.GetString("User"))["Pinata"]);
+		Assert.True(pinatas.CooldownEndTime > UnixTime.instance.GetNowTime());
 	}
 }

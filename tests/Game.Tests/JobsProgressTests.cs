@@ -1,6 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -8,21 +13,83 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 12-15 (jobs.md §2): bears, timed and treasure objects, quests, level up; each run from the start.</summary>
 public class JobsProgressTests
 {
-	/// <summary>The start (IslandBoot), then mends of prefabs the game's scene holds and the host's lacks so far:
-	/// the feed bubble's collider (FeedSample.SetVisible reads it whenever a window switches the HUD), the flying
-	/// reward icon PrefabsManager.buyedItem (QuestManager.CompleteQuest flies each bonus) and ParticleManager's
-	/// particle prefabs, one per ParticleType (PurchaseTip puffs one whenever gems are spent).</summary>
+	/// <summary>The start (IslandBoot), then the mends below.</summary>
 	static GameHost Boot()
 	{
+		ForgetGameData();
 		GameHost host = IslandBoot.Boot();
+		MendScenePrefabs();
+		return host;
+	}
+
+	/// <summary>The start with a saved game whose island also holds the given units (what an earlier session left
+	/// in prefs under the island's name; the island's own units come from Resources Worlds/143 as on a first start).
+	/// The clean engine is made as IslandBoot makes it.</summary>
+	static GameHost BootWith(params JObject[] units)
+	{
+		EngineLoop.Reset();
+		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		new GameObject("MainThread").AddComponent<MainThread>().Init();
+		ForgetGameData();
+		JObject world = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.RepoRoot, "Assets", "Resources", "Worlds", "143.json")));
+		JObject placed = (JObject)world["143"]["units"]["143"];
+		foreach (JObject unit in units)
+			placed[(string)unit["id"]] = unit;
+		string prefs = Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
+		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
+		File.WriteAllText(prefs, new JObject { ["143"] = world.ToString(Formatting.None) }.ToString());
+		GameHost host = new GameHost(prefs);
+		Assert.True(host.Boot(3000, () => host.IslandLive), "island 143 did not come up");
+		MendScenePrefabs();
+		return host;
+	}
+
+	/// <summary>GameData keeps the tables it got from the bundles for the whole run; a clean engine has destroyed
+	/// them (a destroyed asset compares equal to null), so the next start must read the new boot's tables.</summary>
+	static void ForgetGameData()
+	{
+		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>A unit of the island as a save holds it.</summary>
+	static JObject Saved(int sid, int id, int x, int z, int level = 1, int upgrade = 0, int crafted = 0)
+	{
+		return new JObject
+		{
+			["sid"] = sid.ToString(), ["id"] = id, ["x"] = x, ["z"] = z, ["rotation"] = 0, ["level"] = level,
+			["upgrade"] = upgrade, ["crafted"] = crafted, ["extraInfo"] = new JArray(), ["capacity"] = 0
+		};
+	}
+
+	/// <summary>Mends of parts the game's scene holds and the host's lacks so far: the stock items' icons, the hand's
+	/// icon tween and count outline, the feed bubble's collider
+	/// (FeedSample.SetVisible reads it whenever a window switches the HUD), the flying reward icon
+	/// PrefabsManager.buyedItem (QuestManager.CompleteQuest flies each bonus), ParticleManager's particle prefabs, one
+	/// per ParticleType (PurchaseTip puffs one whenever gems are spent) and TreasuresManager's falling reward
+	/// `bonusItem` (InstantiateBonus drops one per treasure item).</summary>
+	static void MendScenePrefabs()
+	{
+		// the scene's sprite lists hold an icon for every stock item (blank art here)
+		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
+			if (!SpriteManager.instance.materials.ContainsKey(item.Preview))
+				SpriteManager.instance.materials.Add(item.Preview, new Sprite { name = item.Preview });
+		// the hand's icon fades in; its count is a text mesh drawn with an outline
+		SpriteRenderer icon = (SpriteRenderer)typeof(Hand).GetField("_itemSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance);
+		if (icon.GetComponent<TweenAlpha>() == null)
+			icon.gameObject.AddComponent<TweenAlpha>();
+		TextMesh count = (TextMesh)typeof(Hand).GetField("_textMesh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance);
+		if (count.GetComponent<FontOutline>() == null)
+			count.gameObject.AddComponent<FontOutline>();
 		foreach (FeedSample bubble in Resources.FindObjectsOfTypeAll<FeedSample>())
 			if (bubble.GetComponent<Collider>() == null)
 				bubble.gameObject.AddComponent<BoxCollider>();
 		PrefabsManager prefabs = PrefabsManager.instance;
+		Transform holder = prefabs.feedSample.transform.parent;
 		if (prefabs.buyedItem == null)
 		{
 			GameObject item = new GameObject("buyedItem");
-			item.transform.SetParent(prefabs.feedSample.transform.parent, false);
+			item.transform.SetParent(holder, false);
 			item.AddComponent<UI2DSprite>();
 			CollectedItem collected = item.AddComponent<CollectedItem>();
 			collected.shine = new GameObject("shine");
@@ -30,17 +97,18 @@ public class JobsProgressTests
 			prefabs.buyedItem = item;
 		}
 		List<GameObject> particles = (List<GameObject>)typeof(ParticleManager).GetField("particlesPrefabs",
-			System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ParticleManager.instance);
-		foreach (ParticleType type in System.Enum.GetValues(typeof(ParticleType)))
+			BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ParticleManager.instance);
+		foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
 			if (particles.Count <= (int)type)
 			{
 				GameObject particle = new GameObject(type.ToString());
-				particle.transform.SetParent(prefabs.feedSample.transform.parent, false);
+				particle.transform.SetParent(holder, false);
 				particle.AddComponent<ParticleSystem>();
 				particle.AddComponent<Renderer>();
 				particles.Add(particle);
 			}
-		return host;
+		if (TreasuresManager.instance.bonusItem == null)
+			TreasuresManager.instance.bonusItem = prefabs.bonusItemResource;
 	}
 
 	static int Count(int sid)
@@ -52,6 +120,182 @@ public class JobsProgressTests
 	{
 		lock (host.Server.Received)
 			return host.Server.Received.Count(r => r.ContainsKey("ctr") && r.ContainsKey("act") && r["ctr"] + "/" + r["act"] == ctrAct);
+	}
+
+	/// <summary>Game time passes: frames of one second each.</summary>
+	static void Pass(GameHost host, int seconds)
+	{
+		float frame = EngineLoop.FrameTime;
+		EngineLoop.FrameTime = 1f;
+		host.Run(seconds, null);
+		EngineLoop.FrameTime = frame;
+	}
+
+	/// <summary>The island's units as the game saves them (SaveManager.SaveGame writes them to prefs "143").</summary>
+	static JObject SavedUnits()
+	{
+		Assert.True(SaveManager.instance.SaveGame());
+		return (JObject)JObject.Parse(PlayerPrefs.GetString("143"))["143"]["units"]["143"];
+	}
+
+	static T Field<T>(object owner, string name)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+				return (T)f.GetValue(owner);
+		}
+		throw new MissingFieldException(owner.GetType().Name, name);
+	}
+
+	// ---------------- job 12: bears: hut, mining slots and mines ----------------
+
+	[Fact]
+	public void AHutsBearIsFedSentToMineAndItsHarvestIsCollectedAtTheHut()
+	{
+		GameHost host = BootWith(Saved(1201, 111, 16, 0));
+		Hut hut = (Hut)UnitPool.Instance.GetUnit(111);
+		// the hut's first bear (level 1) comes out once the island is loaded
+		Assert.True(host.Run(300, () => hut.BearsIds.Count == 1), "the hut's bear did not come");
+		Bears.Bear bear = (Bears.Bear)UnitsManager.instance.FindById(hut.BearsIds[0]);
+		int jam = Count(Stock.JAM_ENERGY), wheat = Count(211);
+
+		// a tap on the built hut opens the bear window; the first bear's card feeds it a jam
+		hut.Clicked();
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
+		BearWindowView view = Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view");
+		BearWindowItem card = Field<List<BearWindowItem>>(view, "bearItems")[0];
+		card.Feed();
+		Assert.Equal(jam - 1, Count(Stock.JAM_ENERGY));
+		Assert.Equal(5, bear.BearStatusData.CurrentFood);
+
+		// a free slot opens the materials panel; picking wheat (10 s a piece) sends the bear to mine five
+		card.GetComponentsInChildren<BearWindowFreeSlotItem>().First().SlotClick();
+		host.Run(10, null);
+		BearWindowMaterialGridItem cell = Field<BearWindowMaterialsPanel>(view, "_materialsPanel")
+			.GetComponentsInChildren<BearWindowMaterialGridItem>().First(c => c.MaterialSid == 211);
+		cell.ChooseItem();
+		Bears.BearMiningSlot slot = bear.BearStatusData.MiningSlots.Single(s => s.MaterialSid == 211);
+		Assert.Equal(Bears.BearMiningSlotType.Product, slot.SlotType);
+		Assert.Equal(0, bear.BearStatusData.CurrentFood);
+
+		// fifty seconds later the wheat is ready; a tap on the hut collects it
+		Pass(host, 52);
+		Assert.Equal(Bears.BearMiningSlotType.Harvest, slot.SlotType);
+		hut.Clicked();
+		Assert.Equal(wheat + 5, Count(211));
+		Assert.Equal(Bears.BearMiningSlotType.Free, slot.SlotType);
+		// the bear's slots are saved with its unit
+		JObject saved = JObject.Parse((string)SavedUnits()[bear.unitData.id.ToString()]["extraInfo"][0]);
+		Assert.Equal(0, (int)saved["MiningSlots"][slot.Id]["MaterialSid"]);
+	}
+
+	[Fact]
+	public void AMineFillsUpOverTimeAndItsWindowTakesWhatItHolds()
+	{
+		GameHost host = BootWith(Saved(1203, 112, 16, 5));
+		Mining mine = (Mining)UnitPool.Instance.GetUnit(112);
+		int stones = Count(501);
+
+		// a piece every 30 s, up to the mine's capacity of three
+		Pass(host, 100);
+		Assert.Equal(3, (int)SavedUnits()["112"]["upgrade"]);
+
+		// a tap opens the mine's window; taking gives two stones a piece and starts the mine again
+		mine.Clicked();
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "no mining window");
+		WindowManager.instance.GetWindow<MiningWindowController>(WindowUtility.miningWindow).TakeReward();
+		Assert.Equal(stones + 6, Count(501));
+		JObject saved = (JObject)SavedUnits()["112"];
+		Assert.Equal(0, (int)saved["upgrade"]);
+		Assert.Equal(UnixTime.instance.GetNowTime() + 30, (int)saved["crafted"]);
+		Assert.True(host.Run(60, () => !WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "the window stayed");
+	}
+
+	// ---------------- job 13: other timed or treasure map objects ----------------
+
+	[Fact]
+	public void TappingABoxPaysItsTreasureOnceAndTheBoxLeavesTheIsland()
+	{
+		GameHost host = BootWith(Saved(1301, 101, 18, 8, level: 0));
+		Box box = (Box)UnitPool.Instance.GetUnit(101);
+		int coins = Count(Stock.COINS), eggs = Count(411);
+
+		// the box's treasure (box1301: 15 coins and an egg) goes through TreasuresManager.Generate into the stock;
+		// a second tap while it opens pays nothing more
+		box.Clicked();
+		box.Clicked();
+		Assert.Equal(coins + 15, Count(Stock.COINS));
+		Assert.Equal(eggs + 1, Count(411));
+		Assert.True(host.Run(120, () => box == null), "the box stayed");
+		Assert.Null(SavedUnits()["101"]);
+	}
+
+	[Fact]
+	public void AGoldenIsHarvestedThenProducesItsTreasureAgainAfterItsTime()
+	{
+		GameHost host = BootWith(Saved(1302, 102, 18, 11, upgrade: 1));
+		Golden golden = (Golden)UnitPool.Instance.GetUnit(102);
+		int stones = Count(501);
+
+		// saved ready to harvest: a tap takes its treasure (golden1302: 3 stones) and production starts (60 s)
+		golden.Clicked();
+		Assert.Equal(stones + 3, Count(501));
+		JObject saved = (JObject)SavedUnits()["102"];
+		Assert.Equal(0, (int)saved["upgrade"]);
+		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
+		golden.Clicked();
+		Assert.Equal(stones + 3, Count(501));
+
+		Pass(host, 62);
+		Assert.Equal(Unit.UnitState.NeedCollect, golden.unitState);
+		golden.Clicked();
+		Assert.Equal(stones + 6, Count(501));
+	}
+
+	[Fact]
+	public void FeedingAnInvaderEachLevelsFoodPaysItsTreasureUntilItLeaves()
+	{
+		GameHost host = BootWith(Saved(1303, 103, 18, 14, level: 0));
+		Invader invader = (Invader)UnitPool.Instance.GetUnit(103);
+		int wheat = Count(211), coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
+
+		// a tap gives the feed hand; pulled over the invader it feeds the first level's food (one wheat)
+		invader.Clicked();
+		Assert.Equal(Hand.HandStates.InvaderFeed, (Hand.HandStates)typeof(Hand).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance));
+		invader.OnFeed(211);
+		Assert.Equal(wheat - 1, Count(211));
+		Assert.Equal(coins + 10, Count(Stock.COINS));
+		Assert.Equal(1, (int)SavedUnits()["103"]["level"]);
+
+		// the second level wants ten stones: with six, nothing is taken and the stones' purchase window opens
+		invader.OnFeed(501);
+		Assert.Equal(6, Count(501));
+		Assert.Equal(gems, Count(Stock.GEMS));
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.purchaseWindow)), "no purchase window");
+
+		Stock.instance.Add(501, 4);
+		invader.OnFeed(501);
+		Assert.Equal(0, Count(501));
+		Assert.Equal(gems + 1, Count(Stock.GEMS));
+		Assert.True(host.Run(120, () => invader == null), "the invader stayed");
+		Assert.Null(SavedUnits()["103"]);
+	}
+
+	[Fact]
+	public void AChangerTurnsIntoItsNewUnitOnTheIsland()
+	{
+		GameHost host = BootWith(Saved(1304, 104, 16, 14, level: 0));
+
+		// the changer (1304) puts a box (1301) in its place as it starts
+		Assert.True(host.Run(120, () => UnitsManager.instance.FindBySid(1301) != null), "no box came");
+		Unit box = UnitsManager.instance.FindBySid(1301);
+		Assert.Null(UnitsManager.instance.FindBySid(1304));
+		Assert.Equal(new Vector2(16, 14), box.replace.positionInGrid);
+		JObject saved = SavedUnits();
+		Assert.Null(saved["104"]);
+		Assert.Contains(saved.Properties(), p => (string)p.Value["sid"] == "1301" && (int)p.Value["x"] == 16 && (int)p.Value["z"] == 14);
 	}
 
 	// ---------------- job 14: quests, chapters and daily quests ----------------

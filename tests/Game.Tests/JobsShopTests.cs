@@ -1,37 +1,275 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
+using IAPSystem;
+using Newtonsoft.Json.Linq;
+using SaveManagerNamespace;
+using UnityAds;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
-using Object = UnityEngine.Object;
 
+/// <summary>Jobs 16-20 (jobs.md §2): consumables for gems or a video, in-app purchase, sales and offers, an animal
+/// made with friends' energy, and rewarded videos; each run from the start.</summary>
 public class JobsShopTests
 {
-	readonly ITestOutputHelper output;
-	public JobsShopTests(ITestOutputHelper output) { this.output = output; }
-
-	[Fact]
-	public void Scratch()
+	/// <summary>The start (IslandBoot), then the island parts the host does not build yet (WireWorldParts,
+	/// WireShopParts), and the first frames until the start's touch blocker is gone.</summary>
+	static GameHost Boot()
 	{
 		GameHost host = IslandBoot.Boot();
+		host.WireWorldParts();
 		host.WireShopParts();
-		Assert.True(host.Run(300, () => WindowManager.instance.IsQueueEmpty()));
+		Assert.True(host.Run(300, () => WindowManager.instance.IsQueueEmpty()), "windows of the start are still queued");
+		return host;
+	}
+
+	static int Count(int sid)
+	{
+		return Stock.instance.GetMaterialCount(sid);
+	}
+
+	static Dictionary<int, int> StockNow()
+	{
+		return new Dictionary<int, int>(Stock.instance.GetStock());
+	}
+
+	static List<Dictionary<string, string>> Requests(GameHost host, string ctr, int from = 0)
+	{
+		lock (host.Server.Received)
+			return host.Server.Received.Skip(from).Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
+	}
+
+	static T Part<T>(object owner, string field)
+	{
+		for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+				return (T)f.GetValue(owner);
+		}
+		throw new System.MissingFieldException(owner.GetType().Name, field);
+	}
+
+	/// <summary>The player's save as SaveManager writes it.</summary>
+	static JObject SavedUser()
+	{
+		SaveManager.instance.SaveGame();
+		return JObject.Parse(PlayerPrefs.GetString("User"));
+	}
+
+	static T OpenWindow<T>(string name) where T : Window
+	{
+		Assert.True(WindowManager.instance.IsWindowOpen(name), name + " is not open; queued: " + string.Join(", ", WindowManager.instance.WindowsQueue.Select(w => w.Name)));
+		return WindowManager.instance.GetWindow<T>(name);
+	}
+
+	// ---------------- job 16: consumables for gems, or for a video ----------------
+
+	[Fact]
+	public void EnergyPackForGems_IsBoughtInThePurchaseWindow_TheVideoPackGivesNothingWhileNoAdIsReady()
+	{
+		GameHost host = Boot();
+		int gems = Count(Stock.GEMS), energy = Count(Stock.FANTASY);
+
+		// the HUD's energy button (or an energy shortage) opens the purchase window for energy
+		WindowManager.instance.helper.OpenPurchaseWindow(Stock.FANTASY);
+		host.Run(5, null);
+		PurchaseItem[] packs = OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>();
+		// the energy table's two packs: 25 energy for 5 gems, and 10 energy for watching a video (price type 359)
+		Assert.Equal(2, packs.Length);
+		PurchaseItem forGems = packs.Single(p => p.priceWhat == Stock.GEMS);
+		PurchaseItem forVideo = packs.Single(p => p.priceWhat == 359);
+		Assert.Equal((Stock.FANTASY, 25, 5), (forGems.outSid, forGems.outCount, forGems.priceCount));
+
+		forGems.BuyItem();
+		Assert.Equal(gems - 5, Count(Stock.GEMS));
+		Assert.Equal(energy + 25, Count(Stock.FANTASY));
+
+		// no video is ever ready here: the video button stays grey and a tap on it gives nothing and starts no cooldown
+		Assert.Equal("GrayBttn52", Part<UISprite>(forVideo, "speedUpButtonSprite").spriteName);
+		forVideo.SpeedUpButton();
+		host.Run(30, null);
+		Assert.Equal(energy + 25, Count(Stock.FANTASY));
+		Assert.Equal(0, (int)PrefsManager.GetObj(PrefsTypes.TimeForNextGetEnergyBySpeedUp));
+
+		JObject stock = (JObject)SavedUser()["stock"];
+		Assert.Equal(gems - 5, (int)stock[Stock.GEMS.ToString()]);
+		Assert.Equal(energy + 25, (int)stock[Stock.FANTASY.ToString()]);
+	}
+
+	[Fact]
+	public void EnergyPackForGems_WithTooFewGems_TakesNothingAndTurnsToTheBank()
+	{
+		GameHost host = Boot();
+		Stock.instance.Take(Stock.GEMS, Count(Stock.GEMS) - 4);
+		WindowManager.instance.helper.OpenPurchaseWindow(Stock.FANTASY);
+		host.Run(5, null);
+		Dictionary<int, int> before = StockNow();
+
+		OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>()
+			.Single(p => p.priceWhat == Stock.GEMS).BuyItem();
+		host.Run(5, null);
+
+		Assert.Equal(before, StockNow());
+		// it asks for the gems' purchase window instead, which is the bank: the queue is cleared for it, so the
+		// purchase window closes; the game holds no bank window class (BankWindow), so nothing else opens
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.purchaseWindow));
+		Assert.True(WindowManager.instance.IsQueueEmpty());
+	}
+
+	// ---------------- job 17: in-app purchase ----------------
+
+	[Fact]
+	public void InAppPurchase_FromTheBigSaleWindow_StoreNeverReady_IsReportedAndGrantsNothing()
+	{
+		GameHost host = Boot();
+		Dictionary<int, int> before = StockNow();
+		int from = host.Server.Received.Count;
+
+		// the big sale of the actions table (sale 3), in the window the scene's window list holds for it
+		WindowManager.instance.AddWindowToQueue(WindowUtility.bigsaleWindow, WindowPriority.Normal, new Hashtable { { "saleId", "3" } });
+		host.Run(1, null);
+		BigsaleItem[] packs = OpenWindow<BigsaleWindow>(WindowUtility.bigsaleWindow).GetComponentsInChildren<BigsaleItem>();
+		Assert.Equal(3, packs.Length);
+		// 100 gems for $5: bought through BuyIapBridge and IapManager, whose store never reported it is ready
+		Assert.Equal(IAPSystem.IapTypes.IapBigSalesTypes.BigSale5.IapName, packs[0].GetIapType().IapName);
+		packs[0].BuyIapWithReward();
+
+		// the manager buys nothing: it reports the refused click to the server and tries to start the store again
+		Assert.True(host.Run(120, () => Requests(host, "user", from).Any(r => r["act"] == "report")), "the refused buy was not reported");
+		Dictionary<string, string> report = Requests(host, "user", from).First(r => r["act"] == "report");
+		Assert.Equal("System.Error.Iap", report["type"]);
+		Assert.Equal("IAP Click Error", report["msg"]);
+		host.Run(10, null);
+		Assert.Empty(Requests(host, "orders", from));
+		Assert.Null(IapEventListener.PurchaseComplete);
+		Assert.Equal(before, StockNow());
+	}
+
+	// ---------------- job 18: sales, offers and big sale ----------------
+
+	[Fact]
+	public void SaleOffer_UnlocksAtItsLevel_ShowsInTheSalesPanel_OpensItsWindow_UnpaidBuyGrantsNothing_IsSaved()
+	{
+		GameHost host = Boot();
+		// offer 5 of the actions table opens at level 5
+		Assert.Empty(SalesManager.Instance._offers);
+		Stock.instance.Add(Stock.EXP, 200);
+		Assert.Equal(5, UserManager.instance.userLevel);
+		Assert.Equal(new[] { "5_actions" }, SalesManager.Instance._offers.Keys);
+		// the level-up windows come a second later; the player closes them
+		host.Run(60, null);
+		WindowManager.instance.ClearQueue();
+
+		SaleScrollItem offer = TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single();
+		Assert.Equal(("5", "actions"), (offer.sid, offer.actType));
+		offer.OnClick();
+		host.Run(5, null);
+		PromoWindow promo = OpenWindow<PromoWindow>(WindowUtility.promoWindow);
+		// its two items (30 gems, 50 energy) and its bonus (300 coins)
+		Assert.Equal(3, promo.GetComponentsInChildren<UIPromoItem>().Length);
+
+		// bought for real money through IAPNative: the store answers unpaid, so no order and no reward
+		Dictionary<int, int> before = StockNow();
+		int from = host.Server.Received.Count;
+		promo.BuyAction();
+		host.Run(30, null);
+		Assert.Empty(Requests(host, "orders", from));
+		Assert.Null(IAPNative.Instance.CurrentOrderData);
+		Assert.Equal(before, StockNow());
+		Assert.False(SalesManager.Instance._actionsArchive["5"].buyed);
+
+		// the running offer is kept in the save, with its start, not bought
+		JObject saved = (JObject)SavedUser()["actions"]["5"];
+		Assert.Equal("actions", (string)saved["type"]);
+		Assert.False((bool)saved["buyed"]);
+		Assert.Equal(SalesManager.Instance._offers["5_actions"].startTime, (int)saved["startTime"]);
+	}
+
+	// ---------------- job 19: an animal made with friends' energy ----------------
+
+	[Fact]
+	public void CreateAnimal_WithTheKeepersAndTheStocksEnergy_PlacesIt_PaysOnPlacing_TheKeeperRests()
+	{
+		GameHost host = Boot();
+		int energy = Count(Stock.FANTASY);
+		CreationalSphere sphere = UnitPool.Instance.Units.Values.OfType<CreationalSphere>().Single();
+		sphere.Clicked();
+		// a tap flies the camera to the sphere, and its window opens when the flight ends; the engine's raycasts
+		// hit nothing, so the camera stays and the flight's end is played here
+		sphere.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
+		host.Run(10, null);
+		CreateAnimalWindowController window = OpenWindow<CreateAnimalWindowController>(WindowUtility.createAnimalWindow);
+		AnimalInfo info = Part<AnimalInfo>(Part<CreateAnimalWindowView>(window, "view"), "animalInfo");
+		EnergyBar bar = Part<EnergyBar>(info, "energyBar");
+		UILabel need = Part<UILabel>(bar, "needEnergyLabel");
+
+		// the chicken (its price: 50 energy) is chosen; the only friend without Facebook is the keeper ("1")
+		Assert.Equal(new[] { 400 }, window.GetComponentsInChildren<AnimalItem>().Select(a => a.Sid).Where(s => s > 0));
+		FriendItem keeper = window.GetComponentsInChildren<FriendItem>().Single(f => f.FacebookId.Length > 0);
+		Assert.Equal("1", keeper.FacebookId);
+		Assert.Equal("0/50", need.text);
+		keeper.TakeEnergy();
+		Assert.Equal("5/50", need.text);
+		// the rest from the stock: the plus button held until the bar is full (it hides then)
+		EnergyButton plus = Part<EnergyButton>(bar, "plusEnergyButton");
+		plus.OnPointerDown();
+		Assert.True(host.Run(600, () => !plus.gameObject.activeInHierarchy), "the bar did not fill");
+		Assert.Equal("50/50", need.text);
+		Assert.Equal(45, bar.EnergyFromStock);
+
+		info.ClickCreateBtn();
+		host.Run(10, null);
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.createAnimalWindow));
+		// the keeper rests a day
+		int restsUntil = JObject.Parse(PlayerPrefs.GetString("CreateAnimalFriend")).Value<int>("1");
+		Assert.InRange(restsUntil - UnixTime.instance.GetNowTime(), 86390, 86400);
+		// the chicken waits to be placed; the stock's part is paid when it is
+		Replace placing = RaycastThrow.Instance.activeUnitForReplace.GetComponent<Replace>();
+		Assert.Equal((400, Stock.FANTASY, 45), (placing.unit.sid, placing.priceWhat, placing.priceCount));
+		Assert.Equal(energy, Count(Stock.FANTASY));
+		placing.SetToPosition(new Vector2(12, 20));
+		placing.CheckPlace();
+		Assert.True(placing.canPlace);
+		ConfirmReplacePanel.Instance.confirm.MouseUp();
+		host.Run(10, null);
+		Assert.Equal(energy - 45, Count(Stock.FANTASY));
+		Assert.True(placing.unit.unitData.id > 0);
+		SaveManager.instance.SaveGame();
+		JObject placed = (JObject)JObject.Parse(PlayerPrefs.GetString("143"))["143"]["units"]["143"][placing.unit.unitData.id.ToString()];
+		Assert.Equal(("400", 12, 20), ((string)placed["sid"], (int)placed["x"], (int)placed["z"]));
+	}
+
+	// ---------------- job 20: rewarded videos ----------------
+
+	[Fact]
+	public void Cinema_ListsItsRewards_TheVideoIsNeverReady_TheWindowStaysBeforeTheVideo_NothingIsGranted()
+	{
+		GameHost host = Boot();
+		Dictionary<int, int> before = StockNow();
 		Cinema cinema = UnitPool.Instance.Units.Values.OfType<Cinema>().Single();
-		output.WriteLine("before " + string.Join(",", WindowManager.instance.WindowsQueue.Select(q => q.Name + ":" + q.Window.gameObject.activeSelf)));
 		cinema.Clicked();
 		host.Run(5, null);
-		output.WriteLine("queue " + string.Join(",", WindowManager.instance.WindowsQueue.Select(q => q.Name)));
-		WatchAddWindow w = WindowManager.instance.GetWindow<WatchAddWindow>(WindowUtility.watchAddWindow);
-		output.WriteLine("open " + WindowManager.instance.IsWindowOpen(WindowUtility.watchAddWindow));
-		output.WriteLine("rewards " + w.GetComponentsInChildren<CinemaRewardItem>().Length + " " + string.Join(",", w.GetComponentsInChildren<CinemaRewardItem>().Select(r => r.RewardVO.sid)));
-		output.WriteLine("watch " + w.watchAddContainer.activeSelf + " give " + w.giveRewardContainer.activeSelf);
-		w.ClickOnWatchAddButton();
+		WatchAddWindow window = OpenWindow<WatchAddWindow>(WindowUtility.watchAddWindow);
+		// what the cinema's pools (video table, sid 880) can give
+		Assert.Equal(new[] { 2, 3, 4, 211 }, window.GetComponentsInChildren<CinemaRewardItem>().Select(r => r.RewardVO.sid).OrderBy(s => s));
+
+		Assert.False(AdvertisingManager.Instance.IsReady("rewardedVideo"));
+		window.ClickOnWatchAddButton();
 		host.Run(30, null);
-		output.WriteLine("watch " + w.watchAddContainer.activeSelf + " give " + w.giveRewardContainer.activeSelf + " items " + w.curItems.Count);
-		output.WriteLine("counter " + UnityAds.AdvertisingManager.Instance.WatchAddCounter + " " + PlayerPrefs.GetInt("WatchAddCounter"));
-		w.CloseWindow();
+		// nothing is shown: no chests to pick from, no video counted
+		Assert.True(window.watchAddContainer.activeSelf);
+		Assert.False(window.giveRewardContainer.activeSelf);
+		Assert.Empty(window.curItems);
+		Assert.Equal(0, AdvertisingManager.Instance.WatchAddCounter);
+		Assert.Equal(0, (int)PrefsManager.GetObj(PrefsTypes.WatchAddCounter));
+
+		window.CloseWindow();
 		host.Run(5, null);
-		output.WriteLine("open " + WindowManager.instance.IsWindowOpen(WindowUtility.watchAddWindow));
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.watchAddWindow));
+		Assert.Equal(0, AdvertisingManager.Instance.GetBuildingsRewardedMaterials(cinema.sid).firstAttemptTime);
+		Assert.Equal(before, StockNow());
 	}
 }
