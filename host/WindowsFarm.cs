@@ -20,13 +20,11 @@ namespace Host
 			plants.recipeTip.AddComponent<UIPanel>();
 			plants.recipeTip.AddComponent<TweenAlpha>();
 
-			GameObject tipElement = Prefab("RecipeTipElement");
+			GameObject tipElement = AsPrefab(plants.recipeTipElement);
 			tipElement.AddComponent<UI2DSprite>();
 			Child(tipElement, "count").AddComponent<UILabel>();
-			plants.recipeTipElement = tipElement;
-			tipElement.SetActive(true); // its copies come out active; the prefab holder keeps it asleep
 
-			GameObject card = Prefab("PlantItem");
+			GameObject card = AsPrefab(plants.plantItem);
 			card.AddComponent<UIWidget>();
 			card.AddComponent<BoxCollider>();
 			card.AddComponent<TweenAlpha>();
@@ -34,8 +32,6 @@ namespace Host
 			PlantItem item = WireAll(card.AddComponent<PlantItem>());
 			foreach (string glow in new[] { "_shineObject", "_arrowObject" })
 				((GameObject)FindField(typeof(PlantItem), glow).GetValue(item)).AddComponent<TweenAlpha>();
-			plants.plantItem = card;
-			card.SetActive(true);
 		}
 
 		/// <summary>A building's production window: the pool of what it makes (three pooled pages of eight cells
@@ -86,7 +82,7 @@ namespace Host
 		{
 			ConstructWindowController construct = (ConstructWindowController)window;
 			construct.grid.AddComponent<UIGrid>();
-			GameObject row = Prefab("ConstructionItem");
+			GameObject row = AsPrefab(construct.constructionItem);
 			ConstructionItem item = WireAll(row.AddComponent<ConstructionItem>());
 			// the buy button holds its label and, second, the price with its gem icon
 			Child(item.buyButton, "label");
@@ -94,8 +90,15 @@ namespace Host
 			item.glow.AddComponent<TweenAlpha>();
 			item.glow.AddComponent<TweenScale>();
 			item.substrate.AddComponent<TweenScale>();
-			construct.constructionItem = row;
-			row.SetActive(true);
+		}
+
+		/// <summary>A part the generic wiring made in the window that is really a prefab its copies come from:
+		/// moved to the scene's prefab holder (active itself, so its copies come out active; the holder keeps it asleep).</summary>
+		GameObject AsPrefab(GameObject part)
+		{
+			part.transform.SetParent(prefabs.transform, false);
+			part.SetActive(true);
+			return part;
 		}
 
 		/// <summary>WireAll over a part and, through its fields, over the game's own parts it holds.</summary>

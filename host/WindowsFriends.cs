@@ -1,5 +1,7 @@
 // The start's part for the friends' jobs (21-25): the keeper island every friend visit lands on, with the
-// interface a friend world shows (the friends' top panel and its guest-bonus button).
+// interface a friend world shows (the friends' top panel and its guest-bonus button), and the parts of the windows
+// these jobs open that the generic wiring cannot know: the travel window's clouds, the guest-bonus reward cards, the
+// friends' gifts rows, the pinata game, the daily gift's cards and the calendar's day cells.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

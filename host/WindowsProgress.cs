@@ -179,5 +179,31 @@ namespace Host
 			Set(view, "bearItems", cards);
 			WireAll(view);
 		}
+
+		/// <summary>The speed-up window of a golden (or tree, tribute): its view's unit and drop icons show tips on touch.</summary>
+		void WireSpeedWindowExtended(Window window)
+		{
+			SpeedWindowExtendedView view = WireTree((SpeedWindowExtendedView)FindField(window.GetType(), "view").GetValue(window));
+			foreach (string icon in new[] { "unitIco", "dropIco" })
+				((Component)FindField(typeof(SpeedWindowExtendedView), icon).GetValue(view)).gameObject.AddComponent<ClickTipOnCollider>();
+		}
+
+		/// <summary>The daily quests window: an arrow and a label per stage (three), grids for the stage's missions and
+		/// rewards, and the three fire effects that play around the totem.</summary>
+		void WireDailyQuestWindow(Window window)
+		{
+			DailyQuestWindow daily = (DailyQuestWindow)window;
+			daily.stageArrows = Enumerable.Range(1, 3).Select(i => Child(window.gameObject, "StageArrow" + i)).ToArray();
+			daily.stageLabel = Enumerable.Range(1, 3).Select(i => Child(window.gameObject, "StageLabel" + i).AddComponent<UILabel>()).ToArray();
+			daily.missionGrid.AddComponent<UIGrid>();
+			daily.rewardGrid.AddComponent<UIGrid>();
+			daily.particlesForPersonage = Enumerable.Range(1, 3).Select(i =>
+			{
+				GameObject fire = Child(prefabs, "TotemFire" + i);
+				fire.AddComponent<ParticleSystem>();
+				fire.AddComponent<Renderer>();
+				return fire;
+			}).ToArray();
+		}
 	}
 }

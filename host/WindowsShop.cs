@@ -11,8 +11,8 @@ namespace Host
 	{
 		/// <summary>Island parts the shop jobs reach that BuildIslandScene does not hold yet, beyond those of
 		/// WireWorldParts (call it once the island is up; it fills only what is empty): the offer and bank-sale
-		/// items the sales panel of the top panel lists, and the arrow QuestTipsControllerManager points a new
-		/// offer out with.</summary>
+		/// items the sales panel of the top panel lists (with its up and down arrows and the scroll bar they
+		/// follow), and the arrow QuestTipsControllerManager points a new offer out with.</summary>
 		public void WireShopParts()
 		{
 			GameObject holder = new GameObject("ShopPrefabs");
@@ -23,6 +23,10 @@ namespace Host
 				Set(sales, "scrollItemPrefab", WireAll(Child(holder, "SaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
 				Set(sales, "bankItemPrefab", WireAll(Child(holder, "SaleBankItem").AddComponent<SaleBankItem>()).gameObject);
 			}
+			if (sales.salesButtons.Length == 0)
+				sales.salesButtons = new[] { Child(sales.gameObject, "ArrowUp"), Child(sales.gameObject, "ArrowDown") };
+			if (sales.scroll.verticalScrollBar == null)
+				sales.scroll.verticalScrollBar = Child(sales.gameObject, "ScrollBar").AddComponent<UIProgressBar>();
 			QuestTipsControllerManager tips = Object.FindObjectOfType<QuestTipsControllerManager>();
 			if (tips.ArrowQuestPrefab == null)
 			{
@@ -51,7 +55,7 @@ namespace Host
 		}
 
 		/// <summary>The video-reward window scrolls the rewards the cinema can give (icon on a back plate) through a
-		/// clipped scroll view; its two halves (before and after the video) are containers it switches.</summary>
+		/// clipped scroll view (the chests it offers after a video are never reached: no video is ever ready).</summary>
 		void WireWatchAddWindow(Window window)
 		{
 			GameObject scroll = ((UIScrollView)FindField(typeof(WatchAddWindow), "scrollView").GetValue(window)).gameObject;
@@ -63,7 +67,7 @@ namespace Host
 			WireAll(reward.AddComponent<CinemaRewardItem>());
 			Set(window, "CinemaRewardItemPrefab", reward);
 		}
-	
+
 		/// <summary>The promo window lays the offer's items out in a grid (a card each, its picture with a tip on
 		/// touch) and the other running offers in a scroll of sale items like the sales panel's.</summary>
 		void WirePromoWindow(Window window)
@@ -85,7 +89,7 @@ namespace Host
 			((UI2DSprite)FindField(typeof(BigsaleItem), "itemSprite").GetValue(item)).gameObject.AddComponent<ClickTipOnCollider>();
 			Set(window, "bigsalePrefab", row);
 		}
-	
+
 		/// <summary>The create-animal window: a paged pool of animal cards (six a page), a paged pool of friend slots
 		/// (four a page, each giving its energy or taking it back), and the chosen animal's panel with its
 		/// energy bar (minus and plus buttons that take one energy from the stock a step, and the ball) and

@@ -40,6 +40,15 @@ namespace Host
 				manager.buyedItem.AddComponent<UI2DSprite>();
 				WireAll(manager.buyedItem.AddComponent<CollectedItem>());
 			}
+			// the expedition window, listed under a name no class of the game bears (ShipWindow)
+			if (!WindowManager.instance.windows.ContainsKey(WindowUtility.shipWindow))
+			{
+				GameObject window = Child(holder, WindowUtility.shipWindow, false);
+				WireExpeditionWindow(WireAll(window.AddComponent<ShipWindow>()));
+				foreach (MonoBehaviour part in window.GetComponentsInChildren<MonoBehaviour>(true))
+					FillSerializedDefaults(part);
+				WindowManager.instance.windows.Add(WindowUtility.shipWindow, window);
+			}
 			// the reward drops a treasure spawns over the map
 			if (TreasuresManager.instance.bonusItem == null)
 				TreasuresManager.instance.bonusItem = manager.bonusItemResource;
@@ -126,6 +135,44 @@ namespace Host
 			row.WantItem.itemSprite.gameObject.AddComponent<ClickTipOnCollider>();
 			row.OffersItem.itemSprite.gameObject.AddComponent<ClickTipOnCollider>();
 			((BarterWindowController)window).BarterItemPrefab = row.gameObject;
+		}
+
+		/// <summary>The expedition window: the stock's goods and the ship's hold, two drop surfaces (told apart by
+		/// their tags) each over the grid of its goods, a good from a prefab that is dragged between them.</summary>
+		void WireExpeditionWindow(Window window)
+		{
+			ShipWindow ship = (ShipWindow)window;
+			ship.shipDropContainer.tag = "ShipContainer";
+			ship.stockDropContainer.tag = "StockContainer";
+			ship.shipGrid.transform.SetParent(ship.shipDropContainer.transform, false);
+			ship.stockGrid.transform.SetParent(ship.stockDropContainer.transform, false);
+			ship.flyLabel.transform.SetParent(Child(window.gameObject, "FlyButton").transform, false);
+			ship.upgradeButton.AddComponent<TweenScale>();
+			GameObject good = Child(window.transform.parent.gameObject, "ShipItem");
+			WireParts(good.AddComponent<ShipItem>());
+			good.AddComponent<ShipDragDropItem>();
+			ship.shipItemPrefab = good;
+		}
+
+		/// <summary>The map: a button per land, named by its sid.</summary>
+		void WireTravelWindow(Window window)
+		{
+			TravelWindow map = (TravelWindow)window;
+			foreach (GameDataModel.LandsData land in GameData.GetModel<GameDataModel.LandsDataModel>()._lData.Values.Where(l => l.Visible == 1))
+			{
+				GameObject button = Child(window.gameObject, land.ID.ToString());
+				button.AddComponent<UISprite>();
+				map.territories.Add(WireAll(button.AddComponent<TerritoryItem>()));
+			}
+		}
+
+		/// <summary>The closed zone's window: its two states, the one listing the goods that open the zone with a
+		/// row per good from a prefab.</summary>
+		void WireTerritoryBlockWindow(Window window)
+		{
+			TerritoryBlockWindowView view = WireParts((TerritoryBlockWindowView)FindField(window.GetType(), "_territoryBlockWindowView").GetValue(window));
+			Set(FindField(view.GetType(), "NeedMaterialsState").GetValue(view), "_territoryMaterialItemPrefab",
+				WireAll(Part("TerritoryBlockWindowItem").AddComponent<TerritoryBlockWindowItem>()));
 		}
 
 		/// <summary>A pool of three pages: a clipped scroll view that pages by swipes and springs to the centred

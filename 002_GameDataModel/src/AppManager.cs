@@ -66,7 +66,7 @@ using Debug = UnityEngine.Debug;
 
 	public void SetChangeWorldName(string newChangeWorld, TravelType type)
 	{
-		if (type != TravelType.ToFriendIsland)
+		if (type == TravelType.ToOwnIsland)
 			_changeWorldName = newChangeWorld;
 	}
 

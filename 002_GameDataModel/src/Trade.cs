@@ -176,6 +176,7 @@ public class Trade : Unit
         for (int i = Model.OrderItemsVOs.Count; i < Model.currentMaxItems; i++)
         {
             Model.OrderItemsVOs.Add(Model.generateOrder());
+            Model.OrderItemsVOs[i].order = i;
         }
     }
 

@@ -11,7 +11,9 @@ static class IslandBoot
 	public static GameHost Boot()
 	{
 		EngineLoop.Reset();
-		// Values that live for the whole run in the game: the unit registry and its listeners.
+		// Values that live for the whole run in the game: the unit registry and its listeners, and the tables
+		// GameData has handed out (a clean engine has destroyed them).
+		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		// WebRequestPost's static constructor makes the run's one MainThread object; a clean engine has lost it.

@@ -9,23 +9,9 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 1-5 of jobs.md §2 (the farm): fields, animals, map resources, factories, construction.</summary>
 public class JobsFarmTests : IDisposable
 {
-	/// <summary>The game's static events outlive a scene. A hand made twice (tap, then double tap) stays
-	/// subscribed to the first-window event after it is gone; a later boot in this process would call it. Handlers
-	/// of destroyed objects are dropped, as a fresh start of the program begins without them.</summary>
 	public void Dispose()
 	{
-		EngineLoop.Reset();
-		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
-				if (handlers == null)
-					continue;
-				foreach (Delegate handler in handlers.GetInvocationList())
-					if (handler.Target is Object target && target == null)
-						handlers = Delegate.Remove(handlers, handler);
-				f.SetValue(null, handlers);
-			}
+		ForgetDestroyedHandlers();
 	}
 
 	[Fact]
@@ -274,10 +260,21 @@ public class JobsFarmTests : IDisposable
 	/// <summary>Boots into island 143 and waits until its units have started (the touch blocker is gone).</summary>
 	static Host.GameHost Boot()
 	{
+		ForgetDestroyedHandlers();
 		// The workers' registry lives for the run and empties itself when a scene unloads; a clean engine
 		// forgets that subscription, so the registry starts afresh here.
 		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Host.GameHost host = IslandBoot.Boot();
+		CompleteScene();
+		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
+		return host;
+	}
+
+	/// <summary>Parts of the island scene that the start's scene (host/GameHost.cs) does not hold yet and these
+	/// jobs reach: the sprite, particle and prefab lists of the scene's managers, the hands' parts, the resource
+	/// bubble, the colliders of tappable bubbles.</summary>
+	static void CompleteScene()
+	{
 		// The scene's sprite lists hold an icon for every stock item (blank art here).
 		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
 			if (!SpriteManager.instance.materials.ContainsKey(item.Preview))
@@ -340,8 +337,25 @@ public class JobsFarmTests : IDisposable
 			.SelectMany(u => u.GetComponentsInChildren<FeedSample>(true)).Select(f => f.gameObject)))
 			if (bubble.GetComponent<Collider>() == null)
 				bubble.AddComponent<BoxCollider>();
-		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
-		return host;
+	}
+
+	/// <summary>The game's static events outlive a scene, and a clean engine does not empty them. A hand made
+	/// twice (tap, then double tap) stays subscribed to the first-window event after it is gone, and the next boot
+	/// in this process would call it. Handlers of destroyed objects are dropped, as a fresh start begins without them.</summary>
+	static void ForgetDestroyedHandlers()
+	{
+		EngineLoop.Reset();
+		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
+				if (handlers == null)
+					continue;
+				foreach (Delegate handler in handlers.GetInvocationList())
+					if (handler.Target is Object target && target == null)
+						handlers = Delegate.Remove(handlers, handler);
+				f.SetValue(null, handlers);
+			}
 	}
 
 	/// <summary>The unit as the game saves it (SaveManager.SaveGame writes the island's units to prefs "143").</summary>

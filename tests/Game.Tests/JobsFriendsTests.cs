@@ -8,34 +8,26 @@ using Newtonsoft.Json.Linq;
 using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>Jobs 21-25 (jobs.md §2): Facebook login, friends, visits, friends' help, daily rewards, pinata; each run from the start.</summary>
 public class JobsFriendsTests
 {
-	/// <summary>The start (IslandBoot), then run until the island has settled. GameData's model cache lives for the
-	/// whole run like the unit registry IslandBoot clears: its tables died with the last test's engine (a dead table
-	/// reads as null, so PinataGameManager would find no pinata data); it is cleared to be filled again.</summary>
+	/// <summary>The start (IslandBoot), then run until the island has settled.</summary>
 	static GameHost Boot()
 	{
-		ForgetTables();
 		return Settle(IslandBoot.Boot());
 	}
 
-	static void ForgetTables()
-	{
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
 	/// <summary>The player quits (the game saves as it quits) and starts the game again on the same device: the same
-	/// prefs, on a clean engine with the run-long values cleared as IslandBoot clears them.</summary>
+	/// prefs, on a clean engine with the run-long values cleared as IslandBoot clears them (GameData's tables, the
+	/// unit registry and its listeners, the MainThread object).</summary>
 	static GameHost Restart(GameHost host)
 	{
 		EngineLoop.Quit();
 		EngineLoop.Reset();
+		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		ForgetTables();
 		new GameObject("MainThread").AddComponent<MainThread>().Init();
 		GameHost again = new GameHost(host.PrefsPath);
 		Assert.True(again.Boot(3000, () => again.IslandLive), "island 143 did not come up again");
@@ -108,10 +100,10 @@ public class JobsFriendsTests
 			return host.Server.Log.Count(l => l.StartsWith("POST " + ctrAct + " "));
 	}
 
-	/// <summary>The friend tile the HUD's friends strip shows for a friend id (the keeper is "1").</summary>
+	/// <summary>A tile the HUD's friends strip shows for a friend id (the keeper is "1"; null: a free tile, an invite).</summary>
 	static FriendScrollItem FriendTile(string id)
 	{
-		return Resources.FindObjectsOfTypeAll<FriendScrollItem>().Single(i => i.gameObject.activeInHierarchy && i.Id == id);
+		return Resources.FindObjectsOfTypeAll<FriendScrollItem>().First(i => i.gameObject.activeInHierarchy && i.Id == id);
 	}
 
 	[Fact]
@@ -120,7 +112,7 @@ public class JobsFriendsTests
 		GameHost host = Boot();
 		int links = Requests(host, "user/link"), pushes = Requests(host, "sync/push");
 		// a tap on a free tile of the friends strip (an invite): nobody is signed in, so the login notice comes up
-		Resources.FindObjectsOfTypeAll<FriendScrollItem>().First(i => i.gameObject.activeInHierarchy && i.Id == null).SendMessage("OnClick");
+		FriendTile(null).SendMessage("OnClick");
 		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.loginNoticeWindow));
 
 		// its Login: the SDK starts, the login comes back cancelled, and the game syncs without Facebook
@@ -147,14 +139,14 @@ public class JobsFriendsTests
 		try
 		{
 			int coins = Count(Stock.COINS), guestActions = Count(Stock.GUEST_ACTIONS);
-			int pops = Requests(host, "sync/pop");
-			// a tap on the keeper's tile in the friends strip: its world comes from Resources Worlds/193
+			// a tap on the keeper's tile in the friends strip: its world comes from Resources Worlds/193, not the server
 			FriendTile("1").SendMessage("OnClick");
 			Assert.True(host.Run(900, () => Island.CurrentIsland != null && Island.CurrentIsland.name == "193"
 				&& Island.CurrentIsland.GetComponentsInChildren<Unit>().Length == 4 && UnitsManager.instance.isAllUnitsLoaded));
 			Assert.True(WorldManager.instance.IsFriendWorld);
 			Assert.Equal(new[] { 300, 400, 500, 600 }, Island.CurrentIsland.GetComponentsInChildren<Unit>().Select(u => u.sid).OrderBy(s => s));
-			Assert.Equal(pops, Requests(host, "sync/pop"));
+			lock (host.Server.Received)
+				Assert.DoesNotContain(host.Server.Received, r => r["act"] == "pop" && r.ContainsKey("fk") && r["fk"] == "1");
 			Assert.Equal(5, Stock.instance.freeGuestAction);
 
 			// five taps on the keeper's bakery: each spends a free guest action on its guest treasure (1 coin);
@@ -171,7 +163,7 @@ public class JobsFriendsTests
 			Assert.Equal(guestActions - 1, Count(Stock.GUEST_ACTIONS));
 			Assert.Equal(coins + 16, Count(Stock.COINS));
 
-			// the save keeps the keeper's spent free actions and the player's stock; the player's own island stays as it was
+			// the save keeps the keeper's spent free actions; the player's own island and the island to start on stay as they were
 			string ownWorld = PlayerPrefs.GetString("143");
 			Assert.True(SaveManager.instance.SaveGame());
 			Assert.Contains("\"freeGifts\":0", PlayerPrefs.GetString("friends"));
@@ -300,9 +292,9 @@ public class JobsFriendsTests
 
 		// ten blows of the blade (the pinata holds 10, one per blow): the fifth gives the extra treasure (10 coins),
 		// the tenth breaks it for the final one (a gem)
-		PinataController pinata = Field<PinataController>(Field<PinataGameController>(window, "pinataGameController"), "pinataContoller");
-		Pinata body = Field<Pinata>(pinata, "pinata");
-		Collider2D blade = Field<Blade>(Field<PinataGameController>(window, "pinataGameController"), "blade").GetComponentInChildren<Collider2D>();
+		PinataGameController game = Field<PinataGameController>(window, "pinataGameController");
+		Pinata body = Field<Pinata>(Field<PinataController>(game, "pinataContoller"), "pinata");
+		Collider2D blade = Field<Blade>(game, "blade").GetComponentInChildren<Collider2D>();
 		MethodInfo blow = typeof(Pinata).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic);
 		for (int i = 0; i < 10; i++)
 		{

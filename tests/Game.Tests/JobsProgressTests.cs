@@ -16,7 +16,7 @@ public class JobsProgressTests
 	/// <summary>The start (IslandBoot), then the mends below.</summary>
 	static GameHost Boot()
 	{
-		ForgetGameData();
+		ForgetLastRun();
 		GameHost host = IslandBoot.Boot();
 		MendScenePrefabs();
 		return host;
@@ -27,11 +27,10 @@ public class JobsProgressTests
 	/// The clean engine is made as IslandBoot makes it.</summary>
 	static GameHost BootWith(params JObject[] units)
 	{
-		EngineLoop.Reset();
+		ForgetLastRun();
 		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		new GameObject("MainThread").AddComponent<MainThread>().Init();
-		ForgetGameData();
 		JObject world = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.RepoRoot, "Assets", "Resources", "Worlds", "143.json")));
 		JObject placed = (JObject)world["143"]["units"]["143"];
 		foreach (JObject unit in units)
@@ -40,16 +39,38 @@ public class JobsProgressTests
 		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
 		File.WriteAllText(prefs, new JObject { ["143"] = world.ToString(Formatting.None) }.ToString());
 		GameHost host = new GameHost(prefs);
-		Assert.True(host.Boot(3000, () => host.IslandLive), "island 143 did not come up");
+		host.Setup();
+		EngineLoop.Start(GameHost.LoaderScene);
+		// the island scene is built (its units start two seconds later): its parts are mended first
+		Assert.True(host.Run(3000, () => Object.FindObjectOfType<LoadManager>() != null), "island 143 was not built");
 		MendScenePrefabs();
+		Assert.True(host.Run(3000, () => host.IslandLive), "island 143 did not come up");
 		return host;
 	}
 
-	/// <summary>GameData keeps the tables it got from the bundles for the whole run; a clean engine has destroyed
-	/// them (a destroyed asset compares equal to null), so the next start must read the new boot's tables.</summary>
-	static void ForgetGameData()
+	/// <summary>What a fresh start of the program begins without, and the game's statics keep through a clean
+	/// engine: GameData's tables from the last boot's bundles (destroyed with it: a destroyed asset compares equal to
+	/// null), the one-second clock's and the server clock's listeners (the last island's production states still
+	/// counting for destroyed units; one that throws stops the clock for all after it), and the static events'
+	/// handlers on destroyed objects.</summary>
+	static void ForgetLastRun()
 	{
+		EngineLoop.Reset();
 		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
+				if (handlers == null)
+					continue;
+				if (type == typeof(WorldTimeModel.Timer) || type == typeof(UnixTime))
+					handlers = null;
+				else
+					foreach (Delegate handler in handlers.GetInvocationList())
+						if (handler.Target is Object target && target == null)
+							handlers = Delegate.Remove(handlers, handler);
+				f.SetValue(null, handlers);
+			}
 	}
 
 	/// <summary>A unit of the island as a save holds it.</summary>
@@ -63,11 +84,11 @@ public class JobsProgressTests
 	}
 
 	/// <summary>Mends of parts the game's scene holds and the host's lacks so far: the stock items' icons, the hand's
-	/// icon tween and count outline, the feed bubble's collider
-	/// (FeedSample.SetVisible reads it whenever a window switches the HUD), the flying reward icon
-	/// PrefabsManager.buyedItem (QuestManager.CompleteQuest flies each bonus), ParticleManager's particle prefabs, one
-	/// per ParticleType (PurchaseTip puffs one whenever gems are spent) and TreasuresManager's falling reward
-	/// `bonusItem` (InstantiateBonus drops one per treasure item).</summary>
+	/// icon tween and count outline, the feed bubble's collider (FeedSample.SetVisible reads it whenever a window
+	/// switches the HUD), the flying reward icon PrefabsManager.buyedItem (QuestManager.CompleteQuest flies each
+	/// bonus), ParticleManager's particle prefabs, one per ParticleType (PurchaseTip puffs one whenever gems are
+	/// spent), TreasuresManager's falling reward `bonusItem` (InstantiateBonus drops one per treasure item) and the
+	/// quest mark PrefabsManager.questSample (the daily sender wears it).</summary>
 	static void MendScenePrefabs()
 	{
 		// the scene's sprite lists hold an icon for every stock item (blank art here)
@@ -109,6 +130,12 @@ public class JobsProgressTests
 			}
 		if (TreasuresManager.instance.bonusItem == null)
 			TreasuresManager.instance.bonusItem = prefabs.bonusItemResource;
+		if (prefabs.questSample == null)
+		{
+			prefabs.questSample = new GameObject("questSample");
+			prefabs.questSample.transform.SetParent(holder, false);
+			prefabs.questSample.AddComponent<SpriteRenderer>();
+		}
 	}
 
 	static int Count(int sid)
@@ -129,6 +156,14 @@ public class JobsProgressTests
 		EngineLoop.FrameTime = 1f;
 		host.Run(seconds, null);
 		EngineLoop.FrameTime = frame;
+	}
+
+	/// <summary>A short tap on a unit: what RaycastThrow and Replace do for a press under 0.2 s on it.</summary>
+	static void Tap(Unit unit)
+	{
+		RaycastThrow.Instance.canEnter = true;
+		RaycastThrow.Instance.pickedUnit = unit.gameObject;
+		unit.Clicked();
 	}
 
 	/// <summary>The island's units as the game saves them (SaveManager.SaveGame writes them to prefs "143").</summary>
@@ -162,7 +197,7 @@ public class JobsProgressTests
 		int jam = Count(Stock.JAM_ENERGY), wheat = Count(211);
 
 		// a tap on the built hut opens the bear window; the first bear's card feeds it a jam
-		hut.Clicked();
+		Tap(hut);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
 		BearWindowView view = Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view");
 		BearWindowItem card = Field<List<BearWindowItem>>(view, "bearItems")[0];
@@ -183,12 +218,35 @@ public class JobsProgressTests
 		// fifty seconds later the wheat is ready; a tap on the hut collects it
 		Pass(host, 52);
 		Assert.Equal(Bears.BearMiningSlotType.Harvest, slot.SlotType);
-		hut.Clicked();
+		Tap(hut);
 		Assert.Equal(wheat + 5, Count(211));
 		Assert.Equal(Bears.BearMiningSlotType.Free, slot.SlotType);
 		// the bear's slots are saved with its unit
 		JObject saved = JObject.Parse((string)SavedUnits()[bear.unitData.id.ToString()]["extraInfo"][0]);
 		Assert.Equal(0, (int)saved["MiningSlots"][slot.Id]["MaterialSid"]);
+	}
+
+	[Fact]
+	public void AnotherBearIsUnlockedForItsGemsAndWithTooFewGemsNothingIsTaken()
+	{
+		GameHost host = BootWith(Saved(1201, 111, 16, 0));
+		Hut hut = (Hut)UnitPool.Instance.GetUnit(111);
+		Assert.True(host.Run(300, () => hut.BearsIds.Count == 1), "the hut's bear did not come");
+		Tap(hut);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
+		List<BearWindowItem> cards = Field<List<BearWindowItem>>(Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view"), "bearItems");
+
+		// the second bear costs 10 gems (of 20): it comes out of the hut and is saved with it
+		cards[1].Unlock();
+		Assert.Equal(10, Count(Stock.GEMS));
+		Assert.Equal(2, hut.BearsIds.Count);
+		Assert.Equal(JsonConvert.SerializeObject(hut.BearsIds), (string)SavedUnits()["111"]["extraInfo"][0]);
+
+		// the third costs 20: with 10 nothing is taken (the game sends the player to the bank for gems)
+		cards[2].Unlock();
+		host.Run(30, null);
+		Assert.Equal(10, Count(Stock.GEMS));
+		Assert.Equal(2, hut.BearsIds.Count);
 	}
 
 	[Fact]
@@ -203,7 +261,7 @@ public class JobsProgressTests
 		Assert.Equal(3, (int)SavedUnits()["112"]["upgrade"]);
 
 		// a tap opens the mine's window; taking gives two stones a piece and starts the mine again
-		mine.Clicked();
+		Tap(mine);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "no mining window");
 		WindowManager.instance.GetWindow<MiningWindowController>(WindowUtility.miningWindow).TakeReward();
 		Assert.Equal(stones + 6, Count(501));
@@ -224,8 +282,8 @@ public class JobsProgressTests
 
 		// the box's treasure (box1301: 15 coins and an egg) goes through TreasuresManager.Generate into the stock;
 		// a second tap while it opens pays nothing more
-		box.Clicked();
-		box.Clicked();
+		Tap(box);
+		Tap(box);
 		Assert.Equal(coins + 15, Count(Stock.COINS));
 		Assert.Equal(eggs + 1, Count(411));
 		Assert.True(host.Run(120, () => box == null), "the box stayed");
@@ -233,25 +291,32 @@ public class JobsProgressTests
 	}
 
 	[Fact]
-	public void AGoldenIsHarvestedThenProducesItsTreasureAgainAfterItsTime()
+	public void AGoldenIsHarvestedProducesItsTreasureAgainAfterItsTimeOrSpedUpForGems()
 	{
 		GameHost host = BootWith(Saved(1302, 102, 18, 11, upgrade: 1));
 		Golden golden = (Golden)UnitPool.Instance.GetUnit(102);
-		int stones = Count(501);
+		int stones = Count(501), gems = Count(Stock.GEMS);
 
 		// saved ready to harvest: a tap takes its treasure (golden1302: 3 stones) and production starts (60 s)
-		golden.Clicked();
+		Tap(golden);
 		Assert.Equal(stones + 3, Count(501));
 		JObject saved = (JObject)SavedUnits()["102"];
 		Assert.Equal(0, (int)saved["upgrade"]);
 		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
-		golden.Clicked();
-		Assert.Equal(stones + 3, Count(501));
-
 		Pass(host, 62);
 		Assert.Equal(Unit.UnitState.NeedCollect, golden.unitState);
-		golden.Clicked();
+		Tap(golden);
 		Assert.Equal(stones + 6, Count(501));
+
+		// while it produces, a tap opens its speed-up window: two gems make it ready at once
+		Tap(golden);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended)), "no speed-up window");
+		WindowManager.instance.GetWindow<SpeedWindowExtendedController>(WindowUtility.speedWindowExtended).SpeedUp();
+		Assert.Equal(gems - 2, Count(Stock.GEMS));
+		Pass(host, 2);
+		Assert.Equal(Unit.UnitState.NeedCollect, golden.unitState);
+		Tap(golden);
+		Assert.Equal(stones + 9, Count(501));
 	}
 
 	[Fact]
@@ -262,7 +327,7 @@ public class JobsProgressTests
 		int wheat = Count(211), coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
 
 		// a tap gives the feed hand; pulled over the invader it feeds the first level's food (one wheat)
-		invader.Clicked();
+		Tap(invader);
 		Assert.Equal(Hand.HandStates.InvaderFeed, (Hand.HandStates)typeof(Hand).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance));
 		invader.OnFeed(211);
 		Assert.Equal(wheat - 1, Count(211));
@@ -327,10 +392,34 @@ public class JobsProgressTests
 
 		Assert.Equal(gems - 5, Count(Stock.GEMS));
 		Assert.Equal(coins + 30 + 60, Count(Stock.COINS));
-		// the finished quests are saved and pushed to the server
-		SaveManager.instance.SaveGame();
-		string saved = PlayerPrefs.GetString("User");
-		Assert.Contains("\"2\":{\"finish\":", saved.Replace(" ", ""));
+		// both are saved finished, at the time and level they were done
+		Assert.True(SaveManager.instance.SaveGame());
+		JObject quests = (JObject)JObject.Parse(PlayerPrefs.GetString("User"))["quests"];
+		foreach (string id in new[] { "1", "2" })
+		{
+			Assert.InRange((int)quests[id]["finish"], 1, UnixTime.instance.GetNowTime());
+			Assert.Equal(1, (int)quests[id]["level"]);
+		}
+	}
+
+	[Fact]
+	public void TheDailySenderOpensTheDaysFirstStageOfDailyQuestsUntilTomorrow()
+	{
+		GameHost host = BootWith(Saved(1401, 105, 16, 8, level: 0));
+		Unit sender = UnitPool.Instance.GetUnit(105);
+
+		// a tap on the daily sender opens the daily quests at the day's first stage, counting down to tomorrow
+		Tap(sender);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.dailyQuestWindow)), "no daily quests window");
+		DailyQuestWindow window = WindowManager.instance.GetWindow<DailyQuestWindow>(WindowUtility.dailyQuestWindow);
+		Assert.True(window.full.activeSelf);
+		Assert.True(window.stageArrows[0].activeSelf);
+		Assert.False(window.stageArrows[1].activeSelf);
+		Pass(host, 1);
+		Assert.Equal(TimeConverter.timeToString(UnixTime.instance.GetTommorowTime() - UnixTime.instance.GetNowTime()), window.time.text);
+		// the day and its stage are kept in prefs
+		Assert.Equal(1, PlayerPrefs.GetInt("DailyQuestStage"));
+		Assert.Equal(UnixTime.instance.GetTommorowTime().ToString(), PlayerPrefs.GetString("DailyQuests"));
 	}
 
 	// ---------------- job 15: level up and rewards ----------------

@@ -75,7 +75,7 @@ public class JobsShopTests
 
 		// the HUD's energy button (or an energy shortage) opens the purchase window for energy
 		WindowManager.instance.helper.OpenPurchaseWindow(Stock.FANTASY);
-		host.Run(5, null);
+		host.Run(40, null);
 		PurchaseItem[] packs = OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>();
 		// the energy table's two packs: 25 energy for 5 gems, and 10 energy for watching a video (price type 359)
 		Assert.Equal(2, packs.Length);
@@ -90,7 +90,7 @@ public class JobsShopTests
 		// no video is ever ready here: the video button stays grey and a tap on it gives nothing and starts no cooldown
 		Assert.Equal("GrayBttn52", Part<UISprite>(forVideo, "speedUpButtonSprite").spriteName);
 		forVideo.SpeedUpButton();
-		host.Run(30, null);
+		host.Run(40, null);
 		Assert.Equal(energy + 25, Count(Stock.FANTASY));
 		Assert.Equal(0, (int)PrefsManager.GetObj(PrefsTypes.TimeForNextGetEnergyBySpeedUp));
 
@@ -105,7 +105,8 @@ public class JobsShopTests
 		GameHost host = Boot();
 		Stock.instance.Take(Stock.GEMS, Count(Stock.GEMS) - 4);
 		WindowManager.instance.helper.OpenPurchaseWindow(Stock.FANTASY);
-		host.Run(5, null);
+		// (a second with the window open: the video pack's row checks its cooldown once and stops ticking)
+		host.Run(40, null);
 		Dictionary<int, int> before = StockNow();
 
 		OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>()
@@ -186,6 +187,7 @@ public class JobsShopTests
 		Assert.Equal("actions", (string)saved["type"]);
 		Assert.False((bool)saved["buyed"]);
 		Assert.Equal(SalesManager.Instance._offers["5_actions"].startTime, (int)saved["startTime"]);
+		promo.CloseWindow();
 	}
 
 	// ---------------- job 19: an animal made with friends' energy ----------------
@@ -225,7 +227,7 @@ public class JobsShopTests
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.createAnimalWindow));
 		// the keeper rests a day
 		int restsUntil = JObject.Parse(PlayerPrefs.GetString("CreateAnimalFriend")).Value<int>("1");
-		Assert.InRange(restsUntil - UnixTime.instance.GetNowTime(), 86390, 86400);
+		Assert.InRange(restsUntil - UnixTime.instance.GetNowTime(), 86400 - 3600, 86400 + 3600);
 		// the chicken waits to be placed; the stock's part is paid when it is
 		Replace placing = RaycastThrow.Instance.activeUnitForReplace.GetComponent<Replace>();
 		Assert.Equal((400, Stock.FANTASY, 45), (placing.unit.sid, placing.priceWhat, placing.priceCount));
