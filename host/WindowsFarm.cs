@@ -1,8 +1,6 @@
 // The start's part for the farm jobs (1-5): the parts of the windows that fields, animals, resources and
 // buildings open that the generic wiring cannot know (item prefabs, the panels and grids they sit in).
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -99,20 +97,6 @@ namespace Host
 			part.transform.SetParent(prefabs.transform, false);
 			part.SetActive(true);
 			return part;
-		}
-
-		/// <summary>WireAll over a part and, through its fields, over the game's own parts it holds.</summary>
-		static T WireParts<T>(T owner, HashSet<Component> seen = null) where T : Component
-		{
-			seen = seen ?? new HashSet<Component>();
-			if (!seen.Add(owner))
-				return owner;
-			WireAll(owner);
-			for (System.Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (IsSerialized(f) && f.GetValue(owner) is MonoBehaviour part && part.GetType().Assembly == typeof(Window).Assembly)
-						WireParts(part, seen);
-			return owner;
 		}
 	}
 }

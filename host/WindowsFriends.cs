@@ -14,7 +14,7 @@ namespace Host
 		/// It is built as the other islands, but its interface shows the friends' top panel (the one TopPanelBridge
 		/// picks in a friend world) in place of the player's own, with the guest-bonus button GuestBonusManager shows
 		/// its tiers on.</summary>
-		public void RegisterFriendIsland()
+		void RegisterFriendIsland()
 		{
 			string sid = WorldManager.KEEPER_TERRITORY_ID;
 			EngineLoop.RegisterScene(sid, () =>

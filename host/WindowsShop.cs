@@ -1,6 +1,6 @@
 // The start's part for the shop jobs (16-20): the window parts the purchase, offer, big-sale, create-animal
 // and video-reward windows hold in their prefabs beyond what WindowPrefabs wires (item prefabs, their
-// scroll panels and grids), and the island parts those jobs need that the scene builder does not make yet.
+// scroll panels and grids), and the island parts those jobs reach (the sales panel's items, the offer arrow).
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -9,31 +9,19 @@ namespace Host
 {
 	public partial class GameHost
 	{
-		/// <summary>Island parts the shop jobs reach that BuildIslandScene does not hold yet, beyond those of
-		/// WireWorldParts (call it once the island is up; it fills only what is empty): the offer and bank-sale
-		/// items the sales panel of the top panel lists (with its up and down arrows and the scroll bar they
-		/// follow), and the arrow QuestTipsControllerManager points a new offer out with.</summary>
-		public void WireShopParts()
+		/// <summary>Island parts the shop jobs reach: the offer and bank-sale items the sales panel of the top panel
+		/// lists (with its up and down arrows and the scroll bar they follow), and the arrow QuestTipsControllerManager
+		/// points a new offer out with.</summary>
+		void WireShopParts(TopPanel topPanel)
 		{
-			GameObject holder = new GameObject("ShopPrefabs");
-			holder.SetActive(false);
-			SalesPresenter sales = TopPanel.GetInstance().GetSalesPresenter();
-			if (FindField(typeof(SalesPresenter), "scrollItemPrefab").GetValue(sales) as GameObject == null)
-			{
-				Set(sales, "scrollItemPrefab", WireAll(Child(holder, "SaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
-				Set(sales, "bankItemPrefab", WireAll(Child(holder, "SaleBankItem").AddComponent<SaleBankItem>()).gameObject);
-			}
-			if (sales.salesButtons.Length == 0)
-				sales.salesButtons = new[] { Child(sales.gameObject, "ArrowUp"), Child(sales.gameObject, "ArrowDown") };
-			if (sales.scroll.verticalScrollBar == null)
-				sales.scroll.verticalScrollBar = Child(sales.gameObject, "ScrollBar").AddComponent<UIProgressBar>();
-			QuestTipsControllerManager tips = Object.FindObjectOfType<QuestTipsControllerManager>();
-			if (tips.ArrowQuestPrefab == null)
-			{
-				GameObject arrow = Child(holder, "ArrowQuest");
-				arrow.AddComponent<UISprite>();
-				tips.ArrowQuestPrefab = WireAll(arrow.AddComponent<ArrowUITip>()).gameObject;
-			}
+			SalesPresenter sales = topPanel.GetSalesPresenter();
+			Set(sales, "scrollItemPrefab", WireAll(Part("SaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
+			Set(sales, "bankItemPrefab", WireAll(Part("SaleBankItem").AddComponent<SaleBankItem>()).gameObject);
+			sales.salesButtons = new[] { Child(sales.gameObject, "ArrowUp"), Child(sales.gameObject, "ArrowDown") };
+			sales.scroll.verticalScrollBar = Child(sales.gameObject, "ScrollBar").AddComponent<UIProgressBar>();
+			GameObject arrow = Part("ArrowQuest");
+			arrow.AddComponent<UISprite>();
+			Built<QuestTipsControllerManager>().ArrowQuestPrefab = WireAll(arrow.AddComponent<ArrowUITip>()).gameObject;
 		}
 
 		/// <summary>The purchase window lists its packs in a grid inside a clipped scroll view; each pack row

@@ -1,8 +1,8 @@
-// The start's part for the world jobs (6-11): the windows they open hold more than their own serialized
-// parts — the shop's and the stock's pages of item slots in a swiped scroll view, the rows the orders,
-// barter, expedition and zone windows add from their prefabs, and the map's territory buttons.
+// The start's part for the world jobs (6-11): the island parts they reach (the placing bar, the drops and
+// effects), and the windows they open hold more than their own serialized parts — the shop's and the
+// stock's pages of item slots in a swiped scroll view, the rows the orders, barter, expedition and zone
+// windows add from their prefabs, and the map's territory buttons.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,73 +11,44 @@ namespace Host
 {
 	public partial class GameHost
 	{
-		/// <summary>The parts of the live island's PrefabsManager the world jobs need and the scene does not give it
-		/// yet: the cells and arrows drawn under a unit being placed, the icon that flies from a reward to its
-		/// counter, and the colliders through which the bubbles over units are tapped. Call once the island is up.</summary>
-		public void WireWorldParts()
+		/// <summary>The island's parts the world jobs reach beyond the managers' own wiring: the cells and arrows
+		/// drawn under a unit being placed, the drops a treasure spawns, an effect per particle type (blank: the engine
+		/// draws nothing), the placing bar's buttons and the cost and hint a batch of copies shows.</summary>
+		void WireWorldParts()
 		{
-			PrefabsManager manager = PrefabsManager.instance;
-			GameObject holder = new GameObject("WorldPrefabs");
-			holder.SetActive(false);
-			if (manager.cell == null)
+			PrefabsManager manager = Built<PrefabsManager>();
+			manager.cell = Part("cell");
+			manager.cell.AddComponent<SpriteRenderer>().sprite = new Sprite();
+			manager.replaceArrows = Part("replaceArrows");
+			UnitCellGridArrows arrows = manager.replaceArrows.AddComponent<UnitCellGridArrows>();
+			foreach (string arrow in new[] { "arrowTopLeft", "arrowTopRight", "arrowBottomLeft", "arrowBottomRight" })
 			{
-				manager.cell = Child(holder, "cell");
-				manager.cell.AddComponent<SpriteRenderer>().sprite = new Sprite();
-			}
-			if (manager.replaceArrows == null)
-			{
-				manager.replaceArrows = Child(holder, "replaceArrows");
-				UnitCellGridArrows arrows = manager.replaceArrows.AddComponent<UnitCellGridArrows>();
-				foreach (string arrow in new[] { "arrowTopLeft", "arrowTopRight", "arrowBottomLeft", "arrowBottomRight" })
-				{
-					Wire(arrows, arrow);
-					((SpriteRenderer)FindField(arrows.GetType(), arrow).GetValue(arrows)).sprite = new Sprite();
-				}
-			}
-			if (manager.buyedItem == null)
-			{
-				manager.buyedItem = Child(holder, "buyedItem");
-				manager.buyedItem.AddComponent<UI2DSprite>();
-				WireAll(manager.buyedItem.AddComponent<CollectedItem>());
-			}
-			// the expedition window, listed under a name no class of the game bears (ShipWindow)
-			if (!WindowManager.instance.windows.ContainsKey(WindowUtility.shipWindow))
-			{
-				GameObject window = Child(holder, WindowUtility.shipWindow, false);
-				WireExpeditionWindow(WireAll(window.AddComponent<ShipWindow>()));
-				foreach (MonoBehaviour part in window.GetComponentsInChildren<MonoBehaviour>(true))
-					FillSerializedDefaults(part);
-				WindowManager.instance.windows.Add(WindowUtility.shipWindow, window);
+				Wire(arrows, arrow);
+				((SpriteRenderer)FindField(arrows.GetType(), arrow).GetValue(arrows)).sprite = new Sprite();
 			}
 			// the reward drops a treasure spawns over the map
-			if (TreasuresManager.instance.bonusItem == null)
-				TreasuresManager.instance.bonusItem = manager.bonusItemResource;
-			// one effect per particle type (blank: the engine draws nothing)
-			List<GameObject> effects = (List<GameObject>)FindField(typeof(ParticleManager), "particlesPrefabs").GetValue(ParticleManager.instance);
-			if (effects.Count == 0)
-				foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)).Cast<ParticleType>().OrderBy(t => (int)t))
-					effects.Add(Child(holder, type.ToString()));
+			Built<TreasuresManager>().bonusItem = manager.bonusItemResource;
+			Set(Built<ParticleManager>(), "particlesPrefabs", Enum.GetValues(typeof(ParticleType)).Cast<ParticleType>().OrderBy(t => (int)t).Select(type =>
+			{
+				GameObject effect = Part(type.ToString());
+				effect.AddComponent<ParticleSystem>();
+				effect.AddComponent<Renderer>();
+				return effect;
+			}).ToList());
 			// the placing bar's buttons: a button's name is its role, its sprite and collider go grey and off
 			// while the unit cannot be placed
-			ConfirmReplacePanel panel = ConfirmReplacePanel.Instance;
+			ConfirmReplacePanel panel = Built<ConfirmReplacePanel>();
 			string[] roles = { "ConfirmButton", "CancelButton", "DeleteButton", "RotateButton" };
 			ConfirmReplace[] buttons = { panel.confirm, panel.cancel, panel.delete, panel.rotate };
 			for (int i = 0; i < buttons.Length; i++)
-				if (buttons[i].name != roles[i])
-				{
-					buttons[i].name = roles[i];
-					buttons[i].isConfirmButton = i == 0;
-					buttons[i].gameObject.AddComponent<UISprite>();
-					buttons[i].gameObject.AddComponent<BoxCollider>();
-				}
+			{
+				buttons[i].name = roles[i];
+				buttons[i].gameObject.AddComponent<UISprite>();
+				buttons[i].gameObject.AddComponent<BoxCollider>();
+			}
 			// the cost and hint a batch of copies shows
-			DuplicateManager duplicates = DuplicateManager.instance;
-			if (duplicates.duplicateView == null)
-				duplicates.duplicateView = WireAll(Child(duplicates.gameObject, "DuplicateView").AddComponent<DuplicateView>());
-			foreach (GameObject bubble in new[] { manager.feedSample, manager.constructConfirm }
-				.Concat(Resources.FindObjectsOfTypeAll<FeedSample>().Select(b => b.gameObject)))
-				if (bubble.GetComponent<Collider>() == null)
-					bubble.AddComponent<BoxCollider>();
+			DuplicateManager duplicates = Built<DuplicateManager>();
+			duplicates.duplicateView = WireAll(Child(duplicates.gameObject, "DuplicateView").AddComponent<DuplicateView>());
 		}
 
 		/// <summary>The shop: tabs, and a pool of pages of six slots, each slot showing one of its item states.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using GameDataModel;
 using Newtonsoft.Json.Linq;
@@ -14,21 +13,8 @@ using Xunit;
 /// Issue 6: the data tables filled from the bundle files, PrefsManager's keys in the prefs file, and the
 /// user save that SaveManager writes and SceneGameDataManager reads back.
 /// </summary>
-public class DataAndSaveTests : IDisposable
+public class DataAndSaveTests : CleanEngineTest
 {
-	readonly string prefsPath;
-
-	public DataAndSaveTests()
-	{
-		prefsPath = StartClean();
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		File.Delete(prefsPath);
-	}
-
 	[Fact]
 	public void BundledTablesAnswerTheGamesLookups()
 	{
@@ -145,31 +131,6 @@ public class DataAndSaveTests : IDisposable
 
 	// ---------------- shared with TimeAndUnitsTests ----------------
 
-	/// <summary>A clean engine, a fresh prefs file and the repository's Resources folder.</summary>
-	internal static string StartClean()
-	{
-		EngineLoop.Reset();
-		string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
-		PlayerPrefs.StoragePath = prefs;
-		Resources.RootPath = Path.Combine(RepoRoot, "Assets", "Resources");
-		return prefs;
-	}
-
-	/// <summary>The folder holding Game.csproj, above the test binaries (or, when they are built elsewhere, this source).</summary>
-	internal static string RepoRoot
-	{
-		get { return FindRepoRoot(); }
-	}
-
-	static string FindRepoRoot([CallerFilePath] string sourceFile = "")
-	{
-		foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(sourceFile) })
-			for (DirectoryInfo d = string.IsNullOrEmpty(start) ? null : new DirectoryInfo(start); d != null; d = d.Parent)
-				if (File.Exists(Path.Combine(d.FullName, "Game.csproj")))
-					return d.FullName;
-		throw new DirectoryNotFoundException("no Game.csproj above " + AppContext.BaseDirectory);
-	}
-
 	/// <summary>
 	/// One scene object per behaviour, as a scene file holds them: each gets the empty strings, lists and arrays
 	/// Unity's deserializer gives serialized fields, and all are woken (Awake) once every one exists.
@@ -218,9 +179,9 @@ public class DataAndSaveTests : IDisposable
 	/// </summary>
 	internal static AssetBundleLoader LoadGameDataBundles()
 	{
-		SetField(UnixTime.instance, "isTimeGet", true);
+		Set(UnixTime.instance, "isTimeGet", true);
 		AssetBundleLoader loader = new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
-		SetField(loader, "URL", new Uri(Path.Combine(RepoRoot, "Assets", "AssetBundles") + Path.DirectorySeparatorChar).AbsoluteUri);
+		Set(loader, "URL", new Uri(Path.Combine(Host.GameHost.RepoRoot, "Assets", "AssetBundles") + Path.DirectorySeparatorChar).AbsoluteUri);
 		// As ApplicationLoader.Awake does: the language, whose locale bundle is loaded with the tables.
 		Lang.PickLanguage();
 		loader.StartCoroutine(loader.Initialize());
@@ -239,20 +200,5 @@ public class DataAndSaveTests : IDisposable
 			Thread.Sleep(1);
 		}
 		Assert.True(done(), "condition not reached within " + maxFrames + " frames");
-	}
-
-	/// <summary>Sets a field as a scene file or the engine would, private ones too.</summary>
-	internal static void SetField(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
 	}
 }

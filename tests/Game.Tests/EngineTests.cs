@@ -1,33 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The engine stand-in's life cycle as the game's own behaviours use it: Start, OnEnable/OnDisable,
 // coroutines started and stopped by name, WaitForSeconds and WaitForFixedUpdate over game time.
-public class EngineTests : IDisposable
+public class EngineTests : CleanEngineTest
 {
-	private readonly string prefsPath = Path.Combine(Path.GetTempPath(), "engine-tests-" + Guid.NewGuid().ToString("N") + ".json");
-
-	public EngineTests()
-	{
-		EngineLoop.Reset();
-		PlayerPrefs.StoragePath = prefsPath;
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		File.Delete(prefsPath);
-	}
-
-	private static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
 	[Fact]
 	public void AlphaCoroFadesItsSpriteOverAboutOneSecondOfGameTime()
 	{
@@ -58,8 +36,8 @@ public class EngineTests : IDisposable
 			RibbonAnimation ribbon = go.AddComponent<RibbonAnimation>();
 			UILabel label = go.AddComponent<UILabel>();
 			UISprite sprite = go.AddComponent<UISprite>();
-			SetField(ribbon, "ribbonLabel", label);
-			SetField(ribbon, "ribbonSprite", sprite);
+			Set(ribbon, "ribbonLabel", label);
+			Set(ribbon, "ribbonSprite", sprite);
 			go.SetActive(true);
 
 			// One sprite frame every 0.1 s of game time (3 or 4 engine frames).

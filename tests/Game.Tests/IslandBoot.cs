@@ -1,26 +1,69 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-/// <summary>Boots the game as the start does (loader scene, then island 143) on a clean engine and fresh prefs.</summary>
+/// <summary>Boots the game as the start does (loader scene, then island 143) on a clean engine, on fresh prefs or on
+/// those an earlier session left.</summary>
 static class IslandBoot
 {
-	public static GameHost Boot()
+	/// <param name="prefs">The prefs file to start on (the player starting again on the same device); null: a fresh one.</param>
+	/// <param name="saved">Prefs entries an earlier session left there (key, text), written before the start.</param>
+	public static GameHost Boot(string prefs = null, IDictionary<string, string> saved = null)
 	{
-		EngineLoop.Reset();
-		// Values that live for the whole run in the game: the unit registry and its listeners, and the tables
-		// GameData has handed out (a clean engine has destroyed them).
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		// WebRequestPost's static constructor makes the run's one MainThread object; a clean engine has lost it.
-		new GameObject("MainThread").AddComponent<MainThread>().Init();
-		string prefs = Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
+		ForgetLastRun();
+		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
+		if (saved != null)
+		{
+			PlayerPrefs.StoragePath = prefs;
+			foreach (KeyValuePair<string, string> entry in saved)
+				PlayerPrefs.SetString(entry.Key, entry.Value);
+			PlayerPrefs.Save();
+		}
 		GameHost host = new GameHost(prefs);
 		Assert.True(host.Boot(3000, () => host.IslandLive), "island 143 did not come up");
 		return host;
+	}
+
+	/// <summary>Runs on until the island's units are all in and the windows of the start are gone.</summary>
+	public static GameHost Settle(GameHost host)
+	{
+		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()), "the island did not settle");
+		return host;
+	}
+
+	/// <summary>A clean engine, and what a fresh start of the program begins without that the game's statics keep
+	/// through it: GameData's tables (destroyed with the last boot's bundles), the unit registry and its listeners,
+	/// the workers' registry (it empties itself when a scene unloads, a subscription the clean engine forgets), the
+	/// one-second clock's and the server clock's listeners (the last island's production states still counting for
+	/// destroyed units; one that throws stops the clock for all after it), the other static events' handlers on
+	/// destroyed objects (a hand made twice stays subscribed to the first-window event), and the MainThread object.</summary>
+	static void ForgetLastRun()
+	{
+		EngineLoop.Reset();
+		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
+				if (handlers == null)
+					continue;
+				if (type == typeof(WorldTimeModel.Timer) || type == typeof(UnixTime))
+					handlers = null;
+				else
+					foreach (Delegate handler in handlers.GetInvocationList())
+						if (handler.Target is Object target && target == null)
+							handlers = Delegate.Remove(handlers, handler);
+				f.SetValue(null, handlers);
+			}
+		MakeMainThread();
 	}
 }

@@ -1,19 +1,12 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>Jobs 1-5 of jobs.md §2 (the farm): fields, animals, map resources, factories, construction.</summary>
-public class JobsFarmTests : IDisposable
+public class JobsFarmTests
 {
-	public void Dispose()
-	{
-		ForgetDestroyedHandlers();
-	}
-
 	[Fact]
 	public void Job1_PlantAFieldLetItRipenAndHarvest()
 	{
@@ -240,154 +233,15 @@ public class JobsFarmTests : IDisposable
 		Assert.Equal(Unit.UnitState.Upgrade, site.unitState);
 	}
 
-	/// <summary>Lets game time pass, a second a frame.</summary>
-	static void Pass(Host.GameHost host, int seconds)
-	{
-		float frame = EngineLoop.FrameTime;
-		EngineLoop.FrameTime = 1f;
-		host.Run(seconds, null);
-		EngineLoop.FrameTime = frame;
-	}
-
-	/// <summary>A short tap on a unit: what RaycastThrow and Replace do for a press under 0.2 s on it.</summary>
-	static void Tap(Unit unit)
-	{
-		RaycastThrow.Instance.canEnter = true;
-		RaycastThrow.Instance.pickedUnit = unit.gameObject;
-		unit.Clicked();
-	}
-
 	/// <summary>Boots into island 143 and waits until its units have started (the touch blocker is gone).</summary>
 	static Host.GameHost Boot()
 	{
-		ForgetDestroyedHandlers();
-		// The workers' registry lives for the run and empties itself when a scene unloads; a clean engine
-		// forgets that subscription, so the registry starts afresh here.
-		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Host.GameHost host = IslandBoot.Boot();
-		CompleteScene();
-		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
-		return host;
-	}
-
-	/// <summary>Parts of the island scene that the start's scene (host/GameHost.cs) does not hold yet and these
-	/// jobs reach: the sprite, particle and prefab lists of the scene's managers, the hands' parts, the resource
-	/// bubble, the colliders of tappable bubbles.</summary>
-	static void CompleteScene()
-	{
-		// The scene's sprite lists hold an icon for every stock item (blank art here).
-		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
-			if (!SpriteManager.instance.materials.ContainsKey(item.Preview))
-				SpriteManager.instance.materials.Add(item.Preview, new Sprite { name = item.Preview });
-		// The hand's icon fades in; its count is a text mesh drawn with an outline.
-		Hand hand = Hand.instance;
-		SpriteRenderer icon = (SpriteRenderer)Field(hand, "_itemSprite");
-		if (icon.GetComponent<TweenAlpha>() == null)
-			icon.gameObject.AddComponent<TweenAlpha>();
-		TextMesh count = (TextMesh)Field(hand, "_textMesh");
-		if (count.GetComponent<FontOutline>() == null)
-			count.gameObject.AddComponent<FontOutline>();
-		// The scene's particle manager holds an effect prefab for every particle type.
-		var particles = (System.Collections.Generic.List<GameObject>)Field(ParticleManager.instance, "particlesPrefabs");
-		if (particles.Count == 0)
-		{
-			GameObject holder = new GameObject("Particles");
-			holder.SetActive(false);
-			foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
-			{
-				GameObject effect = new GameObject(type.ToString());
-				effect.transform.SetParent(holder.transform, false);
-				effect.AddComponent<ParticleSystem>();
-				effect.AddComponent<MeshRenderer>(); // drawn by its particle renderer
-				particles.Add(effect);
-			}
-		}
-		// The bubble over a resource being cleared: its icon and count (Resource finds it by name).
-		if (GameObject.Find("ResourceHand") == null)
-		{
-			GameObject bubble = new GameObject("ResourceHand");
-			bubble.SetActive(false);
-			bubble.AddComponent<SpriteRenderer>();
-			ResourceHand resourceHand = bubble.AddComponent<ResourceHand>();
-			resourceHand.spriteShadow = new GameObject("spriteShadow").AddComponent<SpriteRenderer>();
-			resourceHand.background = new GameObject("background").AddComponent<SpriteRenderer>();
-			resourceHand.text = new GameObject("text").AddComponent<TextMesh>();
-			resourceHand.textShadow = new GameObject("textShadow").AddComponent<TextMesh>();
-			foreach (Component part in new Component[] { resourceHand.spriteShadow, resourceHand.background, resourceHand.text, resourceHand.textShadow })
-				part.transform.SetParent(bubble.transform, false);
-			bubble.SetActive(true);
-		}
-		// What a taken product flies off as.
-		if (PrefabsManager.instance.buyedItem == null)
-		{
-			GameObject holder = new GameObject("FarmPrefabs");
-			holder.SetActive(false);
-			GameObject flying = new GameObject("BuyedItem");
-			flying.transform.SetParent(holder.transform, false);
-			flying.AddComponent<UI2DSprite>();
-			flying.AddComponent<CollectedItem>().shine = new GameObject("shine");
-			flying.GetComponent<CollectedItem>().shine.transform.SetParent(flying.transform, false);
-			PrefabsManager.instance.buyedItem = flying;
-		}
-		// Rewards drop as the resource-bonus prefab.
-		if (TreasuresManager.instance.bonusItem == null)
-			TreasuresManager.instance.bonusItem = PrefabsManager.instance.bonusItemResource;
-		// The feed bubble and the finished-construction sign are tappable: their prefabs have colliders.
-		foreach (GameObject bubble in new[] { PrefabsManager.instance.feedSample, PrefabsManager.instance.constructConfirm }.Concat(UnitPool.Instance.Units.Values
-			.SelectMany(u => u.GetComponentsInChildren<FeedSample>(true)).Select(f => f.gameObject)))
-			if (bubble.GetComponent<Collider>() == null)
-				bubble.AddComponent<BoxCollider>();
-	}
-
-	/// <summary>The game's static events outlive a scene, and a clean engine does not empty them. A hand made
-	/// twice (tap, then double tap) stays subscribed to the first-window event after it is gone, and the next boot
-	/// in this process would call it. Handlers of destroyed objects are dropped, as a fresh start begins without them.</summary>
-	static void ForgetDestroyedHandlers()
-	{
-		EngineLoop.Reset();
-		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
-				if (handlers == null)
-					continue;
-				foreach (Delegate handler in handlers.GetInvocationList())
-					if (handler.Target is Object target && target == null)
-						handlers = Delegate.Remove(handlers, handler);
-				f.SetValue(null, handlers);
-			}
+		return IslandBoot.Settle(IslandBoot.Boot());
 	}
 
 	/// <summary>The unit as the game saves it (SaveManager.SaveGame writes the island's units to prefs "143").</summary>
 	static JObject SavedUnit(int id)
 	{
-		Assert.True(SaveManager.instance.SaveGame());
-		return (JObject)JObject.Parse(PlayerPrefs.GetString("143"))["143"]["units"]["143"][id.ToString()];
-	}
-
-	static object Field(object owner, string name)
-	{
-		for (Type t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return f.GetValue(owner);
-		}
-		throw new MissingFieldException(owner.GetType().Name, name);
-	}
-
-	/// <summary>Calls a script message by name, as the engine (physics, NGUI's UICamera) sends it.</summary>
-	static void Message(Component target, string name, params object[] args)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (m != null)
-			{
-				m.Invoke(target, args);
-				return;
-			}
-		}
-		throw new MissingMethodException(target.GetType().Name, name);
+		return (JObject)SavedUnits()[id.ToString()];
 	}
 }

@@ -15,83 +15,15 @@ public class JobsFriendsTests
 	/// <summary>The start (IslandBoot), then run until the island has settled.</summary>
 	static GameHost Boot()
 	{
-		return Settle(IslandBoot.Boot());
+		return IslandBoot.Settle(IslandBoot.Boot());
 	}
 
 	/// <summary>The player quits (the game saves as it quits) and starts the game again on the same device: the same
-	/// prefs, on a clean engine with the run-long values cleared as IslandBoot clears them (GameData's tables, the
-	/// unit registry and its listeners, the MainThread object).</summary>
+	/// prefs, on a clean engine.</summary>
 	static GameHost Restart(GameHost host)
 	{
 		EngineLoop.Quit();
-		EngineLoop.Reset();
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		new GameObject("MainThread").AddComponent<MainThread>().Init();
-		GameHost again = new GameHost(host.PrefsPath);
-		Assert.True(again.Boot(3000, () => again.IslandLive), "island 143 did not come up again");
-		return Settle(again);
-	}
-
-	/// <summary>Mends of the host's scene parts that the game's scene holds and the host's lacks so far: the feed
-	/// bubble's collider (FeedSample.SetVisible reads it whenever a window switches the HUD), the flying reward icon
-	/// `buyedItem` (rewards fly from the windows) and an effect prefab for every particle type (the calendar's cells
-	/// sparkle); then frames until the island has settled.</summary>
-	static GameHost Settle(GameHost host)
-	{
-		foreach (FeedSample bubble in Resources.FindObjectsOfTypeAll<FeedSample>())
-			if (bubble.GetComponent<Collider>() == null)
-				bubble.gameObject.AddComponent<BoxCollider>();
-		PrefabsManager prefabs = PrefabsManager.instance;
-		if (prefabs.buyedItem == null)
-		{
-			GameObject item = new GameObject("buyedItem");
-			item.transform.SetParent(prefabs.feedSample.transform.parent, false);
-			item.AddComponent<UI2DSprite>();
-			CollectedItem collected = item.AddComponent<CollectedItem>();
-			collected.shine = new GameObject("shine");
-			collected.shine.transform.SetParent(item.transform, false);
-			prefabs.buyedItem = item;
-		}
-		List<GameObject> particles = Field<List<GameObject>>(ParticleManager.instance, "particlesPrefabs");
-		if (particles.Count == 0)
-		{
-			GameObject holder = new GameObject("Particles");
-			holder.SetActive(false);
-			foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
-			{
-				GameObject effect = new GameObject(type.ToString());
-				effect.transform.SetParent(holder.transform, false);
-				effect.AddComponent<ParticleSystem>();
-				effect.AddComponent<MeshRenderer>();
-				particles.Add(effect);
-			}
-		}
-		Assert.True(host.Run(300, () => UnitsManager.instance.isAllUnitsLoaded && WindowManager.instance.IsQueueEmpty()));
-		return host;
-	}
-
-	/// <summary>The HUD's buttons (ButtonManager on the interface).</summary>
-	static ButtonManager Hud()
-	{
-		return new GameObject("HUD").AddComponent<ButtonManager>();
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		for (Type t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return (T)f.GetValue(owner);
-		}
-		throw new MissingFieldException(owner.GetType().Name, name);
-	}
-
-	static int Count(int sid)
-	{
-		return Stock.instance.GetMaterialCount(sid);
+		return IslandBoot.Settle(IslandBoot.Boot(host.PrefsPath));
 	}
 
 	static int Requests(GameHost host, string ctrAct)
@@ -135,7 +67,6 @@ public class JobsFriendsTests
 	public void Job22_VisitingTheKeeperSpendsGuestActionsOnItsUnitsForTreasureAndTheGuestBonus()
 	{
 		GameHost host = Boot();
-		host.RegisterFriendIsland();
 		try
 		{
 			int coins = Count(Stock.COINS), guestActions = Count(Stock.GUEST_ACTIONS);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,64 +12,15 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 12-15 (jobs.md §2): bears, timed and treasure objects, quests, level up; each run from the start.</summary>
 public class JobsProgressTests
 {
-	/// <summary>The start (IslandBoot), then the mends below.</summary>
-	static GameHost Boot()
-	{
-		ForgetLastRun();
-		GameHost host = IslandBoot.Boot();
-		MendScenePrefabs();
-		return host;
-	}
-
 	/// <summary>The start with a saved game whose island also holds the given units (what an earlier session left
-	/// in prefs under the island's name; the island's own units come from Resources Worlds/143 as on a first start).
-	/// The clean engine is made as IslandBoot makes it.</summary>
+	/// in prefs under the island's name; the island's own units come from Resources Worlds/143 as on a first start).</summary>
 	static GameHost BootWith(params JObject[] units)
 	{
-		ForgetLastRun();
-		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		new GameObject("MainThread").AddComponent<MainThread>().Init();
 		JObject world = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.RepoRoot, "Assets", "Resources", "Worlds", "143.json")));
 		JObject placed = (JObject)world["143"]["units"]["143"];
 		foreach (JObject unit in units)
 			placed[(string)unit["id"]] = unit;
-		string prefs = Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
-		File.WriteAllText(prefs, new JObject { ["143"] = world.ToString(Formatting.None) }.ToString());
-		GameHost host = new GameHost(prefs);
-		host.Setup();
-		EngineLoop.Start(GameHost.LoaderScene);
-		// the island scene is built (its units start two seconds later): its parts are mended first
-		Assert.True(host.Run(3000, () => Object.FindObjectOfType<LoadManager>() != null), "island 143 was not built");
-		MendScenePrefabs();
-		Assert.True(host.Run(3000, () => host.IslandLive), "island 143 did not come up");
-		return host;
-	}
-
-	/// <summary>What a fresh start of the program begins without, and the game's statics keep through a clean
-	/// engine: GameData's tables from the last boot's bundles (destroyed with it: a destroyed asset compares equal to
-	/// null), the one-second clock's and the server clock's listeners (the last island's production states still
-	/// counting for destroyed units; one that throws stops the clock for all after it), and the static events'
-	/// handlers on destroyed objects.</summary>
-	static void ForgetLastRun()
-	{
-		EngineLoop.Reset();
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				Delegate handlers = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly ? (Delegate)f.GetValue(null) : null;
-				if (handlers == null)
-					continue;
-				if (type == typeof(WorldTimeModel.Timer) || type == typeof(UnixTime))
-					handlers = null;
-				else
-					foreach (Delegate handler in handlers.GetInvocationList())
-						if (handler.Target is Object target && target == null)
-							handlers = Delegate.Remove(handlers, handler);
-				f.SetValue(null, handlers);
-			}
+		return IslandBoot.Boot(saved: new Dictionary<string, string> { { "143", world.ToString(Formatting.None) } });
 	}
 
 	/// <summary>A unit of the island as a save holds it.</summary>
@@ -83,105 +33,10 @@ public class JobsProgressTests
 		};
 	}
 
-	/// <summary>Mends of parts the game's scene holds and the host's lacks so far: the stock items' icons, the hand's
-	/// icon tween and count outline, the feed bubble's collider (FeedSample.SetVisible reads it whenever a window
-	/// switches the HUD), the flying reward icon PrefabsManager.buyedItem (QuestManager.CompleteQuest flies each
-	/// bonus), ParticleManager's particle prefabs, one per ParticleType (PurchaseTip puffs one whenever gems are
-	/// spent), TreasuresManager's falling reward `bonusItem` (InstantiateBonus drops one per treasure item) and the
-	/// quest mark PrefabsManager.questSample (the daily sender wears it).</summary>
-	static void MendScenePrefabs()
-	{
-		// the scene's sprite lists hold an icon for every stock item (blank art here)
-		foreach (GameDataModel.StorageData item in GameData.GetModel<GameDataModel.StorageDataModel>()._storageCommonData)
-			if (!SpriteManager.instance.materials.ContainsKey(item.Preview))
-				SpriteManager.instance.materials.Add(item.Preview, new Sprite { name = item.Preview });
-		// the hand's icon fades in; its count is a text mesh drawn with an outline
-		SpriteRenderer icon = (SpriteRenderer)typeof(Hand).GetField("_itemSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance);
-		if (icon.GetComponent<TweenAlpha>() == null)
-			icon.gameObject.AddComponent<TweenAlpha>();
-		TextMesh count = (TextMesh)typeof(Hand).GetField("_textMesh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance);
-		if (count.GetComponent<FontOutline>() == null)
-			count.gameObject.AddComponent<FontOutline>();
-		foreach (FeedSample bubble in Resources.FindObjectsOfTypeAll<FeedSample>())
-			if (bubble.GetComponent<Collider>() == null)
-				bubble.gameObject.AddComponent<BoxCollider>();
-		PrefabsManager prefabs = PrefabsManager.instance;
-		Transform holder = prefabs.feedSample.transform.parent;
-		if (prefabs.buyedItem == null)
-		{
-			GameObject item = new GameObject("buyedItem");
-			item.transform.SetParent(holder, false);
-			item.AddComponent<UI2DSprite>();
-			CollectedItem collected = item.AddComponent<CollectedItem>();
-			collected.shine = new GameObject("shine");
-			collected.shine.transform.SetParent(item.transform, false);
-			prefabs.buyedItem = item;
-		}
-		List<GameObject> particles = (List<GameObject>)typeof(ParticleManager).GetField("particlesPrefabs",
-			BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ParticleManager.instance);
-		foreach (ParticleType type in Enum.GetValues(typeof(ParticleType)))
-			if (particles.Count <= (int)type)
-			{
-				GameObject particle = new GameObject(type.ToString());
-				particle.transform.SetParent(holder, false);
-				particle.AddComponent<ParticleSystem>();
-				particle.AddComponent<Renderer>();
-				particles.Add(particle);
-			}
-		if (TreasuresManager.instance.bonusItem == null)
-			TreasuresManager.instance.bonusItem = prefabs.bonusItemResource;
-		if (prefabs.questSample == null)
-		{
-			prefabs.questSample = new GameObject("questSample");
-			prefabs.questSample.transform.SetParent(holder, false);
-			prefabs.questSample.AddComponent<SpriteRenderer>();
-		}
-	}
-
-	static int Count(int sid)
-	{
-		return Stock.instance.GetMaterialCount(sid);
-	}
-
 	static int Requests(GameHost host, string ctrAct)
 	{
 		lock (host.Server.Received)
 			return host.Server.Received.Count(r => r.ContainsKey("ctr") && r.ContainsKey("act") && r["ctr"] + "/" + r["act"] == ctrAct);
-	}
-
-	/// <summary>Game time passes: frames of one second each.</summary>
-	static void Pass(GameHost host, int seconds)
-	{
-		float frame = EngineLoop.FrameTime;
-		EngineLoop.FrameTime = 1f;
-		host.Run(seconds, null);
-		EngineLoop.FrameTime = frame;
-	}
-
-	/// <summary>A short tap on a unit: what RaycastThrow and Replace do for a press under 0.2 s on it.</summary>
-	static void Tap(Unit unit)
-	{
-		RaycastThrow.Instance.canEnter = true;
-		RaycastThrow.Instance.pickedUnit = unit.gameObject;
-		unit.Clicked();
-	}
-
-	/// <summary>The island's units as the game saves them (SaveManager.SaveGame writes them to prefs "143").</summary>
-	static JObject SavedUnits()
-	{
-		Assert.True(SaveManager.instance.SaveGame());
-		return (JObject)JObject.Parse(PlayerPrefs.GetString("143"))["143"]["units"]["143"];
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		for (Type t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return (T)f.GetValue(owner);
-		}
-		throw new MissingFieldException(owner.GetType().Name, name);
 	}
 
 	// ---------------- job 12: bears: hut, mining slots and mines ----------------
@@ -368,7 +223,7 @@ public class JobsProgressTests
 	[Fact]
 	public void GettingTheMaterialsCompletesTheQuestOpensItsChildAndTheQuestWindowSkipsThatForGems()
 	{
-		GameHost host = Boot();
+		GameHost host = IslandBoot.Boot();
 		int coins = Count(Stock.COINS), exp = Count(Stock.EXP), gems = Count(Stock.GEMS);
 		Assert.True(QuestManager.instance.IsOpenQuest(1));
 
@@ -384,7 +239,7 @@ public class JobsProgressTests
 		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
 		// the HUD's quest button lists the open quest; its mission is skipped for gems
-		new GameObject("HUD").AddComponent<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenQuest);
+		Hud().OpenWindow(OpenWindowFromPanel.OpenQuest);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindow)), "no quest window");
 		MissionTargetItem mission = Object.FindObjectOfType<MissionTargetItem>();
 		mission.SkipQuest();
@@ -427,7 +282,7 @@ public class JobsProgressTests
 	[Fact]
 	public void ExperienceRaisesTheLevelsPaysTheirBonusesRefillsEnergyAndShowsTheWindow()
 	{
-		GameHost host = Boot();
+		GameHost host = IslandBoot.Boot();
 		int coins = Count(Stock.COINS), gems = Count(Stock.GEMS), pushes = Requests(host, "sync/push");
 		Stock.instance.Take(Stock.FANTASY, 10);
 

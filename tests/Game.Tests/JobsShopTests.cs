@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Host;
 using IAPSystem;
 using Newtonsoft.Json.Linq;
@@ -14,25 +13,10 @@ using Xunit;
 /// made with friends' energy, and rewarded videos; each run from the start.</summary>
 public class JobsShopTests
 {
-	/// <summary>The start (IslandBoot), then the island parts the host does not build yet (WireWorldParts,
-	/// WireShopParts), and the first frames until the start's touch blocker is gone.</summary>
+	/// <summary>The start (IslandBoot), and the first frames until the start's touch blocker is gone.</summary>
 	static GameHost Boot()
 	{
-		GameHost host = IslandBoot.Boot();
-		host.WireWorldParts();
-		host.WireShopParts();
-		Assert.True(host.Run(300, () => WindowManager.instance.IsQueueEmpty()), "windows of the start are still queued");
-		return host;
-	}
-
-	static int Count(int sid)
-	{
-		return Stock.instance.GetMaterialCount(sid);
-	}
-
-	static Dictionary<int, int> StockNow()
-	{
-		return new Dictionary<int, int>(Stock.instance.GetStock());
+		return IslandBoot.Settle(IslandBoot.Boot());
 	}
 
 	static List<Dictionary<string, string>> Requests(GameHost host, string ctr, int from = 0)
@@ -41,28 +25,11 @@ public class JobsShopTests
 			return host.Server.Received.Skip(from).Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
 	}
 
-	static T Part<T>(object owner, string field)
-	{
-		for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return (T)f.GetValue(owner);
-		}
-		throw new System.MissingFieldException(owner.GetType().Name, field);
-	}
-
 	/// <summary>The player's save as SaveManager writes it.</summary>
 	static JObject SavedUser()
 	{
 		SaveManager.instance.SaveGame();
 		return JObject.Parse(PlayerPrefs.GetString("User"));
-	}
-
-	static T OpenWindow<T>(string name) where T : Window
-	{
-		Assert.True(WindowManager.instance.IsWindowOpen(name), name + " is not open; queued: " + string.Join(", ", WindowManager.instance.WindowsQueue.Select(w => w.Name)));
-		return WindowManager.instance.GetWindow<T>(name);
 	}
 
 	// ---------------- job 16: consumables for gems, or for a video ----------------
@@ -88,7 +55,7 @@ public class JobsShopTests
 		Assert.Equal(energy + 25, Count(Stock.FANTASY));
 
 		// no video is ever ready here: the video button stays grey and a tap on it gives nothing and starts no cooldown
-		Assert.Equal("GrayBttn52", Part<UISprite>(forVideo, "speedUpButtonSprite").spriteName);
+		Assert.Equal("GrayBttn52", Field<UISprite>(forVideo, "speedUpButtonSprite").spriteName);
 		forVideo.SpeedUpButton();
 		host.Run(40, null);
 		Assert.Equal(energy + 25, Count(Stock.FANTASY));
@@ -204,9 +171,9 @@ public class JobsShopTests
 		sphere.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		host.Run(10, null);
 		CreateAnimalWindowController window = OpenWindow<CreateAnimalWindowController>(WindowUtility.createAnimalWindow);
-		AnimalInfo info = Part<AnimalInfo>(Part<CreateAnimalWindowView>(window, "view"), "animalInfo");
-		EnergyBar bar = Part<EnergyBar>(info, "energyBar");
-		UILabel need = Part<UILabel>(bar, "needEnergyLabel");
+		AnimalInfo info = Field<AnimalInfo>(Field<CreateAnimalWindowView>(window, "view"), "animalInfo");
+		EnergyBar bar = Field<EnergyBar>(info, "energyBar");
+		UILabel need = Field<UILabel>(bar, "needEnergyLabel");
 
 		// the chicken (its price: 50 energy) is chosen; the only friend without Facebook is the keeper ("1")
 		Assert.Equal(new[] { 400 }, window.GetComponentsInChildren<AnimalItem>().Select(a => a.Sid).Where(s => s > 0));
@@ -216,7 +183,7 @@ public class JobsShopTests
 		keeper.TakeEnergy();
 		Assert.Equal("5/50", need.text);
 		// the rest from the stock: the plus button held until the bar is full (it hides then)
-		EnergyButton plus = Part<EnergyButton>(bar, "plusEnergyButton");
+		EnergyButton plus = Field<EnergyButton>(bar, "plusEnergyButton");
 		plus.OnPointerDown();
 		Assert.True(host.Run(600, () => !plus.gameObject.activeInHierarchy), "the bar did not fill");
 		Assert.Equal("50/50", need.text);

@@ -1,33 +1,11 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Assets.Scripts.Client.Game.MGGalaxy;
 using UnityEngine;
 using Xunit;
 
 // The NGUI stand-in under the game's own windows and widgets: buttons whose onClick the game wires
 // to its handlers, labels the game writes, tweens it plays over the engine's frames.
-public class NguiTests : IDisposable
+public class NguiTests : CleanEngineTest
 {
-	private readonly string prefsPath = Path.Combine(Path.GetTempPath(), "ngui-tests-" + Guid.NewGuid().ToString("N") + ".json");
-
-	public NguiTests()
-	{
-		EngineLoop.Reset();
-		PlayerPrefs.StoragePath = prefsPath;
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		File.Delete(prefsPath);
-	}
-
-	private static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
 	private static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
@@ -62,12 +40,12 @@ public class NguiTests : IDisposable
 		GameObject descriptionPage = Child(window, "DescriptionPage");
 		GameObject boosterPage = Child(window, "BoosterPage");
 		GameObject debuffPage = Child(window, "DebuffPage");
-		SetField(controller, "_descriptionTab", descriptionTab);
-		SetField(controller, "_boosterTab", boosterTab);
-		SetField(controller, "_debuffTab", debuffTab);
-		SetField(controller, "_descriptionPage", descriptionPage);
-		SetField(controller, "_boosterPage", boosterPage);
-		SetField(controller, "_debuffPage", debuffPage);
+		Set(controller, "_descriptionTab", descriptionTab);
+		Set(controller, "_boosterTab", boosterTab);
+		Set(controller, "_debuffTab", debuffTab);
+		Set(controller, "_descriptionPage", descriptionPage);
+		Set(controller, "_boosterPage", boosterPage);
+		Set(controller, "_debuffPage", debuffPage);
 		window.SetActive(true);
 
 		// Start wires the tab buttons and opens on the description page.
@@ -96,9 +74,9 @@ public class NguiTests : IDisposable
 		TweenAlpha tweenAlpha = go.AddComponent<TweenAlpha>();
 		tweenPosition.enabled = false;
 		tweenAlpha.enabled = false;
-		SetField(tip, "tweenPosition", tweenPosition);
-		SetField(tip, "tweenAlpha", tweenAlpha);
-		SetField(tip, "countLabel", label);
+		Set(tip, "tweenPosition", tweenPosition);
+		Set(tip, "tweenAlpha", tweenAlpha);
+		Set(tip, "countLabel", label);
 		go.SetActive(true);
 
 		// As InitHint sets it up away from the confirm panel: rise 200 units and fade out.

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Threading;
 using GameDataModel;
-using GameServer;
 using IAPSystem;
 using Newtonsoft.Json.Linq;
 using StateMachine;
@@ -25,14 +23,17 @@ using Object = UnityEngine.Object;
 public class PipelineTests : IDisposable
 {
 	readonly string dataDir;
+	readonly int received;
 
 	public PipelineTests()
 	{
 		EngineLoop.Reset();
+		lock (Server.Received)
+			received = Server.Received.Count;
 		dataDir = Path.Combine(Path.GetTempPath(), "pipeline-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataDir);
 		PlayerPrefs.StoragePath = Path.Combine(dataDir, "playerprefs.json");
-		Resources.RootPath = Path.Combine(RepoRoot(), "Assets", "Resources");
+		Resources.RootPath = Path.Combine(Host.GameHost.RepoRoot, "Assets", "Resources");
 		UIButton.canBeClicked = true;
 		Time.timeScale = 1;
 	}
@@ -49,17 +50,6 @@ public class PipelineTests : IDisposable
 		}
 	}
 
-	/// <summary>The checkout: the folder holding Game.csproj above the test binaries (else above this source file,
-	/// when the binaries were built into an artifacts folder elsewhere).</summary>
-	static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string sourceFile = "")
-	{
-		foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(sourceFile) })
-			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-				if (File.Exists(Path.Combine(d.FullName, "Game.csproj")))
-					return d.FullName;
-		throw new DirectoryNotFoundException("Game.csproj not found above " + AppContext.BaseDirectory);
-	}
-
 	// ---------------- scene building ----------------
 
 	static GameObject Inactive(string name, GameObject parent = null)
@@ -69,20 +59,6 @@ public class PipelineTests : IDisposable
 			go.transform.SetParent(parent.transform, false);
 		go.SetActive(false);
 		return go;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	static T Manager<T>() where T : Component
@@ -110,11 +86,7 @@ public class PipelineTests : IDisposable
 		Manager<SalesManager>();
 		Manager<FacebookManager>();
 		Manager<SocialNetworkingManager>();
-		// WebRequestPost's static constructor makes the object that runs HTTP callbacks on the main
-		// thread; a test's reset destroys it, so it is made again as that constructor makes it.
-		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(WebRequestPost).TypeHandle);
-		if (Object.FindObjectOfType<MainThread>() == null)
-			new GameObject("MainThread").AddComponent<MainThread>().Init();
+		MakeMainThread();
 		EngineLoop.RunFrame();
 		// LoadManager starts the purchase system this way.
 		IAPNative.Instance.Initialize();
@@ -138,30 +110,12 @@ public class PipelineTests : IDisposable
 		return item;
 	}
 
-	/// <summary>The game-server stand-in, reached as the program reaches it: through an HTTP proxy.</summary>
-	sealed class Server : IDisposable
+	/// <summary>The requests of a ctr the run's game server (reached as the program reaches it, through an HTTP
+	/// proxy) received since the test began.</summary>
+	List<Dictionary<string, string>> Requests(string ctr)
 	{
-		public readonly GameServerStandIn Stand;
-		readonly IWebProxy previousProxy;
-
-		public Server()
-		{
-			Stand = new GameServerStandIn(Path.Combine(RepoRoot(), "Assets", "AssetBundles")) { WriteToConsole = false };
-			previousProxy = WebRequest.DefaultWebProxy;
-			WebRequest.DefaultWebProxy = new WebProxy(Stand.Start());
-		}
-
-		public List<Dictionary<string, string>> Requests(string ctr)
-		{
-			lock (Stand.Received)
-				return Stand.Received.Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
-		}
-
-		public void Dispose()
-		{
-			WebRequest.DefaultWebProxy = previousProxy;
-			Stand.Stop();
-		}
+		lock (Server.Received)
+			return Server.Received.Skip(received).Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
 	}
 
 	/// <summary>Runs frames (answers arrive on other threads) until the condition holds or a few seconds pass.</summary>
@@ -184,91 +138,80 @@ public class PipelineTests : IDisposable
 		return !(bool)controller.GetType().GetField("_isBusyNow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
 	}
 
-	static Dictionary<int, int> StockNow()
-	{
-		return new Dictionary<int, int>(Stock.instance.GetStock());
-	}
-
 	// ---------------- in-app purchase ----------------
 
 	[Fact]
 	public void IapBuy_UnpaidFromPromoAndBigsale_GrantsNothing()
 	{
-		using (Server server = new Server())
-		{
-			BuildStoreScene();
-			Stock.instance.SetStockValue(Stock.GEMS, 10);
-			Stock.instance.SetStockValue(Stock.COINS, 500);
-			Dictionary<int, int> before = StockNow();
+		BuildStoreScene();
+		Stock.instance.SetStockValue(Stock.GEMS, 10);
+		Stock.instance.SetStockValue(Stock.COINS, 500);
+		Dictionary<int, int> before = StockNow();
 
-			// A promo offer (PromoWindow): bought through IAPNative, which asks the store for payment.
-			PromoWindowIAP promo = new PromoWindowIAP();
-			promo.UpdateData("5", "12");
-			promo.BuyIapWithReward();
-			Assert.Null(IAPNative.Instance.CurrentOrderData);
+		// A promo offer (PromoWindow): bought through IAPNative, which asks the store for payment.
+		PromoWindowIAP promo = new PromoWindowIAP();
+		promo.UpdateData("5", "12");
+		promo.BuyIapWithReward();
+		Assert.Null(IAPNative.Instance.CurrentOrderData);
 
-			// A bigsale row: bought through BuyIapBridge and IapManager. The store never reported it is
-			// ready, so the manager reports the init error to the server and buys nothing.
-			BigsaleItem bigsale = BigsaleOffer("3", 1, new BigsaleItemData { sid = Stock.GEMS, count = 100, priceNew = 5, priceOld = 15 });
-			bigsale.BuyIapWithReward();
+		// A bigsale row: bought through BuyIapBridge and IapManager. The store never reported it is
+		// ready, so the manager reports the init error to the server and buys nothing.
+		BigsaleItem bigsale = BigsaleOffer("3", 1, new BigsaleItemData { sid = Stock.GEMS, count = 100, priceNew = 5, priceOld = 15 });
+		bigsale.BuyIapWithReward();
 
-			Assert.True(RunUntil(() => server.Requests("user").Any(r => r["act"] == "report")), "the refused buy was not reported");
-			Dictionary<string, string> report = server.Requests("user").First(r => r["act"] == "report");
-			Assert.Equal("System.Error.Iap", report["type"]);
-			Assert.Equal("IAP Click Error", report["msg"]);
+		Assert.True(RunUntil(() => Requests("user").Any(r => r["act"] == "report")), "the refused buy was not reported");
+		Dictionary<string, string> report = Requests("user").First(r => r["act"] == "report");
+		Assert.Equal("System.Error.Iap", report["type"]);
+		Assert.Equal("IAP Click Error", report["msg"]);
 
-			EngineLoop.RunFrames(10);
-			Assert.Empty(server.Requests("orders"));
-			Assert.Null(IapEventListener.PurchaseComplete);
-			Assert.Equal(before, StockNow());
-		}
+		EngineLoop.RunFrames(10);
+		Assert.Empty(Requests("orders"));
+		Assert.Null(IapEventListener.PurchaseComplete);
+		Assert.Equal(before, StockNow());
 	}
 
 	[Fact]
 	public void IapBuy_PaidByTest_IapControllerChecksOrderWithServer_UnverifiedGrantsNothing()
 	{
-		using (Server server = new Server())
-		{
-			BuildStoreScene();
-			Stock.instance.SetStockValue(Stock.GEMS, 10);
-			Dictionary<int, int> before = StockNow();
+		BuildStoreScene();
+		Stock.instance.SetStockValue(Stock.GEMS, 10);
+		Dictionary<int, int> before = StockNow();
 
-			PromoWindowIAP promo = new PromoWindowIAP();
-			promo.UpdateData("10", "7");
-			string product = promo.GetIapType().IapName;
-			NativeBilling.BillingService.MarkPaid(product);
-			promo.BuyIapWithReward();
+		PromoWindowIAP promo = new PromoWindowIAP();
+		promo.UpdateData("10", "7");
+		string product = promo.GetIapType().IapName;
+		NativeBilling.BillingService.MarkPaid(product);
+		promo.BuyIapWithReward();
 
-			// IapController saves the order, sends it for checking, then asks for the verified orders
-			// and consumes what it was rewarded for.
-			Assert.True(RunUntil(() => server.Requests("orders").Any(r => r["act"] == "localserverconsume")), "the order check did not finish");
-			List<Dictionary<string, string>> orders = server.Requests("orders");
-			Assert.Equal(new[] { "checkorder", "getorders", "localserverconsume" }, orders.Select(r => r["act"]).ToArray());
-			Assert.All(orders, r => Assert.Equal(SystemInfo.deviceUniqueIdentifier, r["uID"]));
+		// IapController saves the order, sends it for checking, then asks for the verified orders
+		// and consumes what it was rewarded for.
+		Assert.True(RunUntil(() => Requests("orders").Any(r => r["act"] == "localserverconsume")), "the order check did not finish");
+		List<Dictionary<string, string>> orders = Requests("orders");
+		Assert.Equal(new[] { "checkorder", "getorders", "localserverconsume" }, orders.Select(r => r["act"]).ToArray());
+		Assert.All(orders, r => Assert.Equal(SystemInfo.deviceUniqueIdentifier, r["uID"]));
 
-			JObject purchase = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(orders[0]["data"]))["PurchaseData"];
-			Assert.Equal(product, (string)purchase["ProductId"]);
-			Assert.StartsWith("order.", (string)purchase["OrderId"]);
-			JObject payload = JObject.Parse((string)purchase["DeveloperPayload"]);
-			Assert.Equal("Promo", (string)payload["type"]);
-			Assert.Equal("7", (string)payload["pos"]);
-			Assert.Equal(product, (string)payload["marketId"]);
+		JObject purchase = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(orders[0]["data"]))["PurchaseData"];
+		Assert.Equal(product, (string)purchase["ProductId"]);
+		Assert.StartsWith("order.", (string)purchase["OrderId"]);
+		JObject payload = JObject.Parse((string)purchase["DeveloperPayload"]);
+		Assert.Equal("Promo", (string)payload["type"]);
+		Assert.Equal("7", (string)payload["pos"]);
+		Assert.Equal(product, (string)payload["marketId"]);
 
-			// The stand-in server has no store to verify against, so no order comes back for a reward.
-			Assert.Equal(before, StockNow());
+		// The stand-in server has no store to verify against, so no order comes back for a reward.
+		Assert.Equal(before, StockNow());
 
-			// Once the consume answer is back the controller takes the next paid purchase (one that
-			// completes while a batch is running is dropped, as IapController.OnBuyComplete says).
-			Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
-			promo.UpdateData("3", "8");
-			NativeBilling.BillingService.MarkPaid(promo.GetIapType().IapName);
-			promo.BuyIapWithReward();
-			Assert.True(RunUntil(() => server.Requests("orders").Count(r => r["act"] == "localserverconsume") == 2), "the second order was not checked");
-			JObject second = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(server.Requests("orders")[3]["data"]))["PurchaseData"];
-			Assert.Equal("8", (string)JObject.Parse((string)second["DeveloperPayload"])["pos"]);
-			Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
-			Assert.Equal(before, StockNow());
-		}
+		// Once the consume answer is back the controller takes the next paid purchase (one that
+		// completes while a batch is running is dropped, as IapController.OnBuyComplete says).
+		Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
+		promo.UpdateData("3", "8");
+		NativeBilling.BillingService.MarkPaid(promo.GetIapType().IapName);
+		promo.BuyIapWithReward();
+		Assert.True(RunUntil(() => Requests("orders").Count(r => r["act"] == "localserverconsume") == 2), "the second order was not checked");
+		JObject second = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(Requests("orders")[3]["data"]))["PurchaseData"];
+		Assert.Equal("8", (string)JObject.Parse((string)second["DeveloperPayload"])["pos"]);
+		Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
+		Assert.Equal(before, StockNow());
 	}
 
 	// ---------------- cut-scenes ----------------
@@ -292,7 +235,7 @@ public class PipelineTests : IDisposable
 		model._cutSceneDatas = new CutScenesDataCollection();
 		// GameData reads the big-sale settings (the money table) on first use.
 		MoneyDataModels money = JsonUtility.FromJson<MoneyDataModels>(JObject.Parse(File.ReadAllText(
-			Path.Combine(RepoRoot(), "Assets", "AssetBundles", "moneydatamodels")))["moneydatamodels"]["data"].ToString());
+			Path.Combine(Host.GameHost.RepoRoot, "Assets", "AssetBundles", "moneydatamodels")))["moneydatamodels"]["data"].ToString());
 		loader.dataFromBundles = new Dictionary<string, ScriptableObject> { { "cutscenedatamodel", model }, { "moneydatamodels", money } };
 		CutSceneDataModel served = GameData.GetModel<CutSceneDataModel>();
 		Assert.NotNull(served);

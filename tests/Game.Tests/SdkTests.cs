@@ -1,27 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // SDK stand-ins under the game's own callers.
-public class SdkTests : IDisposable
+public class SdkTests : CleanEngineTest
 {
-	private readonly string prefsPath = Path.Combine(Path.GetTempPath(), "sdk-tests-" + Guid.NewGuid().ToString("N") + ".json");
-
-	public SdkTests()
-	{
-		EngineLoop.Reset();
-		PlayerPrefs.StoragePath = prefsPath;
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		File.Delete(prefsPath);
-	}
-
 	[Fact]
 	public void IslandPathSearchGoesRoundAWallAndFindsNoneOnceTheGapIsClosed()
 	{

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -14,23 +11,8 @@ using Xunit;
 /// Issue 7: a field growing on the one-second Timer, a server answer handed to the game through MainThread, and
 /// the map editor's painted map read back by the island model.
 /// </summary>
-public class TimeAndUnitsTests : IDisposable
+public class TimeAndUnitsTests : CleanEngineTest
 {
-	static GameServerStandIn server;
-
-	readonly string prefsPath;
-
-	public TimeAndUnitsTests()
-	{
-		prefsPath = DataAndSaveTests.StartClean();
-	}
-
-	public void Dispose()
-	{
-		EngineLoop.Reset();
-		File.Delete(prefsPath);
-	}
-
 	[Fact]
 	public void FieldGrowsOnTimerTicksAndRipens()
 	{
@@ -92,35 +74,23 @@ public class TimeAndUnitsTests : IDisposable
 	public void ServerAnswerReachesTheGameOnTheFrameLoop()
 	{
 		DataAndSaveTests.EnterScene("143", () => DataAndSaveTests.AddSceneObjects(typeof(NetworkManager)));
-		// WebRequestPost's static constructor makes the one MainThread object of a run; a clean engine has lost it.
-		RuntimeHelpers.RunClassConstructor(typeof(WebRequestPost).TypeHandle);
-		if (UnityEngine.Object.FindObjectOfType<MainThread>() == null)
-			new GameObject("MainThread").AddComponent<MainThread>().Init();
+		MakeMainThread();
 		// ActionsFromServer asks once per run.
 		typeof(ActionsFromServer).GetField("isReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 
-		IWebProxy proxy = WebRequest.DefaultWebProxy;
-		WebRequest.DefaultWebProxy = new WebProxy(Server.Url);
-		try
-		{
-			int received = Server.Received.Count;
-			long asked = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			ActionsFromServer.TryLoadActions(0, "1");
+		int received = Server.Received.Count;
+		long asked = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		ActionsFromServer.TryLoadActions(0, "1");
 
-			// The answer comes on a worker thread; without a frame it waits.
-			for (int i = 0; i < 500 && !Server.Received.Skip(received).Any(r => r["ctr"] == "user" && r["act"] == "actions"); i++)
-				Thread.Sleep(10);
-			Thread.Sleep(300);
-			Assert.False(ActionsFromServer.IsReady);
+		// The answer comes on a worker thread; without a frame it waits.
+		for (int i = 0; i < 500 && !Server.Received.Skip(received).Any(r => r["ctr"] == "user" && r["act"] == "actions"); i++)
+			Thread.Sleep(10);
+		Thread.Sleep(300);
+		Assert.False(ActionsFromServer.IsReady);
 
-			DataAndSaveTests.RunUntil(() => ActionsFromServer.IsReady, 500);
-			int serverTime = PlayerPrefs.GetInt("ActionsUpdateTime", 0);
-			Assert.InRange(serverTime, asked, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-		}
-		finally
-		{
-			WebRequest.DefaultWebProxy = proxy;
-		}
+		DataAndSaveTests.RunUntil(() => ActionsFromServer.IsReady, 500);
+		int serverTime = PlayerPrefs.GetInt("ActionsUpdateTime", 0);
+		Assert.InRange(serverTime, asked, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 	}
 
 	[Fact]
@@ -147,10 +117,10 @@ public class TimeAndUnitsTests : IDisposable
 			GameObject managerObject = new GameObject("MapEditorManager");
 			managerObject.SetActive(false);
 			MapEditorManager manager = managerObject.AddComponent<MapEditorManager>();
-			DataAndSaveTests.SetField(manager, "_mainPanel", panel);
-			DataAndSaveTests.SetField(manager, "_mapEditorUIPrefab", editorUI);
-			DataAndSaveTests.SetField(manager, "_cellEditPrefab", cellPrefab);
-			DataAndSaveTests.SetField(manager, "_modelName", "TestIsland");
+			Set(manager, "_mainPanel", panel);
+			Set(manager, "_mapEditorUIPrefab", editorUI);
+			Set(manager, "_cellEditPrefab", cellPrefab);
+			Set(manager, "_modelName", "TestIsland");
 			managerObject.SetActive(true);
 
 			// Type 6 x 4, press "create", pick colour 5 with the big brush, paint, colour 9 with the small one, paint, save.
@@ -183,20 +153,6 @@ public class TimeAndUnitsTests : IDisposable
 		{
 			Directory.SetCurrentDirectory(oldDirectory);
 			Directory.Delete(dir, true);
-		}
-	}
-
-	/// <summary>The game-server stand-in, one per run.</summary>
-	static GameServerStandIn Server
-	{
-		get
-		{
-			if (server == null)
-			{
-				server = new GameServerStandIn(Path.Combine(DataAndSaveTests.RepoRoot, "Assets", "AssetBundles")) { WriteToConsole = false };
-				server.Start();
-			}
-			return server;
 		}
 	}
 }
