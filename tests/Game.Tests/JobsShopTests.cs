@@ -82,9 +82,11 @@ public class JobsShopTests
 
 		Assert.Equal(before, StockNow());
 		// it asks for the gems' purchase window instead, which is the bank: the queue is cleared for it, so the
-		// purchase window closes; the game holds no bank window class (BankWindow), so nothing else opens
+		// purchase window closes, and the bank opens on its gems tab (the gem packs of the bank table)
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.purchaseWindow));
-		Assert.True(WindowManager.instance.IsQueueEmpty());
+		BankWindow bank = OpenWindow<BankWindow>(WindowUtility.bankWindow);
+		Assert.Equal(new[] { IAPSystem.IapTypes.IapGemsTypes.Gems3.IapName, IAPSystem.IapTypes.IapGemsTypes.Gems5.IapName },
+			bank.GetComponentsInChildren<BankItem>().Select(p => p.GetIapType().IapName));
 	}
 
 	// ---------------- job 17: in-app purchase ----------------
