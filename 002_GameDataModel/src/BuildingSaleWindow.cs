@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The offer of an action the scene lists in SalesManager.sidsForBuildingActions (an action selling
-/// buildings): WindowManagerHelper.OpenActionWindow queues it with the action's id under "saleId", in place of
+/// buildings): WindowManagerHelper.OpenActionWindow queues it with the action's id under "promoId", in place of
 /// the promo window. It shows the action's items and extras, the time the offer has left and its store price,
 /// and buys the action for real money as the promo window does; it closes when the offer runs out.
 /// </summary>
@@ -79,7 +79,7 @@ public class BuildingSaleWindow : Window
 	public override void OpenWindow(int id, Hashtable contentParams)
 	{
 		base.OpenWindow(id, null);
-		Initialization(contentParams["saleId"] as string);
+		Initialization(contentParams["promoId"] as string);
 		iTween.ScaleFrom(gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.5f));
 	}
 

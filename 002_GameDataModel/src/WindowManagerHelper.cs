@@ -372,7 +372,8 @@ public class WindowManagerHelper {
         SalesItem sales = SalesManager.Instance._actionsArchive[actionId];
         
 		var tmpTable = new Hashtable();
-		tmpTable.Add("saleId", sales.sid);
+		tmpTable.Add("promoId", sales.sid);
+		tmpTable.Add("type", sales.type);
 		Hashtable table = tmpTable;
 		if (SalesManager.Instance.sidsForBuildingActions.Contains(sales.sid))
 		{
@@ -412,7 +413,6 @@ public class WindowManagerHelper {
 					return;
 				}
 				
-				table.Add("actionType", sales.type);
 				WindowManager.instance.AddWindowToQueue(WindowUtility.promoWindow, WindowPriority.Normal, table);
 			}
 		}

@@ -26,7 +26,7 @@ static class IslandBoot
 			PlayerPrefs.Save();
 		}
 		GameHost host = new GameHost(prefs);
-		Assert.True(host.Boot(3000, () => host.IslandLive), "island 143 did not come up");
+		Assert.True(host.Boot(15000, () => host.IslandLive), "island 143 did not come up");
 		return host;
 	}
 

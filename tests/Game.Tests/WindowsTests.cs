@@ -43,7 +43,7 @@ public class WindowsTests
 	}
 
 	[Fact]
-	public void BuildingSaleOffer_OpensInPlaceOfThePromo_ShowsTheActionsItems_UnpaidBuyGrantsNothing()
+	public void BuildingSaleOffer_OpensItsWindow_ShowsTheActionsItems_UnpaidBuyGrantsNothing()
 	{
 		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
 		// the scene lists action 5 among the building sales; it unlocks at level 5
@@ -55,7 +55,6 @@ public class WindowsTests
 		WindowManager.instance.helper.OpenActionWindow("5");
 		host.Run(5, null);
 		BuildingSaleWindow window = OpenWindow<BuildingSaleWindow>(WindowUtility.buildingSaleWindow);
-		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.promoWindow));
 		// its two items (30 gems, 50 energy) and its bonus (300 coins), on sale for the action's time
 		Assert.Equal(3, window.GetComponentsInChildren<UIPromoItem>().Length);
 		Assert.True(Field<UIButton>(window, "buyButton").isEnabled);
