@@ -387,7 +387,7 @@ public class WindowManagerHelper {
 		}
 		else
 		{
-			if (SalesManager.Instance.StringToActionType(sales.type) == ActionType.Premium)
+			if (SalesManager.Instance.GetPromo(sales.sid).type == ActionType.Premium)
 			{
 				WindowManager.instance.AddWindowToQueue(WindowUtility.premiumSaleWindow, WindowPriority.High, table);
 			}

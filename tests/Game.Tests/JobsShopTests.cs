@@ -159,6 +159,21 @@ public class JobsShopTests
 		promo.CloseWindow();
 	}
 
+	[Fact]
+	public void SaleOffer_OpenedByTheGameItself_ShowsThatOfferInThePromoWindow()
+	{
+		GameHost host = Boot();
+		Stock.instance.Add(Stock.EXP, 200);
+		host.Run(60, null);
+		WindowManager.instance.ClearQueue();
+		// the offers the game opens on its own (WindowManagerHelper.OpenActionWindow) hand the window its id and type
+		WindowManager.instance.helper.OpenActionWindow("5");
+		host.Run(5, null);
+		PromoWindow promo = OpenWindow<PromoWindow>(WindowUtility.promoWindow);
+		Assert.Equal(3, promo.GetComponentsInChildren<UIPromoItem>().Length);
+		promo.CloseWindow();
+	}
+
 	// ---------------- job 19: an animal made with friends' energy ----------------
 
 	[Fact]
