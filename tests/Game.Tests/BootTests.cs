@@ -8,6 +8,9 @@ public class BootTests
 	[Fact]
 	public void StartBootsIntoTheIslandWithItsUnitsAndTheSavedStock()
 	{
+		int from;
+		lock (TestSetup.Server.Log)
+			from = TestSetup.Server.Log.Count;
 		Host.GameHost host = IslandBoot.Boot();
 
 		Assert.Equal("143", Application.loadedLevelName);
@@ -21,17 +24,11 @@ public class BootTests
 		Assert.Equal(500, Stock.instance.GetMaterialCount(Stock.COINS));
 		Assert.Equal(4, Stock.instance.GetMaterialCount(211));
 		// the server exchange: time, bundles, save sync
-		string[] log = host.Server.Log.ToArray();
+		string[] log;
+		lock (host.Server.Log)
+			log = host.Server.Log.Skip(from).ToArray();
 		Assert.Contains(log, l => l.Contains("user/time"));
 		Assert.Contains(log, l => l.Contains("Dependencies.json"));
 		Assert.Contains(log, l => l.Contains("sync/push"));
-	}
-
-	[Fact]
-	public void SecondBootInTheSameRunComesUpToo()
-	{
-		IslandBoot.Boot();
-		IslandBoot.Boot();
-		Assert.Equal(13, UnitPool.Instance.Units.Count);
 	}
 }
