@@ -123,6 +123,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			PlayerPrefs.ClearCache();
 			Time.ResetClock();
+			Input.Reset();
 			fixedTime = 0f;
 			fixedStepCount = 0;
 			inFrame = false;
