@@ -72,7 +72,7 @@ public class BigsaleItem :
     /// </summary>
     /// <param name="data">Данные с описанием предмета баундла и ценниками</param>
     /// <param name="bigSaleId">ID Bigsale'а в виде строки</param>
-    /// <param name="itemId">ID материала</param>
+    /// <param name="itemId">Номер баундла в Bigsale'е</param>
     public void Initialization(GameDataModel.BigsaleItemData data, string bigSaleId, int itemId)
     {
         // bigSaleId must be a decimal integer string; int.Parse throws FormatException otherwise,

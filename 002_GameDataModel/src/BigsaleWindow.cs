@@ -81,7 +81,7 @@ public class BigsaleWindow :
             GameObject item = NGUITools.AddChild(grid.gameObject, bigsalePrefab);
             objectsToClear.Add(item);
             BigsaleItem newComponent = item.GetComponent<BigsaleItem>();
-            newComponent.Initialization(data, bigSaleId, data.sid);
+            newComponent.Initialization(data, bigSaleId, bigSaleData.items.IndexOf(data));
             idsAndCounts.Add(newComponent, data.count);
         }
 

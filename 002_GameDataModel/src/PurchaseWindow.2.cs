@@ -121,6 +121,11 @@ public class SaleScrollItem : MonoBehaviour, ISortable
 			duration = sale.duration;
 			_actionType = sale.type;
 		}
+		else if (actType == "bigsale")
+		{
+			duration = SalesManager.Instance.GetBigsale(sid).duration;
+			_actionType = ActionType.Bigsale;
+		}
 		else
 		{
 			var sale = SalesManager.Instance.GetPromo(sid);
@@ -262,6 +267,10 @@ public class SaleScrollItem : MonoBehaviour, ISortable
 
 				WindowManager.instance.AddWindowToQueue(WindowUtility.salesWindow, WindowPriority.Normal, additionalInfo);
 				break;
+
+			case "Bigsale":
+				WindowManager.instance.AddWindowToQueue(WindowUtility.bigsaleWindow, WindowPriority.Normal, new Hashtable { { "saleId", sid } });
+				break;
 		}
 	}
 
@@ -299,6 +308,10 @@ public class SaleScrollItem : MonoBehaviour, ISortable
 		{
 			var sale = SalesManager.Instance.GetSale(sid);
 			duration = sale.duration;
+		}
+		else if (actType == "bigsale")
+		{
+			duration = SalesManager.Instance.GetBigsale(sid).duration;
 		}
 		else
 		{

@@ -201,12 +201,13 @@ public class SalesManager : MonoBehaviour
 		_sales = actionsJsonData["sales"];
 
 		ReadSale(dataSaveActions, _actions, _actionsArchive);
+		ReadSale(dataSaveBigsales, actionsJsonData["bigsale"], _bigsaleArchive);
 		ReadSale(dataSaveSales, _sales, _salesArchive);
 	}
         
         /// <summary>
-        /// Actions are evaluated before sales, and the scroll is refreshed once with the combined
-        /// result.
+        /// Actions are evaluated before big sales and sales, and the scroll is refreshed once with the
+        /// combined result.
         /// </summary>
         public void UpdateOffers() {
         
@@ -214,6 +215,7 @@ public class SalesManager : MonoBehaviour
                     return;
 
             UpdatePromo("actions", _actionsArchive);
+            UpdatePromo("bigsale", _bigsaleArchive);
             UpdatePromo("sales", _salesArchive);
 	
             TopPanelBridge.UIPanel.GetSalesPresenter().UpdateSalesScroll(_offers);

@@ -28,8 +28,10 @@ namespace GameServer
 		// Friend key (fk) -> uIDs linked to it (user/link).
 		private readonly Dictionary<string, List<string>> _links = new Dictionary<string, List<string>>();
 		private readonly Dictionary<string, long> _online = new Dictionary<string, long>();
-		// Orders reported by checkorder, by uID then order id. Nothing ever marks one as verified.
+		// Orders reported by checkorder, by uID then order id; verified when the billing stand-in paid them.
 		private readonly Dictionary<string, Dictionary<string, ServerOrder>> _orders = new Dictionary<string, Dictionary<string, ServerOrder>>();
+		// Order ids rewarded and consumed: never verified again.
+		private readonly HashSet<string> _consumedOrders = new HashSet<string>();
 		// Friends' help: requests[askedKey][actID] = asking keys; gifts[receiverKey][senderKey][sid] = count.
 		private readonly Dictionary<string, Dictionary<string, List<string>>> _helpRequests = new Dictionary<string, Dictionary<string, List<string>>>();
 		private readonly Dictionary<string, Dictionary<string, Dictionary<string, int>>> _gifts = new Dictionary<string, Dictionary<string, Dictionary<string, int>>>();
@@ -407,8 +409,7 @@ namespace GameServer
 				case "user/getfriends":
 					return Reply(0, new JObject { ["result"] = FriendLevels(Get(request, "fIDs")) });
 				case "user/actions":
-					// Sales come from the client's own actions_json; the server adds none.
-					return Reply(0, new JObject { ["data"] = new JObject() });
+					return Reply(0, new JObject { ["data"] = Actions() });
 				case "user/online":
 					_online[uid] = Now();
 					return Reply(0, new JObject());
@@ -593,9 +594,17 @@ namespace GameServer
 			return orders;
 		}
 
+		/// <summary>The server's own sales (the actions_json bundle's tables), which the client merges into its own.</summary>
+		private JObject Actions()
+		{
+			var bundle = JObject.Parse(File.ReadAllText(Path.Combine(AssetBundlesPath, "actions_json")));
+			return JObject.Parse((string)bundle["actions_json"]["text"]);
+		}
+
 		/// <summary>
-		/// Records the purchase the client reports. There is no store to verify it against here, so it
-		/// stays unverified and getorders never hands it out for a reward.
+		/// Records the purchase the client reports. It is verified only when the billing stand-in issued
+		/// that order id, paid, for that product, and it was not consumed before; only verified orders
+		/// are handed out by getorders for a reward.
 		/// </summary>
 		private JObject CheckOrder(string uid, string data)
 		{
@@ -604,8 +613,9 @@ namespace GameServer
 			var orderId = purchase == null ? null : (string)purchase["OrderId"];
 			if (string.IsNullOrEmpty(orderId))
 				return new JObject { ["status"] = "rejected" };
-			OrdersOf(uid)[orderId] = new ServerOrder { PurchaseData = purchase, Verified = false };
-			return new JObject { ["status"] = "unverified", ["OrderId"] = orderId };
+			var verified = !_consumedOrders.Contains(orderId) && NativeBilling.BillingService.IsPaidOrder(orderId, (string)purchase["ProductId"]);
+			OrdersOf(uid)[orderId] = new ServerOrder { PurchaseData = purchase, Verified = verified };
+			return new JObject { ["status"] = verified ? "verified" : "unverified", ["OrderId"] = orderId };
 		}
 
 		private JObject VerifiedOrders(string uid)
@@ -633,6 +643,7 @@ namespace GameServer
 					if (orderId != null && orders.ContainsKey(orderId) && orders[orderId].Verified)
 					{
 						orders.Remove(orderId);
+						_consumedOrders.Add(orderId);
 						consumed.Add(orderId);
 					}
 				}

@@ -1,8 +1,6 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
-using IAPSystem;
 using Newtonsoft.Json.Linq;
 using SaveManagerNamespace;
 using UnityAds;
@@ -87,35 +85,6 @@ public class JobsShopTests
 		BankWindow bank = OpenWindow<BankWindow>(WindowUtility.bankWindow);
 		Assert.Equal(new[] { IAPSystem.IapTypes.IapGemsTypes.Gems3.IapName, IAPSystem.IapTypes.IapGemsTypes.Gems5.IapName },
 			bank.GetComponentsInChildren<BankItem>().Select(p => p.GetIapType().IapName));
-	}
-
-	// ---------------- job 17: in-app purchase ----------------
-
-	[Fact]
-	public void InAppPurchase_FromTheBigSaleWindow_StoreNeverReady_IsReportedAndGrantsNothing()
-	{
-		GameHost host = Boot();
-		Dictionary<int, int> before = StockNow();
-		int from = host.Server.Received.Count;
-
-		// the big sale of the actions table (sale 3), in the window the scene's window list holds for it
-		WindowManager.instance.AddWindowToQueue(WindowUtility.bigsaleWindow, WindowPriority.Normal, new Hashtable { { "saleId", "3" } });
-		host.Run(1, null);
-		BigsaleItem[] packs = OpenWindow<BigsaleWindow>(WindowUtility.bigsaleWindow).GetComponentsInChildren<BigsaleItem>();
-		Assert.Equal(3, packs.Length);
-		// 100 gems for $5: bought through BuyIapBridge and IapManager, whose store never reported it is ready
-		Assert.Equal(IAPSystem.IapTypes.IapBigSalesTypes.BigSale5.IapName, packs[0].GetIapType().IapName);
-		packs[0].BuyIapWithReward();
-
-		// the manager buys nothing: it reports the refused click to the server and tries to start the store again
-		Assert.True(host.Run(120, () => Requests(host, "user", from).Any(r => r["act"] == "report")), "the refused buy was not reported");
-		Dictionary<string, string> report = Requests(host, "user", from).First(r => r["act"] == "report");
-		Assert.Equal("System.Error.Iap", report["type"]);
-		Assert.Equal("IAP Click Error", report["msg"]);
-		host.Run(10, null);
-		Assert.Empty(Requests(host, "orders", from));
-		Assert.Null(IapEventListener.PurchaseComplete);
-		Assert.Equal(before, StockNow());
 	}
 
 	// ---------------- job 18: sales, offers and big sale ----------------

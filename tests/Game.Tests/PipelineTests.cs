@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GameDataModel;
-using IAPSystem;
 using Newtonsoft.Json.Linq;
 using StateMachine;
 using TutorialScripts.NewCutScene;
@@ -17,19 +15,16 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The game's pipelines of issue 8: an in-app purchase from the offer windows to the store and the
-/// order check, a tutorial cut-scene played act by act, and the Facebook start-up state machine.
+/// The game's pipelines of issue 8: a tutorial cut-scene played act by act, and the Facebook start-up
+/// state machine (the in-app purchase is PurchaseTests', from the start).
 /// </summary>
 public class PipelineTests : IDisposable
 {
 	readonly string dataDir;
-	readonly int received;
 
 	public PipelineTests()
 	{
 		EngineLoop.Reset();
-		lock (Server.Received)
-			received = Server.Received.Count;
 		dataDir = Path.Combine(Path.GetTempPath(), "pipeline-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataDir);
 		PlayerPrefs.StoragePath = Path.Combine(dataDir, "playerprefs.json");
@@ -67,57 +62,6 @@ public class PipelineTests : IDisposable
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>
-	/// The loader and island objects a purchase touches: services, the save and window managers,
-	/// sound, sales and the social managers, with the player still in the tutorial (so the save made
-	/// before paying writes nothing; saving is the save tests' concern).
-	/// </summary>
-	static void BuildStoreScene()
-	{
-		Manager<NetworkManager>();
-		Manager<Core.SceneConfigurator.StartSceneMonoFile>();
-		Manager<WorldManager>().worldState = WorldState.TUTORIAL;
-		Manager<SaveManager>();
-		GameObject ui = Inactive("UI Root");
-		ui.AddComponent<UIRoot>();
-		ui.AddComponent<WindowManager>().windowsPrefabs = new List<GameObject>();
-		ui.SetActive(true);
-		Manager<SoundManager>();
-		Manager<SalesManager>();
-		Manager<FacebookManager>();
-		Manager<SocialNetworkingManager>();
-		MakeMainThread();
-		EngineLoop.RunFrame();
-		// LoadManager starts the purchase system this way.
-		IAPNative.Instance.Initialize();
-	}
-
-	/// <summary>A bigsale offer row as the bigsale window fills it from the sale data.</summary>
-	static BigsaleItem BigsaleOffer(string saleId, int itemId, BigsaleItemData data)
-	{
-		GameObject row = Inactive("BigsaleItem");
-		BigsaleItem item = row.AddComponent<BigsaleItem>();
-		foreach (string label in new[] { "countLabel", "buyPriceLabel", "oldPriceLabel" })
-			Set(item, label, new GameObject(label).AddComponent<UILabel>());
-		GameObject sprite = new GameObject("itemSprite");
-		sprite.transform.SetParent(row.transform, false);
-		sprite.AddComponent<ClickTipOnCollider>();
-		Set(item, "itemSprite", sprite.AddComponent<UI2DSprite>());
-		row.SetActive(true);
-		if (Lang.localeDictionary == null)
-			Lang.localeDictionary = new Lang.LocaleDictionary(); // no locale loaded: texts show their slugs
-		item.Initialization(data, saleId, itemId);
-		return item;
-	}
-
-	/// <summary>The requests of a ctr the run's game server (reached as the program reaches it, through an HTTP
-	/// proxy) received since the test began.</summary>
-	List<Dictionary<string, string>> Requests(string ctr)
-	{
-		lock (Server.Received)
-			return Server.Received.Skip(received).Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
-	}
-
 	/// <summary>Runs frames (answers arrive on other threads) until the condition holds or a few seconds pass.</summary>
 	static bool RunUntil(Func<bool> done, int maxFrames = 300)
 	{
@@ -129,89 +73,6 @@ public class PipelineTests : IDisposable
 			Thread.Sleep(10);
 		}
 		return done();
-	}
-
-	/// <summary>The order controller IAPNative hands paid purchases to is free again (its batch was consumed).</summary>
-	static bool OrderBatchDone()
-	{
-		object controller = typeof(IAPNative).GetField("_iapController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(IAPNative.Instance);
-		return !(bool)controller.GetType().GetField("_isBusyNow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
-	}
-
-	// ---------------- in-app purchase ----------------
-
-	[Fact]
-	public void IapBuy_UnpaidFromPromoAndBigsale_GrantsNothing()
-	{
-		BuildStoreScene();
-		Stock.instance.SetStockValue(Stock.GEMS, 10);
-		Stock.instance.SetStockValue(Stock.COINS, 500);
-		Dictionary<int, int> before = StockNow();
-
-		// A promo offer (PromoWindow): bought through IAPNative, which asks the store for payment.
-		PromoWindowIAP promo = new PromoWindowIAP();
-		promo.UpdateData("5", "12");
-		promo.BuyIapWithReward();
-		Assert.Null(IAPNative.Instance.CurrentOrderData);
-
-		// A bigsale row: bought through BuyIapBridge and IapManager. The store never reported it is
-		// ready, so the manager reports the init error to the server and buys nothing.
-		BigsaleItem bigsale = BigsaleOffer("3", 1, new BigsaleItemData { sid = Stock.GEMS, count = 100, priceNew = 5, priceOld = 15 });
-		bigsale.BuyIapWithReward();
-
-		Assert.True(RunUntil(() => Requests("user").Any(r => r["act"] == "report")), "the refused buy was not reported");
-		Dictionary<string, string> report = Requests("user").First(r => r["act"] == "report");
-		Assert.Equal("System.Error.Iap", report["type"]);
-		Assert.Equal("IAP Click Error", report["msg"]);
-
-		EngineLoop.RunFrames(10);
-		Assert.Empty(Requests("orders"));
-		Assert.Null(IapEventListener.PurchaseComplete);
-		Assert.Equal(before, StockNow());
-	}
-
-	[Fact]
-	public void IapBuy_PaidByTest_IapControllerChecksOrderWithServer_UnverifiedGrantsNothing()
-	{
-		BuildStoreScene();
-		Stock.instance.SetStockValue(Stock.GEMS, 10);
-		Dictionary<int, int> before = StockNow();
-
-		PromoWindowIAP promo = new PromoWindowIAP();
-		promo.UpdateData("10", "7");
-		string product = promo.GetIapType().IapName;
-		NativeBilling.BillingService.MarkPaid(product);
-		promo.BuyIapWithReward();
-
-		// IapController saves the order, sends it for checking, then asks for the verified orders
-		// and consumes what it was rewarded for.
-		Assert.True(RunUntil(() => Requests("orders").Any(r => r["act"] == "localserverconsume")), "the order check did not finish");
-		List<Dictionary<string, string>> orders = Requests("orders");
-		Assert.Equal(new[] { "checkorder", "getorders", "localserverconsume" }, orders.Select(r => r["act"]).ToArray());
-		Assert.All(orders, r => Assert.Equal(SystemInfo.deviceUniqueIdentifier, r["uID"]));
-
-		JObject purchase = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(orders[0]["data"]))["PurchaseData"];
-		Assert.Equal(product, (string)purchase["ProductId"]);
-		Assert.StartsWith("order.", (string)purchase["OrderId"]);
-		JObject payload = JObject.Parse((string)purchase["DeveloperPayload"]);
-		Assert.Equal("Promo", (string)payload["type"]);
-		Assert.Equal("7", (string)payload["pos"]);
-		Assert.Equal(product, (string)payload["marketId"]);
-
-		// The stand-in server has no store to verify against, so no order comes back for a reward.
-		Assert.Equal(before, StockNow());
-
-		// Once the consume answer is back the controller takes the next paid purchase (one that
-		// completes while a batch is running is dropped, as IapController.OnBuyComplete says).
-		Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
-		promo.UpdateData("3", "8");
-		NativeBilling.BillingService.MarkPaid(promo.GetIapType().IapName);
-		promo.BuyIapWithReward();
-		Assert.True(RunUntil(() => Requests("orders").Count(r => r["act"] == "localserverconsume") == 2), "the second order was not checked");
-		JObject second = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(Requests("orders")[3]["data"]))["PurchaseData"];
-		Assert.Equal("8", (string)JObject.Parse((string)second["DeveloperPayload"])["pos"]);
-		Assert.True(RunUntil(OrderBatchDone), "the consume answer was not handled");
-		Assert.Equal(before, StockNow());
 	}
 
 	// ---------------- cut-scenes ----------------

@@ -6,7 +6,7 @@ namespace IAPSystem
 {
     public class BankRewardModel : IRewardModel
     {
-        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false)
+        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false, string subSid = "")
         {
             // The sid must parse as an int.
             BankItemData bankItemData = BankManager.instance.GetBankItemData(int.Parse(rewardSid));

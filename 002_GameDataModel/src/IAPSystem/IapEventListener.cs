@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using CustomLogger;
+using NativeBilling;
 using UnityEngine;
 
 
@@ -16,10 +18,15 @@ namespace IAPSystem
         public static Action BillingSupportedEvent;
         public static Action<string> BillingNotSupportedEvent;
         public static Action<string> QueryInventoryFailed;
+        public static Action QueryInventorySucceeded;
 
         public void Awake()
         {
             DontDestroyOnLoad(gameObject);
+            BillingService.BillingSupported += GoogleIabManagerOnBillingSupportedEvent;
+            BillingService.InventoryReady += GoogleIabManagerOnQueryInventorySucceededEvent;
+            BillingService.PurchaseSucceeded += GoogleIabManagerOnPurchaseSucceededEvent;
+            BillingService.PurchaseFailed += GoogleIabManagerOnPurchaseFailedEvent;
         }
 
         void GoogleIabManagerOnBillingSupportedEvent()
@@ -51,6 +58,24 @@ namespace IAPSystem
             if (PurchaseFailed != null)
             {
                 PurchaseFailed(s);
+            }
+        }
+
+        void GoogleIabManagerOnQueryInventorySucceededEvent()
+        {
+            DebugLogger.Log(this, "GoogleIabManagerOnQueryInventorySucceededEvent", LogColor.blue);
+            if (QueryInventorySucceeded != null)
+            {
+                QueryInventorySucceeded();
+            }
+        }
+
+        void GoogleIabManagerOnPurchaseSucceededEvent(Dictionary<string, object> purchase)
+        {
+            DebugLogger.Log(this, "GoogleIabManagerOnPurchaseSucceededEvent", LogColor.blue);
+            if (PurchaseComplete != null)
+            {
+                PurchaseComplete(new IapOrderItem(purchase));
             }
         }
 

@@ -107,7 +107,7 @@ namespace IAPSystem {
 			
 			actionType = Regex.Replace(actionName, actionType, string.Empty);
 
-			var fixActionType = ".*\\_";
+			var fixActionType = ".*_";
 			
 			var type = Regex.Replace(actionType, fixActionType, string.Empty);
 			

@@ -1,5 +1,6 @@
 using System;
 using CustomLogger;
+using NativeBilling;
 
 
 namespace IAPSystem
@@ -58,6 +59,7 @@ namespace IAPSystem
             IapEventListener.BillingSupportedEvent += BillingSupportedEvent;
             IapEventListener.BillingNotSupportedEvent += BillingNotSupportedEvent;
             IapEventListener.QueryInventoryFailed += QueryInventoryFailed;
+            IapEventListener.QueryInventorySucceeded += QueryInventorySucceeded;
 
             ServiceInit();
         }
@@ -65,25 +67,25 @@ namespace IAPSystem
         public void Buy(IapTypes.IapType type)
         {
             DebugLogger.Log(null, "BuyProduct:" + type, LogColor.blue);
-          
+            BillingService.PurchaseProduct(type.IapName);
         }
 
         public void Consume(IapTypes.IapType type)
         {
             var iapName = type.IapName;
+            Consume(iapName);
         }
 
         public static void Consume(string iapName)
         {
-
+            BillingService.Consume(iapName);
         }
 
         #region init
 
         private void ServiceInit()
         {
-            
-
+            BillingService.Init(AppKey);
         }
 
         /// <summary>
@@ -115,6 +117,12 @@ namespace IAPSystem
         {
             State = IapNativeBuyerState.BillingReady;
             var stringsIds = IapExtensions.GetStaticTypes();
+            BillingService.QueryInventory(stringsIds);
+        }
+
+        private void QueryInventorySucceeded()
+        {
+            State = IapNativeBuyerState.QueryReady;
         }
 
         /// <summary>

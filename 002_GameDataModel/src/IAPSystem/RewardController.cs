@@ -18,10 +18,10 @@ namespace IAPSystem
             IapRewardViewBridge.AfterRewardComplete(goodsDic);
         }
 
-        public void GetReward(string type, string rewardSid, bool needBonus = false)
+        public void GetReward(string type, string rewardSid, bool needBonus = false, string subSid = "")
         {
             var model = RewardFactory.GetModel(type);
-            Dictionary<int, int> goodsDic = model.GetRewardDic(rewardSid, needBonus);
+            Dictionary<int, int> goodsDic = model.GetRewardDic(rewardSid, needBonus, subSid);
             Stock.instance.AddAll(goodsDic);
             IapRewardViewBridge.AfterRewardComplete(goodsDic);
         }
@@ -31,7 +31,7 @@ namespace IAPSystem
             var path = IapFactory.GetPath(order.type, order.pos, order.subpos);
             var sidPath = order.bonus == 1 ? IapFactory.GetSidPath(order.type, order.pos) : string.Empty;
             var needBonus = sidPath != string.Empty;
-            GetReward(order.type, order.pos, needBonus);
+            GetReward(order.type, order.pos, needBonus, order.subpos);
             IapNativeBuyer.Consume(order.marketId);
             Debug.Log("From55");
             SalesManagerBridge.IapBuyComplete(order.pos, order.marketId, order);

@@ -6,7 +6,7 @@ namespace IAPSystem
 {
     public class RewardModel : IRewardModel
     {
-        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false)
+        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false, string subSid = "")
         {
             // The sid must parse as an int, and needBonus is ignored here.
             DictInt_Int rewardData = GameData.GetModel<BankItemDataModel>().GetBankItem(int.Parse(rewardSid)).Price;
@@ -16,7 +16,7 @@ namespace IAPSystem
 
     public class ActionRewardModel : IRewardModel
     {
-        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false)
+        public Dictionary<int, int> GetRewardDic(string rewardSid, bool needBonus = false, string subSid = "")
         {
             GameDataModel.ActionData actionData = SalesManager.Instance.GetPromo(rewardSid);
             DictInt_Int rewardData = actionData.items;
