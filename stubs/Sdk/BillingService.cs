@@ -1,8 +1,9 @@
 // Stands in for the device's native billing service (the store app that takes payment for in-app
 // products), used by the game's IAPNative wrapper and its IapNativeBuyer. Nothing is paid here: a
 // purchase answers "not paid" unless a test has itself called MarkPaid for that product. Like the
-// device, it answers IapNativeBuyer's requests a frame later, with events: billing supported,
-// inventory ready, then for a purchase failed (not paid) or succeeded (with the order it paid).
+// device, it answers IapNativeBuyer's requests later, on the main thread at its next Update, with
+// events: billing supported, inventory ready, then for a purchase failed (not paid) or succeeded
+// (with the order it paid).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -114,7 +115,7 @@ namespace NativeBilling
             }
         }
 
-        /// <summary>Hands the service's answers to the game on the main thread, in the frame after the request.</summary>
+        /// <summary>Hands the service's answers to the game on the main thread, after the request's call returned.</summary>
         private class Answerer : MonoBehaviour
         {
             private void Awake()
