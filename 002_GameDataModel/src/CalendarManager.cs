@@ -61,6 +61,7 @@ public class CalendarManager : MonoBehaviour
 		_calendarView.OnRewardGet += GetReward;
 		_calendarView.NextClicked += ClickNext;
 		_calendarView.PrewClicked += ClickPrew;
+		UserManager.UserLvlUp += CheckCalendar;
 
 		//Читаем даные из сохранения
 		
@@ -115,6 +116,11 @@ public class CalendarManager : MonoBehaviour
 
 		ClearTheYear();
 		
+	}
+
+	private void OnDestroy()
+	{
+		UserManager.UserLvlUp -= CheckCalendar;
 	}
 
 	void ClearTheYear()

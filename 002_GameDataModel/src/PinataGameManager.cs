@@ -207,10 +207,7 @@ public class PinataGameManager : MonoBehaviour
 	public void StartGame()
 	{
 		cooldownEndTime = (UnixTime.instance.GetNowTime() + pinataData.coldawnTime);
-		cooldownEndTime = (UnixTime.instance.GetNowTime() + 5);
-		Debug.LogWarning("Fake coldawnTime for Pinata");
-		// Takes the whole current stock of the material, not only the amount the level requires.
-		Stock.instance.Take(pinataData.needSid, Stock.instance.GetMaterialCount(pinataData.needSid), null);
+		Stock.instance.Take(pinataData.needSid, pinataData.pinataLevels[PinataLevel].needMaterialCount, null);
 	}
 
 	public int GetSaveData()

@@ -143,7 +143,7 @@ public class PlantItem : UIDragDropItem, ISortable, IPressableItem {
 	    var enumarator = data.Price.Keys.GetEnumerator();
 	    enumarator.MoveNext();
 	    price = enumarator.Current;
-	    _priceLabel.text = price.ToString();
+	    _priceLabel.text = data.Price[price].ToString();
 
 	    productTime = data.LevelTime;
 

@@ -20,6 +20,7 @@ public class JobsFarmTests
 		Tap(field);
 		ProductFieldWindow window = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow);
 		PlantItem wheatCard = window.plantItems.Single(i => i.sid == 210);
+		Assert.Equal("5", Field<UILabel>(wheatCard, "_priceLabel").text);
 		host.Run(1, null);
 		Message(wheatCard, "OnPress", true);
 		Message(wheatCard, "OnDragStart");

@@ -179,9 +179,14 @@ public class JobsFriendsTests
 	public void Job24_TheCalendarGivesTodaysCellFreeOnceAndSellsAnotherDayForAGem()
 	{
 		GameHost host = Boot();
-		// the HUD's calendar button
-		CalendarManager.instance.StartInit();
-		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow));
+		// reaching level 6 (300 experience), the calendar's, opens it after the level-up windows the player closes
+		Stock.instance.Add(Stock.EXP, 300 - Count(Stock.EXP));
+		Assert.True(host.Run(600, () =>
+		{
+			if (WindowManager.instance.IsWindowOpen(WindowUtility.levelUpWindow))
+				WindowManager.instance.GetWindow(WindowUtility.levelUpWindow).CloseWindow();
+			return WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow);
+		}), "the calendar did not open");
 		host.Run(3, null);
 		CalendarWindowView window = (CalendarWindowView)WindowManager.instance.GetWindow(WindowUtility.calendarWindow);
 		List<CalendarItem> cells = Field<List<CalendarItem>>(window, "_children");
@@ -202,7 +207,14 @@ public class JobsFriendsTests
 		Field<UIButton>(cells[other - 1], "_buttonBuy").SendMessage("OnClick");
 		Assert.Equal(coins + 10 * today + 10 * other, Count(Stock.COINS));
 		Assert.Equal(gems - 1, Count(Stock.GEMS));
-		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[UnixTime.instance.DateTimeFromUnixTime().Month]);
+		int month = UnixTime.instance.DateTimeFromUnixTime().Month;
+		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[month]);
+
+		// the next start reads both days back from the save
+		Dictionary<int, List<int>> before = CalendarManager.GetCalendarDataToSave();
+		host = Restart(host);
+		Assert.NotSame(before, CalendarManager.GetCalendarDataToSave());
+		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[month]);
 	}
 
 	[Fact]
@@ -214,11 +226,12 @@ public class JobsFriendsTests
 		PinataWindow window = (PinataWindow)WindowManager.instance.GetWindow(WindowUtility.pinataWindow);
 		PinataGameManager pinatas = PinataGameManager.instance;
 		Assert.True(pinatas.CanPlay);
-		int gems = Count(Stock.GEMS);
+		int gems = Count(Stock.GEMS), coins = Count(Stock.COINS);
 
-		// its start button: the pinata level's material, the coins, is taken whole
+		// its start button: the pinata level's count of its material (10 coins) is taken; the table's hour of cooldown begins
 		Field<UIButton>(window, "startGameButton").SendMessage("OnClick");
-		Assert.Equal(0, Count(Stock.COINS));
+		Assert.Equal(coins - 10, Count(Stock.COINS));
+		Assert.Equal(UnixTime.instance.GetNowTime() + 3600, pinatas.CooldownEndTime);
 		Assert.False(pinatas.CanPlay);
 
 		// ten blows of the blade (the pinata holds 10, one per blow): the fifth gives the extra treasure (10 coins),
@@ -232,12 +245,12 @@ public class JobsFriendsTests
 			blow.Invoke(body, new object[] { blade });
 			host.Run(3, null);
 		}
-		Assert.Equal(10, Count(Stock.COINS));
+		Assert.Equal(coins, Count(Stock.COINS));
 		Assert.Equal(gems + 1, Count(Stock.GEMS));
 		Assert.False(body.CanHit);
 		// another blow gives nothing
 		blow.Invoke(body, new object[] { blade });
-		Assert.Equal(10, Count(Stock.COINS));
+		Assert.Equal(coins, Count(Stock.COINS));
 
 		// the cooldown's end is saved
 		Assert.True(SaveManager.instance.SaveGame());

@@ -212,6 +212,10 @@ public class SaveManager : MonoBehaviour
                 return GameServicesManager.instance.GetAchievementProgress();
 			case UserSaveExtensions.UserSaveType.Leaderboards:
                 return GameServicesManager.instance.GetLeaderboardScore();
+			case UserSaveExtensions.UserSaveType.CalendarGifts:
+                return CalendarManager.GetCalendarDataToSave();
+			case UserSaveExtensions.UserSaveType.CollectedReward:
+                return CalendarManager.GetRewardDataToSave();
             default:
                 DebugLogger.Log(this, "Need Add Returned Obj in SaveManager - GetObjectForSave: " + type, LogColor.CYAN);
                 // Reached by any UserSaveType without a case, which aborts the whole SaveGame.
@@ -280,6 +284,10 @@ namespace UserSaveExtensions
                     return "Achievements";
                 case UserSaveType.Leaderboards:
                     return "Leaderboards";
+                case UserSaveType.CalendarGifts:
+                    return "calendarGifts";
+                case UserSaveType.CollectedReward:
+                    return "collectedReward";
                 default:
                     // Types without a case fall back to the enum name.
                     return saveType.ToString();

@@ -30,6 +30,8 @@ namespace UserSaveExtensions
         Retention,
         FriendsViral,
         Achievements,
-        Leaderboards
+        Leaderboards,
+        CalendarGifts,
+        CollectedReward
     }
 }
