@@ -51,30 +51,36 @@ public class JobsProgressTests
 		Bears.Bear bear = (Bears.Bear)UnitsManager.instance.FindById(hut.BearsIds[0]);
 		int jam = Count(Stock.JAM_ENERGY), wheat = Count(211);
 
-		// a tap on the built hut opens the bear window; the first bear's card feeds it a jam
+		// a tap on the built hut opens the bear window; the first bear's card feeds it a jam for each of its two slots
 		Tap(hut);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
 		BearWindowView view = Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view");
 		BearWindowItem card = Field<List<BearWindowItem>>(view, "bearItems")[0];
 		card.Feed();
-		Assert.Equal(jam - 1, Count(Stock.JAM_ENERGY));
-		Assert.Equal(5, bear.BearStatusData.CurrentFood);
+		card.Feed();
+		Assert.Equal(jam - 2, Count(Stock.JAM_ENERGY));
+		Assert.Equal(10, bear.BearStatusData.CurrentFood);
 
-		// a free slot opens the materials panel; picking wheat (10 s a piece) sends the bear to mine five
-		card.GetComponentsInChildren<BearWindowFreeSlotItem>().First().SlotClick();
-		host.Run(10, null);
-		BearWindowMaterialGridItem cell = Field<BearWindowMaterialsPanel>(view, "_materialsPanel")
-			.GetComponentsInChildren<BearWindowMaterialGridItem>().First(c => c.MaterialSid == 211);
-		cell.ChooseItem();
-		Bears.BearMiningSlot slot = bear.BearStatusData.MiningSlots.Single(s => s.MaterialSid == 211);
+		// a free slot opens the materials panel; picking wheat (10 s a piece) sends the bear to mine five, and in the
+		// same second the other slot queues five more
+		for (int i = 0; i < 2; i++)
+		{
+			card.GetComponentsInChildren<BearWindowFreeSlotItem>().First().SlotClick();
+			Field<BearWindowMaterialsPanel>(view, "_materialsPanel").GetComponentsInChildren<BearWindowMaterialGridItem>().First(c => c.MaterialSid == 211).ChooseItem();
+		}
+		Bears.BearMiningSlot slot = bear.BearStatusData.MiningSlots[0], next = bear.BearStatusData.MiningSlots[1];
 		Assert.Equal(Bears.BearMiningSlotType.Product, slot.SlotType);
+		Assert.Equal(Bears.BearMiningSlotType.InQueue, next.SlotType);
+		Assert.Equal(slot.AppointmentTime, next.AppointmentTime);
 		Assert.Equal(0, bear.BearStatusData.CurrentFood);
 
-		// fifty seconds later the wheat is ready; a tap on the hut collects it
+		// fifty seconds later the first five are ready, fifty more the next; a tap on the hut collects both
 		Pass(host, 52);
 		Assert.Equal(Bears.BearMiningSlotType.Harvest, slot.SlotType);
+		Pass(host, 50);
+		Assert.Equal(Bears.BearMiningSlotType.Harvest, next.SlotType);
 		Tap(hut);
-		Assert.Equal(wheat + 5, Count(211));
+		Assert.Equal(wheat + 10, Count(211));
 		Assert.Equal(Bears.BearMiningSlotType.Free, slot.SlotType);
 		// the bear's slots are saved with its unit
 		JObject saved = JObject.Parse((string)SavedUnits()[bear.unitData.id.ToString()]["extraInfo"][0]);

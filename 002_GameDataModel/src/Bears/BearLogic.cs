@@ -213,7 +213,7 @@ namespace Bears
 
             _currentMiningSlot = minAppointmentTime == 0
                 ? null
-                : _miningSlots.First(slot => slot.AppointmentTime == minAppointmentTime);
+                : _miningSlots.First(slot => slot.AppointmentTime == minAppointmentTime && slot.SlotType != BearMiningSlotType.Harvest);
 
             if (_currentMiningSlot != null)
             {
