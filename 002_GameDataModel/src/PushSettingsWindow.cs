@@ -94,7 +94,7 @@ public class PushSettingsWindow : Window
         // The loop visits bits 64 down to 2. Bit 1 (PrefsSaved) never maps to a toggle.
         while (primaryMask > 1)
         {
-            var enabled = mask / primaryMask == 1;
+            var enabled = mask / primaryMask % 2 == 1;
             switch (primaryMask)
             {
                 case 2:
@@ -116,7 +116,6 @@ public class PushSettingsWindow : Window
                     temporaryToggle.value = enabled;
                     break;
             }
-            _settings = _settings ^ primaryMask;
             mask = mask % primaryMask;
             primaryMask = primaryMask / 2;
         }
