@@ -155,7 +155,7 @@ public class LoadManager : MonoBehaviour
 
     bool DataContainsInUserSave(string searchingKey)
     {
-        if (SceneGameDataManager.instance.userJsonFile.Keys.Contains(searchingKey) && SceneGameDataManager.instance.userJsonFile[searchingKey] != null && SceneGameDataManager.instance.userJsonFile[searchingKey].Count > 0)
+        if (SceneGameDataManager.instance.userJsonFile.Keys.Contains(searchingKey) && SceneGameDataManager.instance.userJsonFile[searchingKey] != null)
         {
             return true;
         }

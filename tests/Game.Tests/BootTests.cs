@@ -20,8 +20,8 @@ public class BootTests
 		Assert.Equal(13, UnitPool.Instance.Units.Count);
 		Assert.Equal(new[] { "300", "300", "400", "500", "500", "6", "600", "600", "700", "830", "831", "880", "881" },
 			UnitPool.Instance.Units.Values.Select(u => u.sid.ToString()).OrderBy(s => s));
-		// the stock is the one the default save holds
-		Assert.Equal(500, Stock.instance.GetMaterialCount(Stock.COINS));
+		// the stock is the one the default save holds, with the tutorial quest's 25 coins
+		Assert.Equal(525, Stock.instance.GetMaterialCount(Stock.COINS));
 		Assert.Equal(4, Stock.instance.GetMaterialCount(211));
 		// the server exchange: time, bundles, save sync
 		string[] log;

@@ -73,10 +73,10 @@ public class DataAndSaveTests : CleanEngineTest
 	[Fact]
 	public void SaveGameWritesTheUserSaveTheSceneParsesBack()
 	{
-		// A first start: the default save.
+		// A first start: the default save (no hero chosen yet).
 		StartIsland();
 		SceneGameDataManager scene = SceneGameDataManager.instance;
-		Assert.Equal(HeroType.Male, scene.HeroView);
+		Assert.Equal(HeroType.Default, scene.HeroView);
 		Assert.Equal(500, Stock.instance.GetMaterialCount(Stock.COINS));
 		Assert.Equal(1, UserManager.instance.userLevel);
 

@@ -4,20 +4,26 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Boots the game as the start does (loader scene, then island 143) on a clean engine, on fresh prefs or on
-/// those an earlier session left.</summary>
+/// <summary>Boots the game as the start does (loader scene, then island 143) on a clean engine, on the prefs of a player
+/// who has played the tutorial through, on fresh prefs or on those an earlier session left.</summary>
 static class IslandBoot
 {
-	/// <param name="prefs">The prefs file to start on (the player starting again on the same device); null: a fresh one.</param>
+	/// <param name="prefs">The prefs file to start on (the player starting again on the same device; a file not there yet:
+	/// a new player's first start); null: a copy of the prefs of a player who has played the tutorial through.</param>
 	/// <param name="saved">Prefs entries an earlier session left there (key, text), written before the start.</param>
 	public static GameHost Boot(string prefs = null, IDictionary<string, string> saved = null)
 	{
+		if (prefs == null)
+		{
+			prefs = NewPrefs();
+			File.Copy(TutorialPlayed(), prefs);
+		}
 		ForgetLastRun();
-		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
 		if (saved != null)
 		{
 			PlayerPrefs.StoragePath = prefs;
@@ -28,6 +34,50 @@ static class IslandBoot
 		GameHost host = new GameHost(prefs);
 		Assert.True(host.Boot(15000, () => host.IslandLive), "island 143 did not come up");
 		return host;
+	}
+
+	static string tutorialPlayed;
+	static DateTime tutorialPlayedAt;
+
+	/// <summary>The prefs a new player leaves who has played the tutorial through and closed the game, played from a
+	/// fresh start again once they are 20 s old: the save's clocks (energy comes back one a minute) then stand at a
+	/// start from them as at a fresh start.</summary>
+	static string TutorialPlayed()
+	{
+		if (tutorialPlayed == null || DateTime.UtcNow - tutorialPlayedAt > TimeSpan.FromSeconds(20))
+		{
+			string prefs = NewPrefs();
+			PlayTutorial(Boot(prefs));
+			EngineLoop.Quit();
+			ForgetLastRun();
+			if (tutorialPlayed != null)
+				File.Delete(tutorialPlayed);
+			tutorialPlayed = prefs;
+			tutorialPlayedAt = DateTime.UtcNow;
+		}
+		return tutorialPlayed;
+	}
+
+	/// <summary>An entry (key, text) of the prefs a player leaves who has played the tutorial through.</summary>
+	internal static string TutorialPlayedEntry(string key)
+	{
+		return (string)JObject.Parse(File.ReadAllText(TutorialPlayed()))[key];
+	}
+
+	/// <summary>The first start's tutorial after its video: the player chooses the hero's look in the game's window
+	/// (the boy, as the first saves had him), then the cut-scene plays to its end and completes its quest.</summary>
+	internal static void PlayTutorial(GameHost host)
+	{
+		Assert.True(host.Run(300, () => WindowManager.instance.IsWindowOpen(WindowUtility.choosePersonageWindow)), "the hero's choice did not open");
+		ChoosePersonageWindow choose = WindowManager.instance.GetWindow<ChoosePersonageWindow>(WindowUtility.choosePersonageWindow);
+		choose.SelectMale();
+		choose.Choose();
+		Assert.True(host.Run(600, () => QuestManager.instance.IsComplete(801) && Object.FindObjectOfType<CutsceneController>() == null), "the tutorial's cut-scene did not end");
+	}
+
+	static string NewPrefs()
+	{
+		return Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N") + ".json");
 	}
 
 	/// <summary>Runs on until the island's units are all in and the windows of the start are gone.</summary>
