@@ -59,12 +59,18 @@ public class PurchaseTests
 		Assert.Equal((string)purchase["OrderId"], (string)consumed["ConsumeData"][0]["OrderId"]);
 	}
 
-	/// <summary>The player reaches level 6, closes the level-up windows and taps the big sale on the sales panel.</summary>
+	/// <summary>The player reaches level 6, closes the level-up windows and the calendar the level opens two seconds
+	/// later, and taps the big sale on the sales panel.</summary>
 	static BigsaleItem[] OpenBigSaleFromThePanel(GameHost host)
 	{
 		Stock.instance.Add(Stock.EXP, 300 - Count(Stock.EXP));
 		Assert.Equal(6, UserManager.instance.userLevel);
-		host.Run(60, null);
+		Assert.True(host.Run(600, () =>
+		{
+			if (WindowManager.instance.IsWindowOpen(WindowUtility.levelUpWindow))
+				WindowManager.instance.GetWindow(WindowUtility.levelUpWindow).CloseWindow();
+			return WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow);
+		}), "the calendar did not open");
 		WindowManager.instance.ClearQueue();
 		SaleScrollItem offer = TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single(i => i.actType == "bigsale");
 		Assert.Equal("3", offer.sid);
