@@ -31,6 +31,11 @@ namespace Host
 				WireAll(panel);
 				Child(FindField(typeof(TopPanelFriends), "freeGuestsActions").GetValue(panel) as GameObject, "count").AddComponent<UILabel>();
 				BuildIslandScene(sid);
+				// the home button: a territory button named so, that takes the player back to the island left for the visit
+				GameObject home = (GameObject)FindField(typeof(TopPanelFriends), "homeButton").GetValue(panel);
+				home.name = "HomeButton";
+				home.AddComponent<BoxCollider>();
+				home.AddComponent<TerritoryItem>();
 				// the friends' panel stands in the place of the player's own top panel
 				TopPanel own = Object.FindObjectOfType<TopPanel>();
 				panel.transform.SetParent(own.transform.parent, false);

@@ -13,7 +13,7 @@ public class BankTests
 	public void CoinPack_FromTheHudsCoinsButton_IsSavedAsTheOrderWhileTheStoreAsks_UnpaidGrantsNothing()
 	{
 		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
-		Hud().OpenWindow(OpenWindowFromPanel.OpenBankCoins);
+		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenBankCoins);
 		host.Run(5, null);
 		BankItem[] packs = OpenWindow<BankWindow>(WindowUtility.bankWindow).GetComponentsInChildren<BankItem>();
 		// the coins tab: the bank table's coin packs in their order; the store gave no prices, so the default text

@@ -239,7 +239,7 @@ public class JobsProgressTests
 		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
 		// the HUD's quest button lists the open quest; its mission is skipped for gems
-		Hud().OpenWindow(OpenWindowFromPanel.OpenQuest);
+		Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenQuest);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindow)), "no quest window");
 		MissionTargetItem mission = Object.FindObjectOfType<MissionTargetItem>();
 		mission.SkipQuest();
