@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using SaveManagerNamespace;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Drives the minigame HUD: time, score, level, booster counts, the start, stop, help and shop
@@ -173,7 +175,15 @@ public class MGGalaxyUIManager : MonoBehaviour {
 
     void ExitMinigame()
     {
-        Debug.Log("тут надо выйти со сцены");
+        var reward = dataManager.RewardData;
+        var stock = MGGalaxySaveController.instance.UserStock;
+        if (reward.rewardCount > 0)
+        {
+            stock[reward.rewardSid] = (stock.ContainsKey(reward.rewardSid) ? stock[reward.rewardSid] : 0) + reward.rewardCount;
+            MGGalaxySaveController.instance.SaveSceneData();
+        }
+        AssetBundleLoader.instance.ClearLoadedBundlesList();
+        SceneManager.LoadScene(PrefsManager.GetObj(PrefsTypes.LastSceneName).ToString(), LoadSceneMode.Single);
     }
 
    public void ShowGameoverWindow()

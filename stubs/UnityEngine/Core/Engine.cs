@@ -147,6 +147,7 @@ namespace UnityEngine
 			}
 			c.gameObjectRef = go;
 			go.components.Add(c);
+			Physics2DStep.Add(c);
 			return c;
 		}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
 			DestroyQueue.Flush();
 		}
 
-		/// <summary>One frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, scene loads, end of frame.</summary>
+		/// <summary>One frame: Start, FixedUpdate (and the 2D physics step), Update, coroutines, Invoke, LateUpdate, scene loads, end of frame.</summary>
 		public static void RunFrame()
 		{
 			Time.frameCountValue++;
@@ -54,6 +54,7 @@ namespace UnityEngine
 					fixedTime += fixedStep;
 					fixedStepCount++;
 					Broadcast("FixedUpdate");
+					Physics2DStep.Simulate(fixedStep);
 					Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 					DestroyQueue.Flush();
 				}

@@ -1,6 +1,6 @@
 // Stands in for Unity's physics module: Collider (+ Box/Capsule/Sphere), Collider2D (+ Box/Capsule/Circle),
-// Rigidbody2D, ForceMode2D, Physics, Physics2D, RaycastHit and LayerMask. There is no simulation: colliders and
-// bodies hold their settings, and every raycast or overlap query hits nothing.
+// Rigidbody2D, ForceMode2D, Physics, Physics2D, RaycastHit and LayerMask. Colliders and bodies hold their settings
+// (the 2D step, Physics2DStep.cs, moves bodies and reports box contacts); every raycast or overlap query hits nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -171,7 +171,7 @@ namespace UnityEngine
 	{
 	}
 
-	// Holds its velocity; forces change the velocity at once, but no simulation step moves the body.
+	// Holds its velocity; forces change the velocity at once, and the 2D step (Physics2DStep) moves the body.
 	// Its position is the transform's (setting it moves the object there).
 	public sealed class Rigidbody2D : Component
 	{
