@@ -328,7 +328,7 @@ public class StatisticsCollector : MonoBehaviour
     }
     /// <summary>
     /// _sendStatistics lets only one upload run until the server callback clears it; a dry run sets
-    /// the flag but sends nothing.
+    /// the flag but sends nothing, and an attempt that sends nothing clears it.
     /// </summary>
     private void TrySentDataInvoke()
     {
@@ -344,6 +344,7 @@ public class StatisticsCollector : MonoBehaviour
 
     private void TrySentDataWebRequest()
     {
+        _sendStatistics = false;
         bool net = NetworkManager.checkInternetQuick();
         if (!net)
             return;
@@ -386,6 +387,7 @@ public class StatisticsCollector : MonoBehaviour
         {
             if (queueDataToSend.Last() == dictionary)
             {
+                _sendStatistics = true;
                 WebRequestPost.StartSocketWebRequest(dictionary, WebRequestPost.RouteType.Statistics, SendStatisticsCallback);
                 break;
             }
