@@ -33,7 +33,7 @@ public class ScenePartsTests
 		host.Run(2, null);
 		MGGalaxyUIManager ui = Object.FindObjectOfType<MGGalaxyUIManager>();
 		MGGalaxyDataManager data = MGGalaxyDataManager.instance;
-		// the shop opens on the event currency's goods
+		// its shop opens (the goods sold for the event currency)
 		Message(Field<UIButton>(ui, "ShopButton"), "OnClick");
 		OpenWindow<MGGalaxyShopWindowController>(WindowUtility.mggalaxyShopWindow).CloseWindow();
 		host.Run(10, null);
@@ -73,11 +73,13 @@ public class ScenePartsTests
 	[Fact]
 	public void TheLoaderScenesStatisticsTellTheServerThePlayerIsOnline()
 	{
+		int before = Online();
 		GameHost host = IslandBoot.Boot();
-		int before = Online(host);
-		// every five minutes of play
+		// at the start, then every five minutes of play
+		Assert.True(host.Run(300, () => Online() > before), "no user/online came at the start");
+		before = Online();
 		Pass(host, 300);
-		Assert.True(host.Run(300, () => Online(host) > before), "no user/online came");
+		Assert.True(host.Run(300, () => Online() > before), "no user/online came after five minutes");
 	}
 
 	[Fact]
@@ -100,9 +102,9 @@ public class ScenePartsTests
 	}
 
 	/// <summary>The pings this device's game sent to say the player is online (user/online).</summary>
-	static int Online(GameHost host)
+	static int Online()
 	{
-		lock (host.Server.Received)
-			return host.Server.Received.Count(r => r["act"] == "online" && r["uID"] == SystemInfo.deviceUniqueIdentifier);
+		lock (Server.Received)
+			return Server.Received.Count(r => r["act"] == "online" && r["uID"] == SystemInfo.deviceUniqueIdentifier);
 	}
 }
