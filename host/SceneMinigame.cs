@@ -25,6 +25,8 @@ namespace Host
 			GameObject sound = Root("SoundManager");
 			WireAll(sound.AddComponent<SoundManager>());
 			sound.AddComponent<AudioNames>();
+			// the server's request signing, for what the loader's services send meanwhile (the online pings)
+			Root("NetworkManager").AddComponent<NetworkManager>();
 			// the player's level and units, which the galaxy shop reads its items against
 			Root("UserManager").AddComponent<UserManager>();
 			Root("UnitsManager").AddComponent<UnitsManager>();
