@@ -121,7 +121,7 @@ public class Animal : Unit, IHandCaller, IProduct
                 Hashtable data = new Hashtable();
                 data.Add("startTime", _startTime);
                 data.Add("finishTime", _finishTime);
-                WindowManager.instance.AddWindowToQueue(WindowUtility.speedWindowAnimal, WindowPriority.Low, data);
+                WindowManager.instance.AddWindowToQueue(WindowUtility.speedWindow, WindowPriority.Low, data);
                 break;
             default:
                 if (replace != null)

@@ -22,12 +22,14 @@ public class ConstructWindowController : Window
 
 	private Unit _target;
 	private Action _onUpgrade;
+	private bool _isBackPack;
 	private Dictionary<int, int> _need = new Dictionary<int, int>();
 	private int _upgradeTime;
 
 	/// <summary>
 	/// contentParams: "data" the unit's DevelData; optional "target" the unit (else the picked
-	/// one) and "onUpgrade", run instead of Unit.StartWork when the construction starts.
+	/// one) and "onUpgrade", run instead of Unit.StartWork when the construction starts;
+	/// "isBackPack" builds the expedition hold's next level (BackPack.packLevel) instead of a unit's.
 	/// </summary>
 	public override void OpenWindow(int id, Hashtable contentParams = null)
 	{
@@ -38,6 +40,7 @@ public class ConstructWindowController : Window
 			_target = RaycastThrow.Instance.pickedUnit.GetComponentInChildren<Unit>();
 		}
 		_onUpgrade = contentParams.ContainsKey("onUpgrade") ? contentParams["onUpgrade"] as Action : null;
+		_isBackPack = contentParams.ContainsKey("isBackPack");
 
 		Initialization(contentParams["data"] as DevelData);
 
@@ -49,13 +52,13 @@ public class ConstructWindowController : Window
 	{
 		_need = new Dictionary<int, int>();
 		_upgradeTime = 0;
-		if (_target == null || devel == null)
+		if ((_target == null && !_isBackPack) || devel == null)
 		{
 			Debug.LogError("ConstructWindowController: no unit or no construction data");
 			return;
 		}
 
-		int level = _target.unitLevel;
+		int level = _isBackPack ? BackPack.packLevel : _target.unitLevel;
 		if (devel.Obj != null && level < devel.Obj.Count)
 		{
 			foreach (KeyValuePair<int, int> material in devel.Obj[level])
@@ -68,7 +71,7 @@ public class ConstructWindowController : Window
 			_upgradeTime = devel.Req[level].t;
 		}
 
-		constructUnitName.text = _target.Title;
+		constructUnitName.text = _isBackPack ? Lang.GetTitle(int.Parse(UserControllerManager.BACKPACK_CONTAINER)) : _target.Title;
 		upgradeTimeLabel.text = TimeConverter.timeToCuts(_upgradeTime);
 
 		foreach (KeyValuePair<int, int> material in _need)
@@ -86,7 +89,7 @@ public class ConstructWindowController : Window
 	public override void Click()
 	{
 		SoundManager.Instance.PlaySingle("Click");
-		if (_target == null)
+		if (_target == null && !_isBackPack)
 		{
 			return;
 		}

@@ -53,6 +53,7 @@ public class ShipDragDropItem : UIDragDropItem
                     hash.Add("toShipHold", true);
                     hash.Add("sid", shipItem.sid);
                     hash.Add("count", shipItem.count);                    
+                    WindowManager.instance.AddWindowToQueue(WindowUtility.shipReplaceWindow, WindowPriority.OverOtherWindows, hash);
                 }
             }
             else if (surface.tag == "StockContainer")
@@ -63,6 +64,7 @@ public class ShipDragDropItem : UIDragDropItem
                 hash.Add("toShipHold", false);
                 hash.Add("sid", shipItem.sid);
                 hash.Add("count", shipItem.count);
+                WindowManager.instance.AddWindowToQueue(WindowUtility.shipReplaceWindow, WindowPriority.OverOtherWindows, hash);
             }
         }
         base.OnDragDropRelease(surface);

@@ -469,10 +469,12 @@ public class ShipWindow : Window
 		Hashtable contentParams = new Hashtable();
 		
 		// Upgrade levels come from storage entry 765, the same table BackPack uses for capacity.
-		LitJson.JsonData backPackLevels = GameData.instance.jsonData["storage"]["765"]["devel"];
+		GameDataModel.DevelData backPackLevels = new DecorJsonParserHelper(GameData.instance.jsonData["storage"]["765"]).GetDevelFromJson();
 		
 		contentParams.Add("data", backPackLevels);
 		contentParams.Add("isBackPack", true);
+		contentParams.Add("onUpgrade", (System.Action)BackPack.UpgradeBackPack);
+		WindowManager.instance.AddWindowToQueue(WindowUtility.constructWindow, WindowPriority.OverOtherWindows, contentParams);
 	}
 	
 	public void OpenTravelWindow()

@@ -589,4 +589,5 @@ public class WindowUtility
 	public static string valuablesShopWindow = "ValuablesShopWindow";
     public static string worldWindow = "WorldWindow";
     public static string shipWindow = "ExpeditionWindow";
+    public static string shipReplaceWindow = "ShipReplaceWindow";
 }
