@@ -64,14 +64,17 @@ namespace Host
 			WirePooledScroll(window, ((FriendsViralWindowController)window)._uiObjectsPool, page);
 		}
 
-		/// <summary>A window's pooled pages: the grid inside a clipped scroll view that pages by swipes and centres on
-		/// a page, the arrows, and the page the pool copies.</summary>
+		/// <summary>A window's pooled pages: the grid inside a clipped scroll view that pages by swipes (past the pages
+		/// left empty) and centres on a page, the arrows, and the page the pool copies.</summary>
 		void WirePooledScroll(Window window, UINewPool pool, MonoBehaviour page)
 		{
-			UIScrollView view = (UIScrollView)FindField(window.GetType(), "_gridScrollView").GetValue(window);
-			view.gameObject.AddComponent<UIPanel>();
+			Object.DestroyImmediate(((Component)FindField(window.GetType(), "_gridScrollView").GetValue(window)).gameObject);
+			GameObject view = Child(window.gameObject, "ScrollView");
+			view.AddComponent<UIPanel>();
+			Set(window, "_gridScrollView", view.AddComponent<CWScrollView>());
+			view.AddComponent<UIFastSpringPanel>().enabled = false;
 			window.grid.transform.SetParent(view.transform, false);
-			view.gameObject.AddComponent<SharpScroll>().grid = window.grid.AddComponent<UIGrid>();
+			view.AddComponent<UIPoolSharpScroll>().grid = window.grid.AddComponent<UIGrid>();
 			Object.DestroyImmediate(((Component)FindField(window.GetType(), "_centerOnChild").GetValue(window)).gameObject);
 			Set(window, "_centerOnChild", window.grid.AddComponent<UICenterOnChild>());
 			WireAll((UIScrollArrows)FindField(window.GetType(), "_uiScrollArrows").GetValue(window));

@@ -2,6 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +14,12 @@ public class WindowPartsTests
 	static GameHost Boot()
 	{
 		return IslandBoot.Settle(IslandBoot.Boot());
+	}
+
+	static int Pushes(GameHost host)
+	{
+		lock (host.Server.Received)
+			return host.Server.Received.Count(r => r["ctr"] == "sync" && r["act"] == "push");
 	}
 
 	[Fact]
@@ -57,5 +65,82 @@ public class WindowPartsTests
 		speed.Click();
 		Assert.Equal(gems - 1, Count(Stock.GEMS));
 		Assert.Equal(Unit.UnitState.NeedCollect, hen.unitState);
+	}
+
+	[Fact]
+	public void Retention_FromTheHud_ShowsADayCardPerDayOfTheTable_TheDueDayPays()
+	{
+		GameHost host = Boot();
+		Hud().OpenWindow(OpenWindowFromPanel.OpenRetentionWindow);
+		host.Run(5, null);
+		RetentionItem[] days = OpenWindow<RetentionWindow>(WindowUtility.retentionWindow).GetComponentsInChildren<RetentionItem>();
+		Assert.Equal(new[] { "1", "2" }, days.Select(d => Field<UILabel>(d, "titleLabel").text.Split(' ').Last()));
+		// day 1 is due: its take button gives the day's 50 coins and marks it taken; day 2 waits its day
+		Assert.Equal(new[] { true, false }, days.Select(d => Field<GameObject>(d, "takeButton").activeSelf));
+		int coins = Count(Stock.COINS);
+		days[0].GetReward();
+		Assert.Equal(coins + 50, Count(Stock.COINS));
+		Assert.Equal(1, RetentionManager.instance.CurrentRetentionItem);
+		Assert.Equal(new[] { true, false }, days.Select(d => Field<UISprite>(d, "markSprite").gameObject.activeSelf));
+		Assert.Equal(86400, RetentionManager.instance.TimeForNextRetentionItem);
+	}
+
+	[Fact]
+	public void GameSync_AfterTheLinkAnswer_ShowsThisDevicesSaveAndTheOtherLinkedOne()
+	{
+		GameHost host = Boot();
+		// another device of the same Facebook player pushed its save and linked it to the player's key
+		string other = "other-" + System.Guid.NewGuid().ToString("N"), fk = "fb-" + other;
+		host.Server.HandlePost("data=" + JsonConvert.SerializeObject(new Dictionary<string, string>
+		{
+			{ "ctr", "sync" }, { "act", "push" }, { "uID", other }, { "fk", fk },
+			{ "data", new JObject { ["user"] = new JObject { ["level"] = 7, ["aka"] = "Ann" }, ["stock"] = new JObject { ["3"] = 40, ["2"] = 900 } }.ToString(Formatting.None) }
+		}));
+		host.Server.HandlePost("data=" + JsonConvert.SerializeObject(new Dictionary<string, string> { { "ctr", "user" }, { "act", "link" }, { "uID", other }, { "fk", fk } }));
+
+		// the game's own user/link with the player's key answers the other save, and SyncManager opens the window on it
+		string answer = host.Server.HandlePost("data=" + JsonConvert.SerializeObject(new Dictionary<string, string>
+		{
+			{ "ctr", "user" }, { "act", "link" }, { "uID", UserManager.instance.userID }, { "fk", fk }
+		}));
+		SyncManager.instance.OpenSyncWindow(answer);
+		host.Run(5, null);
+		GameSyncWindow window = OpenWindow<GameSyncWindow>(WindowUtility.gameSyncWindow);
+		SyncItem[] saves = window.grid.GetComponentsInChildren<SyncItem>();
+		Assert.Equal(new[] { UserManager.instance.userLevel.ToString(), "7" }, saves.Select(s => s.level.text));
+		Assert.Equal(new[] { Count(Stock.GEMS).ToString(), "40" }, saves.Select(s => s.gemsCount.text));
+		Assert.Equal("Ann", saves[1].name.text);
+
+		// the player keeps this device's save: it is pushed to the server
+		int pushes = Pushes(host);
+		saves[0].Choose();
+		window.Sync();
+		Assert.True(host.Run(60, () => Pushes(host) > pushes));
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.gameSyncWindow));
+	}
+
+	[Fact]
+	public void FriendsViral_ShowsItsTwoTabs_AndAsksTheKeeperForHelp()
+	{
+		GameHost host = Boot();
+		// as the pinata's friends button queues it for a player signed in to Facebook
+		WindowManager.instance.ClearQueue();
+		WindowManager.instance.AddWindowToQueue(WindowUtility.friendsViralWindow, WindowPriority.High, new Hashtable { { "actID", 1 } });
+		host.Run(5, null);
+		FriendsViralWindowController window = OpenWindow<FriendsViralWindowController>(WindowUtility.friendsViralWindow);
+		UIButton[] tabs = Field<UIButton[]>(window, "tabs");
+		Assert.Equal(2, tabs.Length);
+		FriendsViralScrollFriendItem keeper = window.grid.GetComponentsInChildren<FriendsViralScrollFriendItem>().Single(i => i.UID == "1");
+		Assert.Equal("0/5", Field<UILabel>(window, "friendsCountLabel").text);
+
+		Field<UIButton>(keeper, "actionButton").SendMessage("OnClick");
+		Assert.False(FriendsViralManager.IsFreeFriendForAsk(1, "1"));
+		Assert.Equal("1/5", Field<UILabel>(window, "friendsCountLabel").text);
+
+		// the help tab lists the friends who asked this player: none
+		tabs[1].SendMessage("OnClick");
+		host.Run(30, null);
+		Assert.Equal("0/5", Field<UILabel>(window, "friendsCountLabel").text);
+		Assert.DoesNotContain(window.grid.GetComponentsInChildren<FriendsViralScrollFriendItem>(), i => i.UID == "1");
 	}
 }
