@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>The windows whose prefabs the host wires beyond their serialized parts (issue 15), and the speed-up of the
 /// hen and the expedition hold's moves and upgrade (issue 17 items 1 and 9); each opened as its game caller opens it.</summary>
@@ -142,5 +143,47 @@ public class WindowPartsTests
 		host.Run(30, null);
 		Assert.Equal("0/5", Field<UILabel>(window, "friendsCountLabel").text);
 		Assert.DoesNotContain(window.grid.GetComponentsInChildren<FriendsViralScrollFriendItem>(), i => i.UID == "1");
+	}
+
+	[Fact]
+	public void Hold_GoodsDraggedOnAndOffMoveThroughTheCountDialog_AndItsUpgradeIsBuilt()
+	{
+		GameHost host = Boot();
+		Object.FindObjectOfType<Tent>().Clicked();
+		host.Run(5, null);
+		ShipWindow ship = OpenWindow<ShipWindow>(WindowUtility.shipWindow);
+
+		// the four wheat dragged onto the hold: the count dialog offers one, the player adds two and moves three
+		ShipDragDropItem wheat = ship.stockGrid.GetComponentsInChildren<ShipItem>().Single(i => i.sid == 211).GetComponent<ShipDragDropItem>();
+		wheat.OnDragStart();
+		Message(wheat, "OnDragDropRelease", ship.shipDropContainer);
+		ShipReplaceWindow dialog = OpenWindow<ShipReplaceWindow>(WindowUtility.shipReplaceWindow);
+		dialog.AddReplaceCount(1);
+		dialog.AddReplaceCount(1);
+		Assert.Equal(("1", "3"), (dialog.itemHaveLabel.text, dialog.itemReplaceLabel.text));
+		dialog.Replace();
+		Assert.Equal((3, 1), (SceneGameDataManager.instance.shipSidAndCount[211], Count(211)));
+
+		// two dragged back off the hold
+		host.Run(2, null);
+		ShipDragDropItem held = ship.shipGrid.GetComponentsInChildren<ShipItem>().Single(i => i.sid == 211).GetComponent<ShipDragDropItem>();
+		held.OnDragStart();
+		Message(held, "OnDragDropRelease", ship.stockDropContainer);
+		dialog = OpenWindow<ShipReplaceWindow>(WindowUtility.shipReplaceWindow);
+		dialog.AddReplaceCount(1);
+		dialog.Replace();
+		Assert.Equal((1, 3), (SceneGameDataManager.instance.shipSidAndCount[211], Count(211)));
+		Assert.True(ship.isWindowOpened);
+
+		// the hold's upgrade opens the construction window on its five wood; built, the hold takes ten more
+		int wood = Count(501);
+		ship.OpenUpgradeWindow();
+		ConstructWindowController construct = OpenWindow<ConstructWindowController>(WindowUtility.constructWindow);
+		Assert.Equal(wood + "/5", construct.GetComponentInChildren<ConstructionItem>().haveNeedCountLabel.text);
+		construct.Click();
+		Assert.Equal(wood - 5, Count(501));
+		Assert.Equal((1, 35), (UserControllerManager.instance.backPackLevel, Stock.instance.backPackLimit));
+		SaveManager.instance.SaveGame();
+		Assert.Equal(1, (int)JObject.Parse(PlayerPrefs.GetString("User"))["holdLevel"]);
 	}
 }
