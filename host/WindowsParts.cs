@@ -1,6 +1,8 @@
 // The start's part for the windows whose prefabs hold more than WindowPrefabs wires (issue 15): the speed-up
 // window's tip and price button, the offers' rows (premium sale extras, the stock sale's pooled pages), the
-// retention days, the sync window's saves, the friends-viral tabs and pooled friends, and the hold's count dialog.
+// retention days, the sync window's saves, the friends-viral tabs and pooled friends, the hold's count dialog,
+// and the dialogs and lists other callers open (hold-or-OK buttons, cross-promotion tween, update news items,
+// guest-bonus tiers, the quest dialog's OK button).
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -111,6 +113,55 @@ namespace Host
 			ShipReplaceWindow replace = (ShipReplaceWindow)window;
 			Object.DestroyImmediate(replace.shipWindow.gameObject);
 			replace.shipWindow = null;
+		}
+
+		/// <summary>The hold-or-OK dialog makes its buttons from a button prefab that carries its label.</summary>
+		void WireHoldWindow(Window window)
+		{
+			GameObject button = Part("HoldWindowButton");
+			button.AddComponent<UISprite>();
+			button.AddComponent<BoxCollider>();
+			button.AddComponent<UIButton>();
+			Child(button, "Label").AddComponent<UILabel>();
+			SetPrefab(window, "buttonGO", button);
+		}
+
+		/// <summary>The cross-promotion window scales in with its own tween.</summary>
+		void WirePromotionWindow(Window window)
+		{
+			window.gameObject.AddComponent<TweenScale>();
+		}
+
+		/// <summary>The update news list the update's new items (icon, title) in a grid inside a scroll view with its
+		/// progress bar.</summary>
+		void WireUpdateNewsWindow(Window window)
+		{
+			UpdateNewsWindow news = (UpdateNewsWindow)window;
+			news.scroll.gameObject.AddComponent<UIPanel>();
+			news.scroll.gameObject.AddComponent<UIProgressBar>();
+			window.grid.transform.SetParent(news.scroll.transform, false);
+			window.grid.AddComponent<UIGrid>();
+			SetPrefab(window, "itemPref", WireAll(Part("UpdateWindowItem").AddComponent<UpdateWindowItem>()).gameObject);
+		}
+
+		/// <summary>The guest-bonus information window lists the bonus tiers in its grid, a card each like the reward window's.</summary>
+		void WireGuestActionRewardWindow(Window window)
+		{
+			window.grid.AddComponent<UIGrid>();
+			GameObject card = Part("GuestActionTierItem");
+			GuestActionRewardItem item = WireAll(card.AddComponent<GuestActionRewardItem>());
+			foreach (string icon in new[] { "rewardSprite", "actionsSprite" })
+				((Component)FindField(typeof(GuestActionRewardItem), icon).GetValue(item)).gameObject.AddComponent<ClickTipOnCollider>();
+			Set(window, "guestRewardItemPrefab", card);
+		}
+
+		/// <summary>The quest dialog's OK label sits on its button, which shows after a delay.</summary>
+		void WireQuestDialogWindow(Window window)
+		{
+			GameObject button = Child(window.gameObject, "OkButton");
+			button.AddComponent<UIButton>();
+			button.AddComponent<BoxCollider>();
+			((Component)FindField(typeof(QuestDialogWindow), "okButtonLabel").GetValue(window)).transform.SetParent(button.transform, false);
 		}
 	}
 }
