@@ -186,4 +186,24 @@ public class WindowPartsTests
 		SaveManager.instance.SaveGame();
 		Assert.Equal(1, (int)JObject.Parse(PlayerPrefs.GetString("User"))["holdLevel"]);
 	}
+
+	[Fact]
+	public void GuestBonusInformation_OnTheKeepersIsland_ListsTheBonusTiers()
+	{
+		GameHost host = Boot();
+		try
+		{
+			Resources.FindObjectsOfTypeAll<FriendScrollItem>().First(i => i.gameObject.activeInHierarchy && i.Id == "1").SendMessage("OnClick");
+			Assert.True(host.Run(900, () => Island.CurrentIsland != null && Island.CurrentIsland.name == "193" && UnitsManager.instance.isAllUnitsLoaded));
+			// the guest-bonus button lists the tiers: 10 coins at five guest actions
+			Object.FindObjectOfType<GuestBonusButton>().ButtonClick();
+			host.Run(5, null);
+			GuestActionRewardItem[] tiers = OpenWindow<GuestActionRewardWindow>(WindowUtility.guestActionRewardWindow).grid.GetComponentsInChildren<GuestActionRewardItem>();
+			Assert.Equal(new[] { "x10" }, tiers.Select(t => Field<UILabel>(t, "rewardCountLabel").text));
+		}
+		finally
+		{
+			FriendData.instance.ClearFriendData();
+		}
+	}
 }
