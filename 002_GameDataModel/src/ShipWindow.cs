@@ -469,7 +469,7 @@ public class ShipWindow : Window
 		Hashtable contentParams = new Hashtable();
 		
 		// Upgrade levels come from storage entry 765, the same table BackPack uses for capacity.
-		GameDataModel.DevelData backPackLevels = new DecorJsonParserHelper(GameData.instance.jsonData["storage"]["765"]).GetDevelFromJson();
+		DevelData backPackLevels = new DecorJsonParserHelper(GameData.instance.jsonData["storage"]["765"]).GetDevelFromJson();
 		
 		contentParams.Add("data", backPackLevels);
 		contentParams.Add("isBackPack", true);
