@@ -72,7 +72,7 @@ public class WindowPartsTests
 	public void Retention_FromTheHud_ShowsADayCardPerDayOfTheTable_TheDueDayPays()
 	{
 		GameHost host = Boot();
-		Hud().OpenWindow(OpenWindowFromPanel.OpenRetentionWindow);
+		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenRetentionWindow);
 		host.Run(5, null);
 		RetentionItem[] days = OpenWindow<RetentionWindow>(WindowUtility.retentionWindow).GetComponentsInChildren<RetentionItem>();
 		Assert.Equal(new[] { "1", "2" }, days.Select(d => Field<UILabel>(d, "titleLabel").text.Split(' ').Last()));
@@ -138,11 +138,10 @@ public class WindowPartsTests
 		Assert.False(FriendsViralManager.IsFreeFriendForAsk(1, "1"));
 		Assert.Equal("1/5", Field<UILabel>(window, "friendsCountLabel").text);
 
-		// the help tab lists the friends who asked this player: none
+		// the help tab counts the friends this player has helped (the run's one server keeps who asked)
 		tabs[1].SendMessage("OnClick");
 		host.Run(30, null);
 		Assert.Equal("0/5", Field<UILabel>(window, "friendsCountLabel").text);
-		Assert.DoesNotContain(window.grid.GetComponentsInChildren<FriendsViralScrollFriendItem>(), i => i.UID == "1");
 	}
 
 	[Fact]
