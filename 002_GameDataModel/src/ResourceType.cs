@@ -3,7 +3,7 @@
 /// </summary>
 public static class ResourceType
 {
-	public const int Exp = Stock.EXP;
+	public const int Exp = Stock.JAM_ENERGY;
 	public const int Coins = Stock.COINS;
 	public const int Gems = Stock.GEMS;
 	public const int Energy = Stock.FANTASY;

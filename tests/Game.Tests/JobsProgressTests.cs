@@ -12,27 +12,6 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 12-15 (jobs.md §2): bears, timed and treasure objects, quests, level up; each run from the start.</summary>
 public class JobsProgressTests
 {
-	/// <summary>The start with a saved game whose island also holds the given units (what an earlier session left
-	/// in prefs under the island's name; the island's own units come from Resources Worlds/143 as on a first start).</summary>
-	static GameHost BootWith(params JObject[] units)
-	{
-		JObject world = JObject.Parse(File.ReadAllText(Path.Combine(GameHost.RepoRoot, "Assets", "Resources", "Worlds", "143.json")));
-		JObject placed = (JObject)world["143"]["units"]["143"];
-		foreach (JObject unit in units)
-			placed[(string)unit["id"]] = unit;
-		return IslandBoot.Boot(saved: new Dictionary<string, string> { { "143", world.ToString(Formatting.None) } });
-	}
-
-	/// <summary>A unit of the island as a save holds it.</summary>
-	static JObject Saved(int sid, int id, int x, int z, int level = 1, int upgrade = 0, int crafted = 0)
-	{
-		return new JObject
-		{
-			["sid"] = sid.ToString(), ["id"] = id, ["x"] = x, ["z"] = z, ["rotation"] = 0, ["level"] = level,
-			["upgrade"] = upgrade, ["crafted"] = crafted, ["extraInfo"] = new JArray(), ["capacity"] = 0
-		};
-	}
-
 	static int Requests(GameHost host, string ctrAct)
 	{
 		lock (host.Server.Received)
@@ -44,8 +23,8 @@ public class JobsProgressTests
 	[Fact]
 	public void AHutsBearIsFedSentToMineAndItsHarvestIsCollectedAtTheHut()
 	{
-		GameHost host = BootWith(Saved(1201, 111, 16, 0));
-		Hut hut = (Hut)UnitPool.Instance.GetUnit(111);
+		GameHost host = IslandBoot.Boot();
+		Hut hut = (Hut)UnitPool.Instance.GetUnit(14);
 		// the hut's first bear (level 1) comes out once the island is loaded
 		Assert.True(host.Run(300, () => hut.BearsIds.Count == 1), "the hut's bear did not come");
 		Bears.Bear bear = (Bears.Bear)UnitsManager.instance.FindById(hut.BearsIds[0]);
@@ -84,8 +63,8 @@ public class JobsProgressTests
 	[Fact]
 	public void AnotherBearIsUnlockedForItsGemsAndWithTooFewGemsNothingIsTaken()
 	{
-		GameHost host = BootWith(Saved(1201, 111, 16, 0));
-		Hut hut = (Hut)UnitPool.Instance.GetUnit(111);
+		GameHost host = IslandBoot.Boot();
+		Hut hut = (Hut)UnitPool.Instance.GetUnit(14);
 		Assert.True(host.Run(300, () => hut.BearsIds.Count == 1), "the hut's bear did not come");
 		Tap(hut);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
@@ -95,7 +74,7 @@ public class JobsProgressTests
 		cards[1].Unlock();
 		Assert.Equal(10, Count(Stock.GEMS));
 		Assert.Equal(2, hut.BearsIds.Count);
-		Assert.Equal(JsonConvert.SerializeObject(hut.BearsIds), (string)SavedUnits()["111"]["extraInfo"][0]);
+		Assert.Equal(JsonConvert.SerializeObject(hut.BearsIds), (string)SavedUnits()["14"]["extraInfo"][0]);
 
 		// the third costs 20: with 10 nothing is taken (the game sends the player to the bank for gems)
 		cards[2].Unlock();
@@ -107,20 +86,20 @@ public class JobsProgressTests
 	[Fact]
 	public void AMineFillsUpOverTimeAndItsWindowTakesWhatItHolds()
 	{
-		GameHost host = BootWith(Saved(1203, 112, 16, 5));
-		Mining mine = (Mining)UnitPool.Instance.GetUnit(112);
+		GameHost host = IslandBoot.Boot();
+		Mining mine = (Mining)UnitPool.Instance.GetUnit(15);
 		int stones = Count(501);
 
 		// a piece every 30 s, up to the mine's capacity of three
 		Pass(host, 100);
-		Assert.Equal(3, (int)SavedUnits()["112"]["upgrade"]);
+		Assert.Equal(3, (int)SavedUnits()["15"]["upgrade"]);
 
 		// a tap opens the mine's window; taking gives two stones a piece and starts the mine again
 		Tap(mine);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "no mining window");
 		WindowManager.instance.GetWindow<MiningWindowController>(WindowUtility.miningWindow).TakeReward();
 		Assert.Equal(stones + 6, Count(501));
-		JObject saved = (JObject)SavedUnits()["112"];
+		JObject saved = (JObject)SavedUnits()["15"];
 		Assert.Equal(0, (int)saved["upgrade"]);
 		Assert.Equal(UnixTime.instance.GetNowTime() + 30, (int)saved["crafted"]);
 		Assert.True(host.Run(60, () => !WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "the window stayed");
@@ -131,8 +110,8 @@ public class JobsProgressTests
 	[Fact]
 	public void TappingABoxPaysItsTreasureOnceAndTheBoxLeavesTheIsland()
 	{
-		GameHost host = BootWith(Saved(1301, 101, 18, 8, level: 0));
-		Box box = (Box)UnitPool.Instance.GetUnit(101);
+		GameHost host = IslandBoot.Boot();
+		Box box = (Box)UnitPool.Instance.GetUnit(16);
 		int coins = Count(Stock.COINS), eggs = Count(411);
 
 		// the box's treasure (box1301: 15 coins and an egg) goes through TreasuresManager.Generate into the stock;
@@ -142,20 +121,20 @@ public class JobsProgressTests
 		Assert.Equal(coins + 15, Count(Stock.COINS));
 		Assert.Equal(eggs + 1, Count(411));
 		Assert.True(host.Run(120, () => box == null), "the box stayed");
-		Assert.Null(SavedUnits()["101"]);
+		Assert.Null(SavedUnits()["16"]);
 	}
 
 	[Fact]
 	public void AGoldenIsHarvestedProducesItsTreasureAgainAfterItsTimeOrSpedUpForGems()
 	{
-		GameHost host = BootWith(Saved(1302, 102, 18, 11, upgrade: 1));
-		Golden golden = (Golden)UnitPool.Instance.GetUnit(102);
+		GameHost host = IslandBoot.Boot();
+		Golden golden = (Golden)UnitPool.Instance.GetUnit(17);
 		int stones = Count(501), gems = Count(Stock.GEMS);
 
 		// saved ready to harvest: a tap takes its treasure (golden1302: 3 stones) and production starts (60 s)
 		Tap(golden);
 		Assert.Equal(stones + 3, Count(501));
-		JObject saved = (JObject)SavedUnits()["102"];
+		JObject saved = (JObject)SavedUnits()["17"];
 		Assert.Equal(0, (int)saved["upgrade"]);
 		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
 		Pass(host, 62);
@@ -177,8 +156,8 @@ public class JobsProgressTests
 	[Fact]
 	public void FeedingAnInvaderEachLevelsFoodPaysItsTreasureUntilItLeaves()
 	{
-		GameHost host = BootWith(Saved(1303, 103, 18, 14, level: 0));
-		Invader invader = (Invader)UnitPool.Instance.GetUnit(103);
+		GameHost host = IslandBoot.Boot();
+		Invader invader = (Invader)UnitPool.Instance.GetUnit(18);
 		int wheat = Count(211), coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
 
 		// a tap gives the feed hand; pulled over the invader it feeds the first level's food (one wheat)
@@ -187,7 +166,7 @@ public class JobsProgressTests
 		invader.OnFeed(211);
 		Assert.Equal(wheat - 1, Count(211));
 		Assert.Equal(coins + 10, Count(Stock.COINS));
-		Assert.Equal(1, (int)SavedUnits()["103"]["level"]);
+		Assert.Equal(1, (int)SavedUnits()["18"]["level"]);
 
 		// the second level wants ten stones: with six, nothing is taken and the stones' purchase window opens
 		invader.OnFeed(501);
@@ -200,21 +179,19 @@ public class JobsProgressTests
 		Assert.Equal(0, Count(501));
 		Assert.Equal(gems + 1, Count(Stock.GEMS));
 		Assert.True(host.Run(120, () => invader == null), "the invader stayed");
-		Assert.Null(SavedUnits()["103"]);
+		Assert.Null(SavedUnits()["18"]);
 	}
 
 	[Fact]
 	public void AChangerTurnsIntoItsNewUnitOnTheIsland()
 	{
-		GameHost host = BootWith(Saved(1304, 104, 16, 14, level: 0));
+		GameHost host = IslandBoot.Boot();
 
-		// the changer (1304) puts a box (1301) in its place as it starts
-		Assert.True(host.Run(120, () => UnitsManager.instance.FindBySid(1301) != null), "no box came");
-		Unit box = UnitsManager.instance.FindBySid(1301);
+		// the changer (1304, unit 19) puts a box (1301) in its place as it starts
+		Assert.True(host.Run(120, () => UnitsManager.instance.FindAllBySid(1301).Any(u => u && u.replace.positionInGrid == new Vector2(16, 14))), "no box came");
 		Assert.Null(UnitsManager.instance.FindBySid(1304));
-		Assert.Equal(new Vector2(16, 14), box.replace.positionInGrid);
 		JObject saved = SavedUnits();
-		Assert.Null(saved["104"]);
+		Assert.Null(saved["19"]);
 		Assert.Contains(saved.Properties(), p => (string)p.Value["sid"] == "1301" && (int)p.Value["x"] == 16 && (int)p.Value["z"] == 14);
 	}
 
@@ -260,8 +237,8 @@ public class JobsProgressTests
 	[Fact]
 	public void TheDailySenderOpensTheDaysFirstStageOfDailyQuestsUntilTomorrow()
 	{
-		GameHost host = BootWith(Saved(1401, 105, 16, 8, level: 0));
-		Unit sender = UnitPool.Instance.GetUnit(105);
+		GameHost host = IslandBoot.Boot();
+		Unit sender = UnitPool.Instance.GetUnit(20);
 
 		// a tap on the daily sender opens the daily quests at the day's first stage, counting down to tomorrow
 		Tap(sender);

@@ -1,0 +1,187 @@
+using System.Linq;
+using Host;
+using SaveManagerNamespace;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Issue 16: what the shipped data holds for a new player (the island's units, the jam pack, the offers, the
+/// quest chapter, the shop's decor and bakery, the locales), each reached from a fresh start.</summary>
+public class ShippedDataTests
+{
+	static GameHost Boot()
+	{
+		return IslandBoot.Settle(IslandBoot.Boot());
+	}
+
+	// ---------------- the island's units ----------------
+
+	[Fact]
+	public void TheTributeAndTheWalkingGoldenPayTheirTreasureAndProduceAgain()
+	{
+		GameHost host = Boot();
+		int coins = Count(Stock.COINS), stones = Count(501);
+		// shipped ready: the tribute (unit 21) pays 20 coins, the walking golden (unit 22) two stones
+		Tap(UnitPool.Instance.GetUnit(21));
+		Tap(UnitPool.Instance.GetUnit(22));
+		Assert.Equal(coins + 20, Count(Stock.COINS));
+		Assert.Equal(stones + 2, Count(501));
+		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)SavedUnits()["21"]["crafted"]);
+		Pass(host, 62);
+		Assert.Equal(Unit.UnitState.NeedCollect, UnitPool.Instance.GetUnit(22).unitState);
+	}
+
+	[Fact]
+	public void TheFoodPlantIsFedWheatAndGivesItsEgg()
+	{
+		GameHost host = Boot();
+		FoodPlant plant = (FoodPlant)UnitPool.Instance.GetUnit(23);
+		int wheat = Count(211), eggs = Count(411);
+		Tap(plant);
+		plant.OnFeed(211);
+		Assert.Equal(wheat - 1, Count(211));
+		Assert.Equal(Unit.UnitState.Product, plant.unitState);
+		Pass(host, 32);
+		Assert.Equal(Unit.UnitState.NeedCollect, plant.unitState);
+		plant.Action("Gather");
+		Assert.Equal(eggs + 1, Count(411));
+		Assert.Equal(2, (int)SavedUnits()["23"]["capacity"]);
+	}
+
+	[Fact]
+	public void TheDreamsAnimalProducesAndPaysItsEggsAndTreasure()
+	{
+		GameHost host = Boot();
+		Unit hen = UnitPool.Instance.GetUnit(24);
+		int eggs = Count(411), coins = Count(Stock.COINS);
+		// while it produces, a tap opens its speed-up window
+		Tap(hen);
+		Assert.True(host.Run(60, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowAnimal)), "no speed-up window");
+		WindowManager.instance.ClearQueue();
+		Pass(host, 62);
+		Tap(hen);
+		host.Run(60, null);
+		Assert.Equal(eggs + 2, Count(411));
+		Assert.Equal(coins + 5, Count(Stock.COINS));
+	}
+
+	[Fact]
+	public void ALanternFliesOverTheIslandAndIsCaughtForItsTreasure()
+	{
+		GameHost host = Boot();
+		Pass(host, 12);
+		Lantern lantern = (Lantern)UnitsManager.instance.FindBySid(1501);
+		Assert.NotNull(lantern);
+		int coins = Count(Stock.COINS), energy = Count(Stock.FANTASY);
+		Tap(lantern);
+		Assert.Equal(coins + 10, Count(Stock.COINS));
+		Assert.Equal(energy - 1, Count(Stock.FANTASY));
+	}
+
+	// ---------------- the jam pack, the offers, the chapter ----------------
+
+	[Fact]
+	public void TheHudsJamButtonOpensTheJamPackWhichBuysJamForGems()
+	{
+		GameHost host = Boot();
+		int gems = Count(Stock.GEMS), jam = Count(Stock.JAM_ENERGY);
+		Hud().OpenWindow(OpenWindowFromPanel.OpenJamPurchase);
+		host.Run(40, null);
+		PurchaseItem pack = OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>().Single();
+		Assert.Equal((Stock.JAM_ENERGY, 5, Stock.GEMS, 2), (pack.outSid, pack.outCount, pack.priceWhat, pack.priceCount));
+		pack.BuyItem();
+		Assert.Equal(gems - 2, Count(Stock.GEMS));
+		Assert.Equal(jam + 5, Count(Stock.JAM_ENERGY));
+	}
+
+	[Fact]
+	public void AtLevelSixThePremiumSaleTheSaleAndTheBankSaleOpen()
+	{
+		GameHost host = Boot();
+		Stock.instance.Add(Stock.EXP, 300);
+		Assert.Equal(6, UserManager.instance.userLevel);
+		host.Run(60, null);
+		WindowManager.instance.ClearQueue();
+		SaleScrollItem[] offers = TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.ToArray();
+
+		offers.Single(o => o.sid == "6" && o.actType == "actions").OnClick();
+		host.Run(5, null);
+		OpenWindow<PremiumSaleWindow>(WindowUtility.premiumSaleWindow).CloseWindow();
+		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
+
+		offers.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
+		host.Run(5, null);
+		OpenWindow<SalesWindow>(WindowUtility.salesWindow);
+
+		// the bank sale gives five gems more with the 15 gems pack
+		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
+		Assert.Equal(5, BankManager.instance.GetBankItemData(284).Extra);
+	}
+
+	[Fact]
+	public void TheFirstChapterBeginsAfterTheFirstQuestsAndPaysWhenItEnds()
+	{
+		GameHost host = Boot();
+		Stock.instance.Add(211, 2);
+		Stock.instance.Add(602, 1);
+		Assert.True(host.Run(120, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter)), "the chapter did not begin");
+		OpenWindow<QuestWindowChapter>(WindowUtility.questWindowChapter).BeginChapter();
+		Assert.True(QuestManager.instance.IsOpenQuest(4));
+		int gems = Count(Stock.GEMS), coins = Count(Stock.COINS);
+
+		// its quest wants an egg; the chapter's end pays the last quest's 50 coins and the chapter's two gems
+		Stock.instance.Add(411, 1);
+		Assert.True(host.Run(300, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter)), "the chapter did not end");
+		OpenWindow<QuestWindowChapter>(WindowUtility.questWindowChapter).GetReward();
+		Assert.Equal(gems + 2, Count(Stock.GEMS));
+		Assert.Equal(coins + 20 + 50, Count(Stock.COINS));
+		Assert.Equal(1, QuestManager.instance.GetChapterDataToSave());
+	}
+
+	// ---------------- the shop ----------------
+
+	[Fact]
+	public void TheShopSellsADecorThatRotatesAndTheThirdBakery()
+	{
+		GameHost host = Boot();
+		Hud().OpenWindow(OpenWindowFromPanel.OpenShop);
+		host.Run(10, null);
+		ShopWindowController shop = OpenWindow<ShopWindowController>(WindowUtility.shopWindow);
+		ShopWindowTabController tabs = Field<ShopWindowTabController>(shop, "tabController");
+		tabs.OpenTab(ShopWindowTabType.Buildings);
+		host.Run(10, null);
+		// two bakeries stand on the island: the shop sells the third, for 450 coins
+		ShopWindowItem bakery = shop.GetComponentsInChildren<ShopWindowItem>().Single(i => i.Sid == 600);
+		Assert.NotNull(bakery.GetComponentInChildren<ShopItemBuyState>());
+
+		tabs.OpenTab(ShopWindowTabType.Decor);
+		host.Run(10, null);
+		shop.GetComponentsInChildren<ShopWindowItem>().Single(i => i.Sid == 1601).GetComponentInChildren<ShopItemBuyState>().Buy();
+		host.Run(10, null);
+		Replace placing = RaycastThrow.Instance.activeUnitForReplace.GetComponent<Replace>();
+		Assert.Equal(1601, placing.unit.sid);
+		Assert.True(ConfirmReplacePanel.Instance.rotate.gameObject.activeSelf);
+	}
+
+	// ---------------- the locales ----------------
+
+	[Fact]
+	public void FrenchChosenInTheLanguageWindowLoadsAndTheNextStartIsFrench()
+	{
+		GameHost host = Boot();
+		Hud().OpenWindow(OpenWindowFromPanel.OpenCloseSettingsWindow);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.settingsWindow)), "no settings window");
+		WindowManager.instance.GetWindow<SettingsWindow>(WindowUtility.settingsWindow).OpenLanguageWindow();
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.chooseLangWindow)), "no language window");
+		ChooseLangWindow languages = WindowManager.instance.GetWindow<ChooseLangWindow>(WindowUtility.chooseLangWindow);
+		Island first = Island.CurrentIsland;
+		languages.grid.GetComponentsInChildren<ChooseLangItem>().Single(i => i.langCode == "fr").SetLang();
+		languages.ChooseLang();
+		Assert.True(host.Run(600, () => Island.CurrentIsland != null && Island.CurrentIsland != first && UnitPool.Instance.IsAllUnitsLoaded), "the island was not loaded again");
+		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
+
+		host = IslandBoot.Boot(host.PrefsPath);
+		Assert.Equal("fr", PrefsManager.GetObj(PrefsTypes.CurrentLanguage));
+		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
+	}
+}
