@@ -45,6 +45,21 @@ namespace Host
 			return item;
 		}
 
+		/// <summary>The chapter window: its start, story and finish panels (found by name), the finish panel's reward
+		/// grid of icons with their amounts, and the icon a taken reward flies off as.</summary>
+		void WireQuestWindowChapter(Window window)
+		{
+			GameObject[] panels = new[] { "StartPanel", "StoryPanel", "FinishPanel" }.Select(n => Child(window.gameObject, n)).ToArray();
+			Set(window, "chapterObjests", panels);
+			SetPrefab(window, "chapterFinish", panels[2]);
+			((GameObject)FindField(window.GetType(), "rewardGrid").GetValue(window)).AddComponent<UIGrid>();
+			SetPrefab(window, "rewardItem", RewardItemPrefab("ChapterRewardItem"));
+			GameObject flying = Child(prefabs, "ChapterCollectedItem");
+			flying.AddComponent<UI2DSprite>();
+			WireAll(flying.AddComponent<CollectedItem>());
+			SetPrefab(window, "collectedItem", flying);
+		}
+
 		/// <summary>The level-up window slides its first child in; its new-items strip is a clipped panel holding
 		/// the grid, its reward grid lays out reward icons, and its close buttons are touched through colliders.</summary>
 		void WireLevelUpWindow(Window window)

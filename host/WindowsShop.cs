@@ -67,6 +67,31 @@ namespace Host
 			Set(window, "saleScrollPrefab", WireAll(Child(prefabs, "PromoSaleScrollItem").AddComponent<SaleScrollItem>()).gameObject);
 		}
 
+		/// <summary>The premium-sale window lays the offer's extra rewards out in a grid, a row each (its count, title
+		/// and icon).</summary>
+		void WirePremiumSaleWindow(Window window)
+		{
+			window.grid.AddComponent<UIGrid>();
+			Object.DestroyImmediate(((PremiumSaleWindow)window).premiumItem.gameObject);
+			((PremiumSaleWindow)window).premiumItem = WireAll(Child(prefabs, "PremiumAdditionalItem").AddComponent<PremiumAdditionalItem>());
+		}
+
+		/// <summary>The sales window pages its items in a scroll view: a grid (centred on a child) of pooled pages of
+		/// four sale rows, with its arrows.</summary>
+		void WireSalesWindow(Window window)
+		{
+			SalesWindow sales = (SalesWindow)window;
+			UIScrollView view = (UIScrollView)FindField(typeof(SalesWindow), "_gridScrollView").GetValue(sales);
+			sales.grid.transform.SetParent(view.transform, false);
+			view.gameObject.AddComponent<SharpScroll>().grid = sales.grid.AddComponent<UIGrid>();
+			Set(sales, "_centerOnChild", sales.grid.AddComponent<UICenterOnChild>());
+			WireAll((UIScrollArrows)FindField(typeof(SalesWindow), "_uiScrollArrows").GetValue(sales));
+			GameObject page = Part("SalesScrollContainer");
+			SalesScrollContainer container = page.AddComponent<SalesScrollContainer>();
+			container.saleScrollItems = Enumerable.Range(0, 4).Select(i => WireAll(Child(page, "Sale" + i).AddComponent<UISaleItem>())).ToArray();
+			Set(sales._uiObjectsPool, "PooledObject", container);
+		}
+
 		/// <summary>The big-sale window lays its packs out in a grid; each pack row shows its counts and prices, its
 		/// picture (with a tip on touch) and its buy button.</summary>
 		void WireBigsaleWindow(Window window)

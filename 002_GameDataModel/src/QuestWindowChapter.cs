@@ -259,7 +259,7 @@ public class QuestWindowChapter : Window
 	{
 		base.OpenWindow(id);
 		chapterId = (contentParams["chapterId"] as string);
-		questId = (contentParams["questId"] as string);
+		questId = contentParams["questId"].ToString();
 		chapterData = GameData.instance.jsonData["chapters"][chapterId];
 		questData = GameData.instance.jsonData["quests"][questId];
 		// With no "status" key, or an unknown value, no panel is set up, yet the window still

@@ -17,8 +17,9 @@ public class BootTests
 		Assert.Null(Object.FindObjectOfType<LoaderWait>());
 		Assert.Equal("143", Island.CurrentIsland.name);
 		// the world's units (Resources Worlds/143) are placed on the island
-		Assert.Equal(13, UnitPool.Instance.Units.Count);
-		Assert.Equal(new[] { "300", "300", "400", "500", "500", "6", "600", "600", "700", "830", "831", "880", "881" },
+		Assert.Equal(24, UnitPool.Instance.Units.Count);
+		Assert.Equal(new[] { "1201", "1203", "1301", "1302", "1303", "1304", "1305", "1306", "1307", "1308", "1401",
+			"300", "300", "400", "500", "500", "6", "600", "600", "700", "830", "831", "880", "881" },
 			UnitPool.Instance.Units.Values.Select(u => u.sid.ToString()).OrderBy(s => s));
 		// the stock is the one the default save holds
 		Assert.Equal(500, Stock.instance.GetMaterialCount(Stock.COINS));

@@ -192,8 +192,8 @@ public class JobsShopTests
 		EnergyBar bar = Field<EnergyBar>(info, "energyBar");
 		UILabel need = Field<UILabel>(bar, "needEnergyLabel");
 
-		// the chicken (its price: 50 energy) is chosen; the only friend without Facebook is the keeper ("1")
-		Assert.Equal(new[] { 400 }, window.GetComponentsInChildren<AnimalItem>().Select(a => a.Sid).Where(s => s > 0));
+		// the chicken (its price: 50 energy) is chosen before the dream hen; the only friend without Facebook is the keeper ("1")
+		Assert.Equal(new[] { 400, 1308 }, window.GetComponentsInChildren<AnimalItem>().Select(a => a.Sid).Where(s => s > 0));
 		FriendItem keeper = window.GetComponentsInChildren<FriendItem>().Single(f => f.FacebookId.Length > 0);
 		Assert.Equal("1", keeper.FacebookId);
 		Assert.Equal("0/50", need.text);

@@ -54,13 +54,14 @@ public class ShippedDataTests
 		GameHost host = Boot();
 		Unit hen = UnitPool.Instance.GetUnit(24);
 		int eggs = Count(411), coins = Count(Stock.COINS);
-		// while it produces, a tap opens its speed-up window
+		// while it produces, a tap (once the camera has flown to it) opens its speed-up window
 		Tap(hen);
+		hen.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		Assert.True(host.Run(60, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowAnimal)), "no speed-up window");
 		WindowManager.instance.ClearQueue();
 		Pass(host, 62);
 		Tap(hen);
-		host.Run(60, null);
+		hen.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		Assert.Equal(eggs + 2, Count(411));
 		Assert.Equal(coins + 5, Count(Stock.COINS));
 	}
@@ -123,19 +124,31 @@ public class ShippedDataTests
 	{
 		GameHost host = Boot();
 		Stock.instance.Add(211, 2);
+		Assert.True(host.Run(60, () => QuestManager.instance.IsOpenQuest(2)), "quest 2 did not open");
 		Stock.instance.Add(602, 1);
-		Assert.True(host.Run(120, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter)), "the chapter did not begin");
-		OpenWindow<QuestWindowChapter>(WindowUtility.questWindowChapter).BeginChapter();
+		// quest 2 done, the chapter's first quest begins it
+		ChapterWindow(host).BeginChapter();
 		Assert.True(QuestManager.instance.IsOpenQuest(4));
+		Assert.Equal(1, QuestManager.instance.GetChapterDataToSave());
 		int gems = Count(Stock.GEMS), coins = Count(Stock.COINS);
 
-		// its quest wants an egg; the chapter's end pays the last quest's 50 coins and the chapter's two gems
+		// its quest wants an egg (20 coins); the chapter's end pays its last quest's 50 coins and the chapter's two gems
 		Stock.instance.Add(411, 1);
-		Assert.True(host.Run(300, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter)), "the chapter did not end");
-		OpenWindow<QuestWindowChapter>(WindowUtility.questWindowChapter).GetReward();
+		ChapterWindow(host).GetReward();
 		Assert.Equal(gems + 2, Count(Stock.GEMS));
 		Assert.Equal(coins + 20 + 50, Count(Stock.COINS));
-		Assert.Equal(1, QuestManager.instance.GetChapterDataToSave());
+	}
+
+	/// <summary>The chapter window, once the quests' reward windows before it are closed.</summary>
+	static QuestWindowChapter ChapterWindow(GameHost host)
+	{
+		Assert.True(host.Run(300, () =>
+		{
+			if (WindowManager.instance.IsWindowOpen(WindowUtility.questRewardWindow))
+				WindowManager.instance.GetWindow(WindowUtility.questRewardWindow).CloseWindow();
+			return WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter);
+		}), "no chapter window; queued: " + string.Join(", ", WindowManager.instance.WindowsQueue.ConvertAll(w => w.Name)) + " open 4: " + QuestManager.instance.IsOpenQuest(4));
+		return WindowManager.instance.GetWindow<QuestWindowChapter>(WindowUtility.questWindowChapter);
 	}
 
 	// ---------------- the shop ----------------
@@ -161,6 +174,14 @@ public class ShippedDataTests
 		Replace placing = RaycastThrow.Instance.activeUnitForReplace.GetComponent<Replace>();
 		Assert.Equal(1601, placing.unit.sid);
 		Assert.True(ConfirmReplacePanel.Instance.rotate.gameObject.activeSelf);
+		int coins = Count(Stock.COINS);
+		ConfirmReplacePanel.Instance.rotate.MouseUp();
+		Assert.Equal(1, placing.unit.rotation);
+		// the player thinks better of it: nothing is paid
+		ConfirmReplacePanel.Instance.cancel.MouseUp();
+		host.Run(10, null);
+		Assert.Equal(coins, Count(Stock.COINS));
+		Assert.False(AppManager.instance.replaceMode);
 	}
 
 	// ---------------- the locales ----------------
