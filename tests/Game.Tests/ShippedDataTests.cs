@@ -3,7 +3,6 @@ using Host;
 using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>Issue 16: what the shipped data holds for a new player (the island's units, the jam pack, the offers, the
 /// quest chapter, the shop's decor and bakery, the locales), each reached from a fresh start.</summary>
@@ -37,6 +36,7 @@ public class ShippedDataTests
 		GameHost host = Boot();
 		FoodPlant plant = (FoodPlant)UnitPool.Instance.GetUnit(23);
 		int wheat = Count(211), eggs = Count(411);
+		// a tap gives the feed hand (wheat); pulled over the plant it feeds it, and thirty seconds later the egg is taken
 		Tap(plant);
 		plant.OnFeed(211);
 		Assert.Equal(wheat - 1, Count(211));
@@ -147,7 +147,7 @@ public class ShippedDataTests
 			if (WindowManager.instance.IsWindowOpen(WindowUtility.questRewardWindow))
 				WindowManager.instance.GetWindow(WindowUtility.questRewardWindow).CloseWindow();
 			return WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter);
-		}), "no chapter window; queued: " + string.Join(", ", WindowManager.instance.WindowsQueue.ConvertAll(w => w.Name)) + " open 4: " + QuestManager.instance.IsOpenQuest(4));
+		}), "no chapter window");
 		return WindowManager.instance.GetWindow<QuestWindowChapter>(WindowUtility.questWindowChapter);
 	}
 
