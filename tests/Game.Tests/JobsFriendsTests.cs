@@ -180,13 +180,7 @@ public class JobsFriendsTests
 	{
 		GameHost host = Boot();
 		// reaching level 6 (300 experience), the calendar's, opens it after the level-up windows the player closes
-		Stock.instance.Add(Stock.EXP, 300 - Count(Stock.EXP));
-		Assert.True(host.Run(600, () =>
-		{
-			if (WindowManager.instance.IsWindowOpen(WindowUtility.levelUpWindow))
-				WindowManager.instance.GetWindow(WindowUtility.levelUpWindow).CloseWindow();
-			return WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow);
-		}), "the calendar did not open");
+		ReachLevelSix(host);
 		host.Run(3, null);
 		CalendarWindowView window = (CalendarWindowView)WindowManager.instance.GetWindow(WindowUtility.calendarWindow);
 		List<CalendarItem> cells = Field<List<CalendarItem>>(window, "_children");

@@ -63,14 +63,7 @@ public class PurchaseTests
 	/// later, and taps the big sale on the sales panel.</summary>
 	static BigsaleItem[] OpenBigSaleFromThePanel(GameHost host)
 	{
-		Stock.instance.Add(Stock.EXP, 300 - Count(Stock.EXP));
-		Assert.Equal(6, UserManager.instance.userLevel);
-		Assert.True(host.Run(600, () =>
-		{
-			if (WindowManager.instance.IsWindowOpen(WindowUtility.levelUpWindow))
-				WindowManager.instance.GetWindow(WindowUtility.levelUpWindow).CloseWindow();
-			return WindowManager.instance.IsWindowOpen(WindowUtility.calendarWindow);
-		}), "the calendar did not open");
+		ReachLevelSix(host);
 		WindowManager.instance.ClearQueue();
 		SaleScrollItem offer = TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single(i => i.actType == "bigsale");
 		Assert.Equal("3", offer.sid);
