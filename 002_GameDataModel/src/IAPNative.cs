@@ -54,9 +54,9 @@ public class IAPNative
         var iapItem = IapExtensions.TryAddBonusLvl(IapExtensions.CreateIapItem(item), item);
         CurrentOrderData = new OrderData(iapItem);
         IapRewardViewBridge.OnAfterClickBuyBtn();
-        var orderId = BillingService.Purchase(productId);
+        var purchase = BillingService.Purchase(productId);
         CurrentOrderData = null;
-        if (orderId == null)
+        if (purchase == null)
         {
             CustomLogger.DebugLogger.Log(this, "Purchase not paid: " + productId);
             return;
@@ -65,6 +65,6 @@ public class IAPNative
         {
             _iapController = new IapController();
         }
-        _iapController.OnBuyComplete(new IapOrderItem(orderId, productId, null, null), iapItem);
+        _iapController.OnBuyComplete(new IapOrderItem(purchase), iapItem);
     }
 }

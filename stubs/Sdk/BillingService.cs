@@ -39,10 +39,10 @@ namespace NativeBilling
         }
 
         /// <summary>
-        /// Asks for payment of one product: the order id when paid, null when not paid (or when the
-        /// product is still owned, not consumed).
+        /// Asks for payment of one product: the purchase record (orderId, productId, purchaseToken) when
+        /// paid, null when not paid (or when the product is still owned, not consumed).
         /// </summary>
-        public static string Purchase(string productId)
+        public static Dictionary<string, object> Purchase(string productId)
         {
             lock (paidProducts)
             {
@@ -50,10 +50,13 @@ namespace NativeBilling
                 {
                     return null;
                 }
-                lastOrderNumber++;
+                var orderId = "order." + ++lastOrderNumber;
                 ownedProducts.Add(productId);
-                paidOrders["order." + lastOrderNumber] = productId;
-                return "order." + lastOrderNumber;
+                paidOrders[orderId] = productId;
+                return new Dictionary<string, object>
+                {
+                    { "orderId", orderId }, { "productId", productId }, { "purchaseToken", "token." + orderId }
+                };
             }
         }
 
@@ -72,18 +75,15 @@ namespace NativeBilling
         /// <summary>Shows the payment for one product; it answers with the purchase or its failure.</summary>
         public static void PurchaseProduct(string productId)
         {
-            var orderId = Purchase(productId);
+            var purchase = Purchase(productId);
             Answer(() =>
             {
-                if (orderId == null)
+                if (purchase == null)
                 {
                     PurchaseFailed?.Invoke("Purchase not paid: " + productId, 1);
                     return;
                 }
-                PurchaseSucceeded?.Invoke(new Dictionary<string, object>
-                {
-                    { "orderId", orderId }, { "productId", productId }, { "purchaseToken", "token." + orderId }
-                });
+                PurchaseSucceeded?.Invoke(purchase);
             });
         }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Host;
 using IAPSystem.IapTypes;
+using NativeBilling;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -36,5 +37,26 @@ public class BankTests
 			Assert.DoesNotContain(host.Server.Received.Skip(from), r => r.ContainsKey("ctr") && r["ctr"] == "orders");
 		Assert.Equal(before, StockNow());
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.bankWindow));
+	}
+
+	[Fact]
+	public void CoinPack_PaidByTheTest_IsCheckedByTheServerWithTheStoresToken_RewardedWithItsCoins_ThenConsumed()
+	{
+		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
+		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenBankCoins);
+		host.Run(5, null);
+		BankItem pack = OpenWindow<BankWindow>(WindowUtility.bankWindow).GetComponentsInChildren<BankItem>()[0];
+		int coins = Count(Stock.COINS), from = host.Server.Received.Count;
+		BillingService.MarkPaid(IapCoinsTypes.Coins2.IapName);
+		pack.BuyIapWithReward();
+
+		Assert.True(PurchaseTests.Until(host, () => PurchaseTests.Requests(host, "orders", from).Any(r => r["act"] == "localserverconsume")),
+			"the paid order was not checked, rewarded and consumed");
+		List<Dictionary<string, string>> orders = PurchaseTests.Requests(host, "orders", from);
+		Assert.Equal(new[] { "checkorder", "getorders", "localserverconsume" }, orders.Select(r => r["act"]));
+		JObject purchase = (JObject)JObject.Parse(WebRequestPost.DecodeBaseString(orders[0]["data"]))["PurchaseData"];
+		Assert.Equal((IapCoinsTypes.Coins2.IapName, "token." + purchase["OrderId"]), ((string)purchase["ProductId"], (string)purchase["PurchaseToken"]));
+		// pack 278's 1000 coins, once
+		Assert.Equal(coins + 1000, Count(Stock.COINS));
 	}
 }

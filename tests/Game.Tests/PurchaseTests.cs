@@ -79,14 +79,14 @@ public class PurchaseTests
 		return OpenWindow<BigsaleWindow>(WindowUtility.bigsaleWindow).GetComponentsInChildren<BigsaleItem>();
 	}
 
-	static List<Dictionary<string, string>> Requests(GameHost host, string ctr, int from)
+	internal static List<Dictionary<string, string>> Requests(GameHost host, string ctr, int from)
 	{
 		lock (host.Server.Received)
 			return host.Server.Received.Skip(from).Where(r => r.ContainsKey("ctr") && r["ctr"] == ctr).ToList();
 	}
 
 	/// <summary>Runs frames, giving the server's answers (on other threads) time to come, until the condition holds.</summary>
-	static bool Until(GameHost host, Func<bool> done)
+	internal static bool Until(GameHost host, Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++)
 		{
