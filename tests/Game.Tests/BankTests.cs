@@ -7,7 +7,8 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The bank (jobs 16-17): packs of coins and gems sold for real money, from the booted island.</summary>
+/// <summary>The bank (jobs 16-17): packs of coins and gems sold for real money, from the booted island; and a promo
+/// paid through the same store.</summary>
 public class BankTests
 {
 	[Fact]
@@ -58,5 +59,32 @@ public class BankTests
 		Assert.Equal((IapCoinsTypes.Coins2.IapName, "token." + purchase["OrderId"]), ((string)purchase["ProductId"], (string)purchase["PurchaseToken"]));
 		// pack 278's 1000 coins, once
 		Assert.Equal(coins + 1000, Count(Stock.COINS));
+	}
+
+	/// <summary>A promo goes through the same store and order check; its reward and the offer's end are its own.</summary>
+	[Fact]
+	public void Promo_PaidByTheTest_IsRewardedWithItsItemsAndBonus_TheOfferIsBought()
+	{
+		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
+		Stock.instance.Add(Stock.EXP, 200);
+		host.Run(60, null);
+		WindowManager.instance.ClearQueue();
+		TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single().OnClick();
+		host.Run(5, null);
+		PromoWindow promo = OpenWindow<PromoWindow>(WindowUtility.promoWindow);
+		Dictionary<int, int> expected = StockNow();
+		int from = host.Server.Received.Count;
+		BillingService.MarkPaid(IapActionsTypes.Actions5.IapName);
+		promo.BuyAction();
+
+		Assert.True(PurchaseTests.Until(host, () => PurchaseTests.Requests(host, "orders", from).Any(r => r["act"] == "localserverconsume")),
+			"the paid order was not checked, rewarded and consumed");
+		// offer 5's items (30 gems, 50 energy) and its bonus (300 coins); the offer is bought and leaves the panel
+		expected[Stock.COINS] += 300;
+		expected[Stock.GEMS] += 30;
+		expected[Stock.FANTASY] += 50;
+		Assert.Equal(expected, StockNow());
+		Assert.True(SalesManager.Instance._actionsArchive["5"].buyed);
+		Assert.Empty(SalesManager.Instance._offers);
 	}
 }
