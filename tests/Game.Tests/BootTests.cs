@@ -16,9 +16,10 @@ public class BootTests
 		Assert.Equal("143", Application.loadedLevelName);
 		Assert.Null(Object.FindObjectOfType<LoaderWait>());
 		Assert.Equal("143", Island.CurrentIsland.name);
-		// the world's units (Resources Worlds/143) are placed on the island
-		Assert.Equal(24, UnitPool.Instance.Units.Count);
-		Assert.Equal(new[] { "1201", "1203", "1301", "1302", "1303", "1304", "1305", "1306", "1307", "1308", "1401",
+		// the world's units (Resources Worlds/143) are placed on the island as the first start left them: the hut's
+		// bear out, the changer turned into a box
+		Assert.Equal(25, UnitPool.Instance.Units.Count);
+		Assert.Equal(new[] { "1201", "1202", "1203", "1301", "1301", "1302", "1303", "1305", "1306", "1307", "1308", "1401",
 			"300", "300", "400", "500", "500", "6", "600", "600", "700", "830", "831", "880", "881" },
 			UnitPool.Instance.Units.Values.Select(u => u.sid.ToString()).OrderBy(s => s));
 		// the stock is the one the default save holds, with the tutorial quest's 25 coins
