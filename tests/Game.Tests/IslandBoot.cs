@@ -50,6 +50,10 @@ static class IslandBoot
 		typeof(UnitPool).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// the touch input's finger, and where it was last (the last run's press would read as a drag)
+		typeof(InputController).GetField("currentController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new TouchController());
+		typeof(TouchController).GetField("currentFingerID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+		typeof(TouchController).GetField("cursorPositionVector", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Vector3.zero);
 		foreach (Type type in typeof(Unit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{

@@ -183,10 +183,8 @@ public class JobsShopTests
 		int energy = Count(Stock.FANTASY);
 		CreationalSphere sphere = UnitPool.Instance.Units.Values.OfType<CreationalSphere>().Single();
 		sphere.Clicked();
-		// a tap flies the camera to the sphere, and its window opens when the flight ends; the engine's raycasts
-		// hit nothing, so the camera stays and the flight's end is played here
-		sphere.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
-		host.Run(10, null);
+		// a tap flies the camera to the sphere, and its window opens when the flight ends
+		host.Run(30, null);
 		CreateAnimalWindowController window = OpenWindow<CreateAnimalWindowController>(WindowUtility.createAnimalWindow);
 		AnimalInfo info = Field<AnimalInfo>(Field<CreateAnimalWindowView>(window, "view"), "animalInfo");
 		EnergyBar bar = Field<EnergyBar>(info, "energyBar");

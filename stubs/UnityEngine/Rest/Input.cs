@@ -1,6 +1,8 @@
 // Stands in for UnityEngine.Input, Touch and KeyCode. There is no input device here: keys are held only while the
 // start (or a test) presses them (PressKey/ReleaseKey), and GetKeyDown/GetKeyUp answer true in the one frame after
-// the change, as on a device. Nothing presses anything on its own; no touches, the mouse at the origin, axes at rest.
+// the change, as on a device. One pointer likewise (PressPointer/MovePointer/ReleasePointer): while pressed it is
+// one touch (finger 0) and mouse button 0, and the mouse stays where it was last; GetMouseButtonDown/Up answer true
+// in the one frame after the change. Nothing presses anything on its own; axes at rest.
 using System;
 using System.Collections.Generic;
 
@@ -29,13 +31,43 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		static bool pointerHeld;
+		static Vector3 pointerPosition;
+		static int pointerDownFrame = -1;
+		static int pointerUpFrame = -1;
+
+		public static int touchCount { get { return pointerHeld ? 1 : 0; } }
+		public static Touch[] touches { get { return pointerHeld ? new[] { GetTouch(0) } : new Touch[0]; } }
+		public static Vector3 mousePosition { get { return pointerPosition; } }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index != 0 || !pointerHeld)
+				throw new ArgumentException("Index out of bounds.");
+			return new Touch { fingerId = 0, position = pointerPosition };
+		}
+
+		/// <summary>Puts a finger (the mouse's button 0) down at a screen point (stand-in only: the start or a test does this).</summary>
+		public static void PressPointer(Vector3 screenPosition)
+		{
+			pointerPosition = screenPosition;
+			if (!pointerHeld)
+				pointerDownFrame = SeenFrame;
+			pointerHeld = true;
+		}
+
+		/// <summary>Moves the pointer, held or not (stand-in only).</summary>
+		public static void MovePointer(Vector3 screenPosition)
+		{
+			pointerPosition = screenPosition;
+		}
+
+		/// <summary>Lifts the finger where it is (stand-in only).</summary>
+		public static void ReleasePointer()
+		{
+			if (pointerHeld)
+				pointerUpFrame = SeenFrame;
+			pointerHeld = false;
 		}
 
 		static readonly HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
@@ -100,21 +132,24 @@ namespace UnityEngine
 			heldKeys.Clear();
 			keyDownFrame.Clear();
 			keyUpFrame.Clear();
+			pointerHeld = false;
+			pointerPosition = Vector3.zero;
+			pointerDownFrame = pointerUpFrame = -1;
 		}
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && pointerHeld;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && pointerDownFrame == Time.frameCount;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return false;
+			return button == 0 && pointerUpFrame == Time.frameCount;
 		}
 
 		public static float GetAxis(string axisName)
