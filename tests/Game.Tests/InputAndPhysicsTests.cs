@@ -9,11 +9,12 @@ using Xunit;
 /// CameraMoveToUnitComponent) against the scene's colliders.</summary>
 public class InputAndPhysicsTests
 {
-	/// <summary>The start, then a drag that brings the island under the camera (the view starts beside it).</summary>
+	/// <summary>The start, then a drag that brings the island's middle to the screen's centre (the view starts beside it).</summary>
 	static GameHost Boot()
 	{
 		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
-		Vector3 island = Island.CurrentIsland.transform.position + new Vector3(0f, -3.5f, 0f);
+		Island ground = Island.CurrentIsland;
+		Vector3 island = ground.transform.TransformPoint(Island.ConvertToUnityDimention(new Vector2(ground.cells / 2, ground.rows / 2)));
 		Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		Vector3 half = (centre - Camera.main.WorldToScreenPoint(island)) / 2f;
 		Input.PressPointer(centre - half);
@@ -26,7 +27,7 @@ public class InputAndPhysicsTests
 		return host;
 	}
 
-	/// <summary>Where the unit's pivot is on the screen.</summary>
+	/// <summary>Where a point of the world is on the screen (it must be in view).</summary>
 	static Vector3 OnScreen(Vector3 world)
 	{
 		Vector3 point = Camera.main.WorldToScreenPoint(world);
