@@ -16,32 +16,9 @@ public class InputAndPhysicsTests
 		Island ground = Island.CurrentIsland;
 		Vector3 island = ground.transform.TransformPoint(Island.ConvertToUnityDimention(new Vector2(ground.cells / 2, ground.rows / 2)));
 		Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Vector3 half = (centre - Camera.main.WorldToScreenPoint(island)) / 2f;
-		Input.PressPointer(centre - half);
-		host.Run(2, null);
-		Input.MovePointer(centre + half);
-		host.Run(2, null);
-		Input.ReleasePointer();
-		host.Run(2, null);
+		DragToCentre(host, island);
 		Assert.InRange(Camera.main.WorldToScreenPoint(island).x, centre.x - 1f, centre.x + 1f);
 		return host;
-	}
-
-	/// <summary>Where a point of the world is on the screen (it must be in view).</summary>
-	static Vector3 OnScreen(Vector3 world)
-	{
-		Vector3 point = Camera.main.WorldToScreenPoint(world);
-		Assert.InRange(point.x, 0f, Screen.width);
-		Assert.InRange(point.y, 0f, Screen.height);
-		return new Vector3(point.x, point.y, 0f);
-	}
-
-	static void Tap(GameHost host, Unit unit)
-	{
-		Input.PressPointer(OnScreen(unit.transform.position));
-		host.Run(2, null);
-		Input.ReleasePointer();
-		host.Run(2, null);
 	}
 
 	[Fact]

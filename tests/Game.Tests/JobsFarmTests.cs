@@ -17,7 +17,7 @@ public class JobsFarmTests
 
 		// A tap on the bare field opens the plant window; the player drags the wheat card (210: 5 coins, 60 s)
 		// out, and the hand it becomes over both fields.
-		Tap(field);
+		Tap(host, field);
 		ProductFieldWindow window = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow);
 		PlantItem wheatCard = window.plantItems.Single(i => i.sid == 210);
 		Assert.Equal("5", Field<UILabel>(wheatCard, "_priceLabel").text);
@@ -39,7 +39,7 @@ public class JobsFarmTests
 		// A minute later both are ripe; a tap gives the harvest hand, pressed and pulled over both.
 		Pass(host, 61);
 		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
-		Tap(field);
+		Tap(host, field);
 		Hand.instance.MouseDown();
 		Message(trigger, "OnTriggerEnter", field.GetComponent<Collider>());
 		Message(trigger, "OnTriggerEnter", other.GetComponent<Collider>());
@@ -58,14 +58,14 @@ public class JobsFarmTests
 		int wheat = Stock.instance.GetMaterialCount(211), eggs = Stock.instance.GetMaterialCount(411);
 
 		// A double tap feeds the hen its level's food (one wheat); two minutes later a double tap collects the egg.
-		Tap(hen);
-		Tap(hen);
+		Tap(host, hen);
+		Tap(host, hen);
 		Assert.Equal(wheat - 1, Stock.instance.GetMaterialCount(211));
 		Assert.Equal(Unit.UnitState.Product, hen.unitState);
 		Pass(host, 121);
 		Assert.Equal(Unit.UnitState.NeedCollect, hen.unitState);
-		Tap(hen);
-		Tap(hen);
+		Tap(host, hen);
+		Tap(host, hen);
 		Assert.Equal(eggs + 1, Stock.instance.GetMaterialCount(411));
 		Assert.Equal(Unit.UnitState.None, hen.unitState);
 		Assert.Equal(9, (int)SavedUnit(4)["capacity"]);
@@ -82,7 +82,7 @@ public class JobsFarmTests
 		// times, one energy each; the last kick clears it.
 		for (int i = 0; i < 3; i++)
 		{
-			Tap(tree);
+			Tap(host, tree);
 			host.Run(40, null);
 		}
 		Pass(host, 30);
@@ -101,7 +101,7 @@ public class JobsFarmTests
 
 		// A tap opens the bakery's production window; the player picks bread (recipe 601: two wheat and an egg,
 		// 90 s) in the pool and presses the craft button of the recipe panel.
-		Tap(bakery);
+		Tap(host, bakery);
 		host.Run(10, null);
 		ProductionWindowController window = WindowManager.instance.GetWindow<ProductionWindowController>(WindowUtility.productionWindow);
 		Assert.True(window.isWindowOpened);
@@ -127,14 +127,16 @@ public class JobsFarmTests
 	{
 		Host.GameHost host = Boot();
 		Building site = (Building)UnitPool.Instance.GetUnit(13);
+		// The bakery still at level 0 stands in zone 2: the player opens it first (three of the six wood).
+		OpenZoneOf(host, site);
 		int wood = Stock.instance.GetMaterialCount(501), exp = Stock.instance.GetMaterialCount(Stock.EXP);
 
-		// A tap on the bakery still at level 0 opens its construction window (two wood, 30 s); the build button
+		// A tap on the bakery opens its construction window (two wood, 30 s); the build button
 		// takes the wood and starts the construction.
-		Tap(site);
+		Tap(host, site);
 		ConstructWindowController window = WindowManager.instance.GetWindow<ConstructWindowController>(WindowUtility.constructWindow);
 		Assert.True(window.isWindowOpened);
-		Assert.Equal("6/2", window.GetComponentInChildren<ConstructionItem>().haveNeedCountLabel.text);
+		Assert.Equal("3/2", window.GetComponentInChildren<ConstructionItem>().haveNeedCountLabel.text);
 		window.Click();
 		Assert.Equal(wood - 2, Stock.instance.GetMaterialCount(501));
 		Assert.Equal(Unit.UnitState.Upgrade, site.unitState);
@@ -143,11 +145,11 @@ public class JobsFarmTests
 		// Built 30 s later; a tap takes the building's reward and it is level 1, saved so, and a tap now opens
 		// its production window.
 		Pass(host, 31);
-		Tap(site);
+		Tap(host, site);
 		Assert.Equal(1, site.unitLevel);
 		Assert.Equal(exp + 5, Stock.instance.GetMaterialCount(Stock.EXP));
 		Assert.Equal(1, (int)SavedUnit(13)["level"]);
-		Tap(site);
+		Tap(host, site);
 		Assert.True(WindowManager.instance.GetWindow(WindowUtility.productionWindow).isWindowOpened);
 	}
 
@@ -159,7 +161,7 @@ public class JobsFarmTests
 		Stock.instance.Take(Stock.COINS, Stock.instance.GetMaterialCount(Stock.COINS) - 4);
 
 		// Wheat costs 5 coins; with 4 the hand over the field plants nothing and takes nothing.
-		Tap(field);
+		Tap(host, field);
 		PlantItem wheatCard = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow).plantItems.Single(i => i.sid == 210);
 		host.Run(1, null);
 		Message(wheatCard, "OnPress", true);
@@ -178,7 +180,7 @@ public class JobsFarmTests
 		int wood = Stock.instance.GetMaterialCount(501);
 		Stock.instance.Take(4, Stock.instance.GetMaterialCount(4));
 
-		Tap(tree);
+		Tap(host, tree);
 		Pass(host, 10);
 		Assert.Equal(0, Stock.instance.GetMaterialCount(4));
 		Assert.Equal(wood, Stock.instance.GetMaterialCount(501));
@@ -190,7 +192,7 @@ public class JobsFarmTests
 	{
 		Host.GameHost host = Boot();
 		Building bakery = (Building)UnitPool.Instance.GetUnit(7);
-		Tap(bakery);
+		Tap(host, bakery);
 		host.Run(10, null);
 		ProductionWindowController window = WindowManager.instance.GetWindow<ProductionWindowController>(WindowUtility.productionWindow);
 		window.GetComponentsInChildren<ProductionWindowPoolItem>().Single(i => i.Sid == 602).GetComponentInChildren<ProductionItemAvailableState>().SelectClick();
@@ -212,11 +214,12 @@ public class JobsFarmTests
 	{
 		Host.GameHost host = Boot();
 		Building site = (Building)UnitPool.Instance.GetUnit(13);
+		OpenZoneOf(host, site);
 		Stock.instance.Take(501, Stock.instance.GetMaterialCount(501) - 1);
 		int gems = Stock.instance.GetMaterialCount(Stock.GEMS);
 
 		// One wood of two: the build button does nothing.
-		Tap(site);
+		Tap(host, site);
 		ConstructWindowController window = WindowManager.instance.GetWindow<ConstructWindowController>(WindowUtility.constructWindow);
 		window.Click();
 		Assert.Equal(1, Stock.instance.GetMaterialCount(501));

@@ -31,7 +31,7 @@ public class JobsProgressTests
 		int jam = Count(Stock.JAM_ENERGY), wheat = Count(211);
 
 		// a tap on the built hut opens the bear window; the first bear's card feeds it a jam for each of its two slots
-		Tap(hut);
+		Tap(host, hut);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
 		BearWindowView view = Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view");
 		BearWindowItem card = Field<List<BearWindowItem>>(view, "bearItems")[0];
@@ -53,12 +53,14 @@ public class JobsProgressTests
 		Assert.Equal(slot.AppointmentTime, next.AppointmentTime);
 		Assert.Equal(0, bear.BearStatusData.CurrentFood);
 
-		// fifty seconds later the first five are ready, fifty more the next; a tap on the hut collects both
+		// fifty seconds later the first five are ready, fifty more the next; the window closed, a tap on the hut collects both
 		Pass(host, 52);
 		Assert.Equal(Bears.BearMiningSlotType.Harvest, slot.SlotType);
 		Pass(host, 50);
 		Assert.Equal(Bears.BearMiningSlotType.Harvest, next.SlotType);
-		Tap(hut);
+		WindowManager.instance.GetWindow(WindowUtility.bearWindow).CloseWindow();
+		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
+		Tap(host, hut);
 		Assert.Equal(wheat + 10, Count(211));
 		Assert.Equal(Bears.BearMiningSlotType.Free, slot.SlotType);
 		// the bear's slots are saved with its unit
@@ -72,7 +74,7 @@ public class JobsProgressTests
 		GameHost host = IslandBoot.Boot();
 		Hut hut = (Hut)UnitPool.Instance.GetUnit(14);
 		Assert.True(host.Run(300, () => hut.BearsIds.Count == 1), "the hut's bear did not come");
-		Tap(hut);
+		Tap(host, hut);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.bearWindow)), "no bear window");
 		List<BearWindowItem> cards = Field<List<BearWindowItem>>(Field<BearWindowView>(WindowManager.instance.GetWindow(WindowUtility.bearWindow), "view"), "bearItems");
 
@@ -101,7 +103,7 @@ public class JobsProgressTests
 		Assert.Equal(3, (int)SavedUnits()["15"]["upgrade"]);
 
 		// a tap opens the mine's window; taking gives two stones a piece and starts the mine again
-		Tap(mine);
+		Tap(host, mine);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "no mining window");
 		WindowManager.instance.GetWindow<MiningWindowController>(WindowUtility.miningWindow).TakeReward();
 		Assert.Equal(stones + 6, Count(501));
@@ -122,8 +124,8 @@ public class JobsProgressTests
 
 		// the box's treasure (box1301: 15 coins and an egg) goes through TreasuresManager.Generate into the stock;
 		// a second tap while it opens pays nothing more
-		Tap(box);
-		Tap(box);
+		Tap(host, box);
+		Tap(host, box);
 		Assert.Equal(coins + 15, Count(Stock.COINS));
 		Assert.Equal(eggs + 1, Count(411));
 		Assert.True(host.Run(120, () => box == null), "the box stayed");
@@ -135,27 +137,27 @@ public class JobsProgressTests
 	{
 		GameHost host = IslandBoot.Boot();
 		Golden golden = (Golden)UnitPool.Instance.GetUnit(17);
-		int stones = Count(501), gems = Count(Stock.GEMS);
+		int stones = Count(501), gems = Count(Stock.GEMS), at = UnixTime.instance.GetNowTime();
 
-		// saved ready to harvest: a tap takes its treasure (golden1302: 3 stones) and production starts (60 s)
-		Tap(golden);
+		// saved ready to harvest: a tap takes its treasure (golden1302: 3 stones) and production starts (60 s from the tap)
+		Tap(host, golden);
 		Assert.Equal(stones + 3, Count(501));
 		JObject saved = (JObject)SavedUnits()["17"];
 		Assert.Equal(0, (int)saved["upgrade"]);
-		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
+		Assert.InRange((int)saved["crafted"], at + 60, UnixTime.instance.GetNowTime() + 60);
 		Pass(host, 62);
 		Assert.Equal(Unit.UnitState.NeedCollect, golden.unitState);
-		Tap(golden);
+		Tap(host, golden);
 		Assert.Equal(stones + 6, Count(501));
 
 		// while it produces, a tap opens its speed-up window: two gems make it ready at once
-		Tap(golden);
+		Tap(host, golden);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended)), "no speed-up window");
 		WindowManager.instance.GetWindow<SpeedWindowExtendedController>(WindowUtility.speedWindowExtended).SpeedUp();
 		Assert.Equal(gems - 2, Count(Stock.GEMS));
 		Pass(host, 2);
 		Assert.Equal(Unit.UnitState.NeedCollect, golden.unitState);
-		Tap(golden);
+		Tap(host, golden);
 		Assert.Equal(stones + 9, Count(501));
 	}
 
@@ -167,7 +169,7 @@ public class JobsProgressTests
 		int wheat = Count(211), coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
 
 		// a tap gives the feed hand; pulled over the invader it feeds the first level's food (one wheat)
-		Tap(invader);
+		Tap(host, invader);
 		Assert.Equal(Hand.HandStates.InvaderFeed, (Hand.HandStates)typeof(Hand).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance));
 		invader.OnFeed(211);
 		Assert.Equal(wheat - 1, Count(211));
@@ -247,7 +249,7 @@ public class JobsProgressTests
 		Unit sender = UnitPool.Instance.GetUnit(20);
 
 		// a tap on the daily sender opens the daily quests at the day's first stage, counting down to tomorrow
-		Tap(sender);
+		Tap(host, sender);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.dailyQuestWindow)), "no daily quests window");
 		DailyQuestWindow window = WindowManager.instance.GetWindow<DailyQuestWindow>(WindowUtility.dailyQuestWindow);
 		Assert.True(window.full.activeSelf);

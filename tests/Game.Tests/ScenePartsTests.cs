@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -13,10 +11,9 @@ public class ScenePartsTests
 	[Fact]
 	public void ATapOnEmptyGroundLeavesTheMoveMarkerForAMoment()
 	{
-		GameHost host = IslandBoot.Boot();
-		// RaycastThrow's release off any unit, not dragged: the point hit on the world and the ground under it
-		((Delegate)typeof(RaycastThrow).GetField("OnEmptyMouseUpNotDrag", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
-			.DynamicInvoke(new Vector3(0f, -1f, 0f), Vector3.zero);
+		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
+		// a tap on an open cell no unit stands on
+		Tap(host, Island.CurrentIsland.transform.TransformPoint(Island.ConvertToUnityDimention(new Vector2(12, 12))));
 		Assert.NotNull(Island.CurrentIsland.transform.Find("moveMarker(Clone)"));
 		Pass(host, 1);
 		Assert.Null(Island.CurrentIsland.transform.Find("moveMarker(Clone)"));

@@ -19,13 +19,14 @@ public class ShippedDataTests
 	public void TheTributeAndTheWalkingGoldenPayTheirTreasureAndProduceAgain()
 	{
 		GameHost host = Boot();
-		int coins = Count(Stock.COINS), stones = Count(501);
-		// shipped ready: the tribute (unit 21) pays 20 coins, the walking golden (unit 22) two stones
-		Tap(UnitPool.Instance.GetUnit(21));
-		Tap(UnitPool.Instance.GetUnit(22));
+		int coins = Count(Stock.COINS), stones = Count(501), at = UnixTime.instance.GetNowTime();
+		// shipped ready: the tribute (unit 21) pays 20 coins, the walking golden (unit 22) two stones; the tribute
+		// produces again, for 60 s from its tap
+		Tap(host, UnitPool.Instance.GetUnit(21));
+		Tap(host, UnitPool.Instance.GetUnit(22));
 		Assert.Equal(coins + 20, Count(Stock.COINS));
 		Assert.Equal(stones + 2, Count(501));
-		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)SavedUnits()["21"]["crafted"]);
+		Assert.InRange((int)SavedUnits()["21"]["crafted"], at + 60, UnixTime.instance.GetNowTime() + 60);
 		Pass(host, 62);
 		Assert.Equal(Unit.UnitState.NeedCollect, UnitPool.Instance.GetUnit(22).unitState);
 	}
@@ -37,7 +38,7 @@ public class ShippedDataTests
 		FoodPlant plant = (FoodPlant)UnitPool.Instance.GetUnit(23);
 		int wheat = Count(211), eggs = Count(411);
 		// a tap gives the feed hand (wheat); pulled over the plant it feeds it, and thirty seconds later the egg is taken
-		Tap(plant);
+		Tap(host, plant);
 		plant.OnFeed(211);
 		Assert.Equal(wheat - 1, Count(211));
 		Assert.Equal(Unit.UnitState.Product, plant.unitState);
@@ -55,12 +56,12 @@ public class ShippedDataTests
 		Unit hen = UnitPool.Instance.GetUnit(24);
 		int eggs = Count(411), coins = Count(Stock.COINS);
 		// while it produces, a tap (once the camera has flown to it) opens its speed-up window
-		Tap(hen);
+		Tap(host, hen);
 		hen.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		Assert.True(host.Run(60, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowAnimal)), "no speed-up window");
 		WindowManager.instance.ClearQueue();
 		Pass(host, 62);
-		Tap(hen);
+		Tap(host, hen);
 		hen.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		Assert.Equal(eggs + 2, Count(411));
 		Assert.Equal(coins + 5, Count(Stock.COINS));
@@ -74,7 +75,7 @@ public class ShippedDataTests
 		Lantern lantern = (Lantern)UnitsManager.instance.FindBySid(1501);
 		Assert.NotNull(lantern);
 		int coins = Count(Stock.COINS), energy = Count(Stock.FANTASY);
-		Tap(lantern);
+		Tap(host, lantern);
 		Assert.Equal(coins + 10, Count(Stock.COINS));
 		Assert.Equal(energy - 1, Count(Stock.FANTASY));
 	}

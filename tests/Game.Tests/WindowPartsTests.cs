@@ -28,14 +28,15 @@ public class WindowPartsTests
 	{
 		GameHost host = Boot();
 		Building site = (Building)UnitPool.Instance.GetUnit(13);
-		Tap(site);
+		OpenZoneOf(host, site);
+		Tap(host, site);
 		OpenWindow<ConstructWindowController>(WindowUtility.constructWindow).Click();
 		Assert.Equal(Unit.UnitState.Upgrade, site.unitState);
 		int gems = Count(Stock.GEMS), exp = Count(Stock.EXP);
 
 		// a tap on the building site opens the speed-up window: a gem for the 30 s left
 		host.Run(5, null);
-		Tap(site);
+		Tap(host, site);
 		host.Run(5, null);
 		SpeedWindow speed = OpenWindow<SpeedWindow>(WindowUtility.speedWindow);
 		Assert.Equal("1", speed.speedPrice.text);
@@ -44,7 +45,7 @@ public class WindowPartsTests
 		host.Run(60, null);
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.speedWindow));
 		// built at once: a tap takes its reward and it is level 1
-		Tap(site);
+		Tap(host, site);
 		Assert.Equal(1, site.unitLevel);
 		Assert.Equal(exp + 5, Count(Stock.EXP));
 	}
@@ -54,13 +55,13 @@ public class WindowPartsTests
 	{
 		GameHost host = Boot();
 		Animal hen = (Animal)UnitPool.Instance.GetUnit(4);
-		Tap(hen);
-		Tap(hen);
+		Tap(host, hen);
+		Tap(host, hen);
 		Assert.Equal(Unit.UnitState.Product, hen.unitState);
 		int gems = Count(Stock.GEMS);
 
 		host.Run(40, null);
-		Tap(hen);
+		Tap(host, hen);
 		host.Run(5, null);
 		SpeedWindow speed = OpenWindow<SpeedWindow>(WindowUtility.speedWindow);
 		speed.Click();
