@@ -73,24 +73,26 @@ public class JobsFriendsTests
 			// a tap on the keeper's tile in the friends strip: its world comes from Resources Worlds/193, not the server
 			FriendTile("1").SendMessage("OnClick");
 			Assert.True(host.Run(900, () => Island.CurrentIsland != null && Island.CurrentIsland.name == "193"
-				&& Island.CurrentIsland.GetComponentsInChildren<Unit>().Length == 4 && UnitsManager.instance.isAllUnitsLoaded));
+				&& Island.CurrentIsland.GetComponentsInChildren<Unit>().Length == 9 && UnitsManager.instance.isAllUnitsLoaded));
 			Assert.True(WorldManager.instance.IsFriendWorld);
-			Assert.Equal(new[] { 300, 400, 500, 600 }, Island.CurrentIsland.GetComponentsInChildren<Unit>().Select(u => u.sid).OrderBy(s => s));
+			Assert.Equal(new[] { 300, 400, 500, 600, 600, 600, 600, 600, 600 }, Island.CurrentIsland.GetComponentsInChildren<Unit>().Select(u => u.sid).OrderBy(s => s));
 			lock (host.Server.Received)
 				Assert.DoesNotContain(host.Server.Received, r => r["act"] == "pop" && r.ContainsKey("fk") && r["fk"] == "1");
 			Assert.Equal(5, Stock.instance.freeGuestAction);
 
-			// five taps on the keeper's bakery: each spends a free guest action on its guest treasure (1 coin);
-			// the fifth reaches the guest bonus tier (10 coins) and its reward window
-			Building bakery = Island.CurrentIsland.GetComponentInChildren<Building>();
-			for (int i = 0; i < 5; i++)
-				bakery.Clicked();
+			// a tap on each of five of the keeper's bakeries: each spends a free guest action on its guest treasure (1 coin);
+			// the fifth reaches the guest bonus tier (10 coins) and its reward window, which the player closes
+			Building[] bakeries = Island.CurrentIsland.GetComponentsInChildren<Building>();
+			foreach (Building bakery in bakeries.Take(5))
+				Tap(host, bakery);
 			Assert.Equal(0, Stock.instance.freeGuestAction);
 			Assert.Equal(coins + 5 + 10, Count(Stock.COINS));
 			Assert.Equal(guestActions, Count(Stock.GUEST_ACTIONS));
 			Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.getGuestRewardWindow));
 			// with the free ones spent, a tap takes a guest action from the stock
-			bakery.Clicked();
+			WindowManager.instance.GetWindow(WindowUtility.getGuestRewardWindow).CloseWindow();
+			host.Run(30, null);
+			Tap(host, bakeries[5]);
 			Assert.Equal(guestActions - 1, Count(Stock.GUEST_ACTIONS));
 			Assert.Equal(coins + 16, Count(Stock.COINS));
 

@@ -151,7 +151,7 @@ public class JobsShopTests
 		GameHost host = Boot();
 		int energy = Count(Stock.FANTASY);
 		CreationalSphere sphere = UnitPool.Instance.Units.Values.OfType<CreationalSphere>().Single();
-		sphere.Clicked();
+		Tap(host, sphere);
 		// a tap flies the camera to the sphere, and its window opens when the flight ends
 		host.Run(30, null);
 		CreateAnimalWindowController window = OpenWindow<CreateAnimalWindowController>(WindowUtility.createAnimalWindow);
@@ -203,7 +203,7 @@ public class JobsShopTests
 		GameHost host = Boot();
 		Dictionary<int, int> before = StockNow();
 		Cinema cinema = UnitPool.Instance.Units.Values.OfType<Cinema>().Single();
-		cinema.Clicked();
+		Tap(host, cinema);
 		host.Run(5, null);
 		WatchAddWindow window = OpenWindow<WatchAddWindow>(WindowUtility.watchAddWindow);
 		// what the cinema's pools (video table, sid 880) can give

@@ -149,7 +149,7 @@ public class WindowPartsTests
 	public void Hold_GoodsDraggedOnAndOffMoveThroughTheCountDialog_AndItsUpgradeIsBuilt()
 	{
 		GameHost host = Boot();
-		Object.FindObjectOfType<Tent>().Clicked();
+		Tap(host, Object.FindObjectOfType<Tent>());
 		host.Run(5, null);
 		ShipWindow ship = OpenWindow<ShipWindow>(WindowUtility.shipWindow);
 
