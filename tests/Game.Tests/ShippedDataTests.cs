@@ -97,7 +97,7 @@ public class ShippedDataTests
 	}
 
 	[Fact]
-	public void AtLevelSixThePremiumSaleTheSaleAndTheBankSaleOpen()
+	public void AtLevelSixThePremiumSaleTheSaleAndTheBankSaleOpenWithTheirItems()
 	{
 		GameHost host = Boot();
 		ReachLevelSix(host);
@@ -106,12 +106,20 @@ public class ShippedDataTests
 
 		offers.Single(o => o.sid == "6" && o.actType == "actions").OnClick();
 		host.Run(5, null);
-		OpenWindow<PremiumSaleWindow>(WindowUtility.premiumSaleWindow).CloseWindow();
+		PremiumSaleWindow premium = OpenWindow<PremiumSaleWindow>(WindowUtility.premiumSaleWindow);
+		// its extra: 500 coins
+		Assert.Equal(new[] { "500" }, premium.grid.GetComponentsInChildren<PremiumAdditionalItem>().Select(i => i.count.text));
+		premium.CloseWindow();
 		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
+		// the stock sale shows its wheat and eggs; ten wheat are bought for two gems
 		offers.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
 		host.Run(5, null);
-		OpenWindow<SalesWindow>(WindowUtility.salesWindow);
+		UISaleItem[] items = OpenWindow<SalesWindow>(WindowUtility.salesWindow).GetComponentsInChildren<UISaleItem>().Where(i => i.gameObject.activeInHierarchy && i.sid != 0).ToArray();
+		Assert.Equal(new[] { 211, 411 }, items.Select(i => i.sid).OrderBy(sid => sid));
+		int gems = Count(Stock.GEMS), wheat = Count(211);
+		Field<UIButton>(items.Single(i => i.sid == 211), "_buyButton").SendMessage("OnClick");
+		Assert.Equal((gems - 2, wheat + 10), (Count(Stock.GEMS), Count(211)));
 
 		// the bank sale gives five gems more with the 15 gems pack
 		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
