@@ -15,39 +15,55 @@ public class JobsFarmTests
 		int coins = Stock.instance.GetMaterialCount(Stock.COINS);
 		int wheat = Stock.instance.GetMaterialCount(211), exp = Stock.instance.GetMaterialCount(Stock.EXP);
 
-		// A tap on the bare field opens the plant window; the player drags the wheat card (210: 5 coins, 60 s)
-		// out, and the hand it becomes over both fields.
+		// A tap on the bare field opens the plant window; the finger goes down on the wheat card (210: 5 coins, 60 s) and
+		// drags it out (NGUI's press and drag on the card), and the hand it becomes goes over both fields.
 		Tap(host, field);
 		ProductFieldWindow window = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow);
 		PlantItem wheatCard = window.plantItems.Single(i => i.sid == 210);
 		Assert.Equal("5", Field<UILabel>(wheatCard, "_priceLabel").text);
-		host.Run(1, null);
-		Message(wheatCard, "OnPress", true);
-		Message(wheatCard, "OnDragStart");
+		DragOut(host, wheatCard);
 		Assert.False(window.isWindowOpened);
-		HandTrigger trigger = Object.FindObjectOfType<HandTrigger>();
-		Message(trigger, "OnTriggerEnter", field.GetComponent<Collider>());
-		Message(trigger, "OnTriggerEnter", other.GetComponent<Collider>());
-		Hand.instance.MouseUp();
+		DragOver(host, field, other);
 		Assert.Equal(coins - 10, Stock.instance.GetMaterialCount(Stock.COINS));
 		Assert.Equal(Unit.UnitState.Product, field.unitState);
 		Assert.Equal(Unit.UnitState.Product, other.unitState);
 		JObject saved = SavedUnit(2);
 		Assert.Equal("210", (string)saved["extraInfo"][0]);
-		Assert.Equal(UnixTime.instance.GetNowTime() + 60, (int)saved["crafted"]);
+		Assert.InRange((int)saved["crafted"], UnixTime.instance.GetNowTime() + 59, UnixTime.instance.GetNowTime() + 60); // planted a few frames ago
 
-		// A minute later both are ripe; a tap gives the harvest hand, pressed and pulled over both.
+		// A minute later both are ripe; a tap gives the harvest hand over the field, which the finger presses (on its
+		// upper part, clear of the field) and pulls over both.
 		Pass(host, 61);
 		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
 		Tap(host, field);
-		Hand.instance.MouseDown();
-		Message(trigger, "OnTriggerEnter", field.GetComponent<Collider>());
-		Message(trigger, "OnTriggerEnter", other.GetComponent<Collider>());
-		Hand.instance.MouseUp();
+		Input.PressPointer(OnScreen(Hand.instance.transform.position + Vector3.up * 0.3f));
+		host.Run(2, null);
+		DragOver(host, field, other);
 		Assert.Equal(wheat + 4, Stock.instance.GetMaterialCount(211));
 		Assert.Equal(exp + 2, Stock.instance.GetMaterialCount(Stock.EXP));
 		Assert.Equal(Unit.UnitState.None, other.unitState);
 		Assert.Equal("0", (string)SavedUnit(2)["extraInfo"][0]);
+	}
+
+	/// <summary>The finger goes down on a card of the plant window and drags it out (NGUI's press and drag on the card).</summary>
+	static void DragOut(Host.GameHost host, PlantItem card)
+	{
+		Input.PressPointer(new Vector3(Screen.width / 2f, Screen.height / 5f, 0f));
+		host.Run(1, null);
+		Message(card, "OnPress", true);
+		Message(card, "OnDragStart");
+	}
+
+	/// <summary>The held finger moves over the units in turn, a few frames on each, and lifts.</summary>
+	static void DragOver(Host.GameHost host, params Unit[] units)
+	{
+		foreach (Unit unit in units)
+		{
+			Input.MovePointer(OnScreen(unit.transform.position));
+			host.Run(3, null);
+		}
+		Input.ReleasePointer();
+		host.Run(2, null);
 	}
 
 	[Fact]
@@ -160,13 +176,13 @@ public class JobsFarmTests
 		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2);
 		Stock.instance.Take(Stock.COINS, Stock.instance.GetMaterialCount(Stock.COINS) - 4);
 
-		// Wheat costs 5 coins; with 4 the hand over the field plants nothing and takes nothing.
+		// Wheat costs 5 coins; with 4 the hand over the field plants nothing, takes nothing and offers the bank.
 		Tap(host, field);
 		PlantItem wheatCard = WindowManager.instance.GetWindow<ProductFieldWindow>(WindowUtility.productFieldWindow).plantItems.Single(i => i.sid == 210);
-		host.Run(1, null);
-		Message(wheatCard, "OnPress", true);
-		Message(wheatCard, "OnDragStart");
-		Message(Object.FindObjectOfType<HandTrigger>(), "OnTriggerEnter", field.GetComponent<Collider>());
+		DragOut(host, wheatCard);
+		DragOver(host, field);
+		host.Run(60, null);
+		OpenWindow<BankWindow>(WindowUtility.bankWindow);
 		Assert.Equal(4, Stock.instance.GetMaterialCount(Stock.COINS));
 		Assert.Equal(Unit.UnitState.None, field.unitState);
 		Assert.Equal("0", field.ExtraInfo);

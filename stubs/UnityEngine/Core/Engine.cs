@@ -148,6 +148,7 @@ namespace UnityEngine
 			c.gameObjectRef = go;
 			go.components.Add(c);
 			Physics2DStep.Add(c);
+			PhysicsTriggerStep.Add(c);
 			return c;
 		}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
 			DestroyQueue.Flush();
 		}
 
-		/// <summary>One frame: Start, FixedUpdate (and the 2D physics step), Update, coroutines, Invoke, LateUpdate, scene loads, end of frame.</summary>
+		/// <summary>One frame: Start, FixedUpdate (and the 2D and 3D physics steps), Update, coroutines, Invoke, LateUpdate, scene loads, end of frame.</summary>
 		public static void RunFrame()
 		{
 			Time.frameCountValue++;
@@ -55,6 +55,7 @@ namespace UnityEngine
 					fixedStepCount++;
 					Broadcast("FixedUpdate");
 					Physics2DStep.Simulate(fixedStep);
+					PhysicsTriggerStep.Simulate();
 					Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 					DestroyQueue.Flush();
 				}

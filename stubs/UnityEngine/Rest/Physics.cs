@@ -1,6 +1,7 @@
 // Stands in for Unity's physics module: Collider (+ Box/Capsule/Sphere), Collider2D (+ Box/Capsule/Circle),
-// Rigidbody2D, ForceMode2D, Physics, Physics2D, RaycastHit and LayerMask. Colliders and bodies hold their settings
-// (the 2D step, Physics2DStep.cs, moves bodies and reports box contacts). The queries test the active, enabled colliders of the loaded scenes on the layers of
+// Rigidbody, Rigidbody2D, ForceMode2D, Physics, Physics2D, RaycastHit and LayerMask. Colliders and bodies hold their
+// settings (the 2D step, Physics2DStep.cs, moves bodies and reports box contacts; the 3D step, PhysicsTriggerStep.cs,
+// reports trigger contacts). The queries test the active, enabled colliders of the loaded scenes on the layers of
 // the mask, in world space from their transforms: rays against boxes, spheres and capsules (nearest first; a ray
 // that starts inside a collider does not hit it, as in Unity), points against 2D boxes and circles.
 using System;
@@ -116,6 +117,8 @@ namespace UnityEngine
 			get { return m_Enabled; }
 			set { m_Enabled = value; }
 		}
+
+		public bool isTrigger { get; set; }
 
 		// World-space box around the collider: its local extent, moved and scaled by the transform.
 		public Bounds bounds
@@ -291,6 +294,11 @@ namespace UnityEngine
 			float radius = 0.5f * Physics.MaxAbs(scale.x, scale.y);
 			return (point - new Vector2(center.x, center.y)).sqrMagnitude <= radius * radius;
 		}
+	}
+
+	// Its presence lets its colliders' trigger contacts be reported (PhysicsTriggerStep); it moves only with its transform.
+	public sealed class Rigidbody : Component
+	{
 	}
 
 	// Holds its velocity; forces change the velocity at once, and the 2D step (Physics2DStep) moves the body.
