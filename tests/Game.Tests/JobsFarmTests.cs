@@ -31,14 +31,11 @@ public class JobsFarmTests
 		Assert.Equal("210", (string)saved["extraInfo"][0]);
 		Assert.InRange((int)saved["crafted"], UnixTime.instance.GetNowTime() + 59, UnixTime.instance.GetNowTime() + 60); // planted a few frames ago
 
-		// A minute later both are ripe; a tap gives the harvest hand over the field, which the finger presses (on its
-		// upper part, clear of the field) and pulls over both.
+		// A minute later both are ripe; a tap gives the harvest hand, pressed and pulled over both.
 		Pass(host, 61);
 		Assert.Equal(Unit.UnitState.NeedCollect, field.unitState);
 		Tap(host, field);
-		Input.PressPointer(OnScreen(Hand.instance.transform.position + Vector3.up * 0.3f));
-		host.Run(2, null);
-		DragOver(host, field, other);
+		DragHand(host, field, other);
 		Assert.Equal(wheat + 4, Stock.instance.GetMaterialCount(211));
 		Assert.Equal(exp + 2, Stock.instance.GetMaterialCount(Stock.EXP));
 		Assert.Equal(Unit.UnitState.None, other.unitState);
@@ -52,18 +49,6 @@ public class JobsFarmTests
 		host.Run(1, null);
 		Message(card, "OnPress", true);
 		Message(card, "OnDragStart");
-	}
-
-	/// <summary>The held finger moves over the units in turn, a few frames on each, and lifts.</summary>
-	static void DragOver(Host.GameHost host, params Unit[] units)
-	{
-		foreach (Unit unit in units)
-		{
-			Input.MovePointer(OnScreen(unit.transform.position));
-			host.Run(3, null);
-		}
-		Input.ReleasePointer();
-		host.Run(2, null);
 	}
 
 	[Fact]

@@ -37,14 +37,16 @@ public class ShippedDataTests
 		GameHost host = Boot();
 		FoodPlant plant = (FoodPlant)UnitPool.Instance.GetUnit(23);
 		int wheat = Count(211), eggs = Count(411);
-		// a tap gives the feed hand (wheat); pulled over the plant it feeds it, and thirty seconds later the egg is taken
+		// a tap gives the feed hand (wheat); pulled over the plant it feeds it, and thirty seconds later the harvest hand
+		// pulled over it takes the egg
 		Tap(host, plant);
-		plant.OnFeed(211);
+		DragHand(host, plant);
 		Assert.Equal(wheat - 1, Count(211));
 		Assert.Equal(Unit.UnitState.Product, plant.unitState);
 		Pass(host, 32);
 		Assert.Equal(Unit.UnitState.NeedCollect, plant.unitState);
-		plant.Action("Gather");
+		Tap(host, plant);
+		DragHand(host, plant);
 		Assert.Equal(eggs + 1, Count(411));
 		Assert.Equal(2, (int)SavedUnits()["23"]["capacity"]);
 	}
