@@ -48,6 +48,14 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>Sends the message to every live script on the object, as the physics steps report a contact.</summary>
+		internal static void SendToScripts(GameObject go, string name, params object[] args)
+		{
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				if (!mb.destroyed)
+					Send(mb, name, args);
+		}
+
 		internal static void Call(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
 			object result;

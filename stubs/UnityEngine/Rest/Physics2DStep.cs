@@ -43,8 +43,8 @@ namespace UnityEngine
 						touching.Remove((a, b));
 					else if (touching.Add((a, b)))
 					{
-						Enter(a, b);
-						Enter(b, a);
+						Messages.SendToScripts(a.gameObject, "OnTriggerEnter2D", b);
+						Messages.SendToScripts(b.gameObject, "OnTriggerEnter2D", a);
 					}
 				}
 		}
@@ -71,13 +71,6 @@ namespace UnityEngine
 			Vector3 position = box.transform.position;
 			centre = new Vector2(position.x + box.offset.x * scale.x, position.y + box.offset.y * scale.y);
 			half = new Vector2(Mathf.Abs(box.size.x * scale.x) / 2f, Mathf.Abs(box.size.y * scale.y) / 2f);
-		}
-
-		static void Enter(BoxCollider2D self, BoxCollider2D other)
-		{
-			foreach (MonoBehaviour script in self.gameObject.GetComponents<MonoBehaviour>())
-				if (!script.destroyed)
-					Messages.Send(script, "OnTriggerEnter2D", other);
 		}
 	}
 }

@@ -28,8 +28,8 @@ namespace UnityEngine
 				if (!Touch(pair.Item1, pair.Item2))
 				{
 					touching.Remove(pair);
-					Send(pair.Item1, pair.Item2, "OnTriggerExit");
-					Send(pair.Item2, pair.Item1, "OnTriggerExit");
+					Messages.SendToScripts(pair.Item1.gameObject, "OnTriggerExit", pair.Item2);
+					Messages.SendToScripts(pair.Item2.gameObject, "OnTriggerExit", pair.Item1);
 				}
 			List<Collider> triggers = colliders.FindAll(collider => collider.isTrigger && Live(collider));
 			List<Collider> live = triggers.Count == 0 ? triggers : colliders.FindAll(Live);
@@ -40,8 +40,8 @@ namespace UnityEngine
 						continue;
 					if (touching.Add((trigger, other)))
 					{
-						Send(trigger, other, "OnTriggerEnter");
-						Send(other, trigger, "OnTriggerEnter");
+						Messages.SendToScripts(trigger.gameObject, "OnTriggerEnter", other);
+						Messages.SendToScripts(other.gameObject, "OnTriggerEnter", trigger);
 					}
 				}
 		}
@@ -61,13 +61,6 @@ namespace UnityEngine
 				return false;
 			Rigidbody bodyA = a.GetComponentInParent<Rigidbody>(), bodyB = b.GetComponentInParent<Rigidbody>();
 			return (bodyA != null || bodyB != null) && bodyA != bodyB;
-		}
-
-		static void Send(Collider self, Collider other, string message)
-		{
-			foreach (MonoBehaviour script in self.gameObject.GetComponents<MonoBehaviour>())
-				if (!script.destroyed)
-					Messages.Send(script, message, other);
 		}
 	}
 }
