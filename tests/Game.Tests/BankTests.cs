@@ -15,7 +15,7 @@ public class BankTests
 	public void CoinPack_FromTheHudsCoinsButton_IsSavedAsTheOrderWhileTheStoreAsks_UnpaidGrantsNothing()
 	{
 		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenBankCoins);
+		PressHud(OpenWindowFromPanel.OpenBankCoins);
 		host.Run(5, null);
 		BankItem[] packs = OpenWindow<BankWindow>(WindowUtility.bankWindow).GetComponentsInChildren<BankItem>();
 		// the coins tab: the bank table's coin packs in their order; the store gave no prices, so the default text
@@ -44,7 +44,7 @@ public class BankTests
 	public void CoinPack_PaidByTheTest_IsCheckedByTheServerWithTheStoresToken_RewardedWithItsCoins_ThenConsumed()
 	{
 		GameHost host = IslandBoot.Settle(IslandBoot.Boot());
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenBankCoins);
+		PressHud(OpenWindowFromPanel.OpenBankCoins);
 		host.Run(5, null);
 		BankItem pack = OpenWindow<BankWindow>(WindowUtility.bankWindow).GetComponentsInChildren<BankItem>()[0];
 		int coins = Count(Stock.COINS), from = host.Server.Received.Count;

@@ -132,7 +132,7 @@ public class JobsFriendsTests
 		Assert.True(ResourcesFromFriendsManager.instance.IsResourcesAvalible());
 		Assert.Equal(1, FriendsViralManager.GetBisyFriendsAskCount(1));
 		int energy = Count(Stock.ENERGY_SID), confirms = Requests(host, "help/confirm");
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenPinataWindow);
+		PressHud(OpenWindowFromPanel.OpenPinataWindow);
 		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.resourcesFromFriendsWindow));
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
 		Assert.Equal(energy + 5, Count(Stock.ENERGY_SID));
@@ -217,7 +217,7 @@ public class JobsFriendsTests
 	public void Job25_ThePinataTakesTheCoinsItNeedsAndTenBlowsBreakItForItsRewardsBeforeACooldown()
 	{
 		GameHost host = Boot();
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenPinataWindow);
+		PressHud(OpenWindowFromPanel.OpenPinataWindow);
 		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
 		PinataWindow window = (PinataWindow)WindowManager.instance.GetWindow(WindowUtility.pinataWindow);
 		PinataGameManager pinatas = PinataGameManager.instance;

@@ -224,7 +224,7 @@ public class JobsProgressTests
 		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
 		// the HUD's quest button lists the open quest; its mission is skipped for gems
-		Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenQuest);
+		PressHud(OpenWindowFromPanel.OpenQuest);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindow)), "no quest window");
 		MissionTargetItem mission = Object.FindObjectOfType<MissionTargetItem>();
 		mission.SkipQuest();

@@ -89,7 +89,7 @@ public class ShippedDataTests
 	{
 		GameHost host = Boot();
 		int gems = Count(Stock.GEMS), jam = Count(Stock.JAM_ENERGY);
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenJamPurchase);
+		PressHud(OpenWindowFromPanel.OpenJamPurchase);
 		host.Run(40, null);
 		PurchaseItem pack = OpenWindow<PurchaseWindow>(WindowUtility.purchaseWindow).GetComponentsInChildren<PurchaseItem>().Single();
 		Assert.Equal((Stock.JAM_ENERGY, 5, Stock.GEMS, 2), (pack.outSid, pack.outCount, pack.priceWhat, pack.priceCount));
@@ -166,7 +166,7 @@ public class ShippedDataTests
 	public void TheShopSellsADecorThatRotatesAndTheThirdBakery()
 	{
 		GameHost host = Boot();
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenShop);
+		PressHud(OpenWindowFromPanel.OpenShop);
 		host.Run(10, null);
 		ShopWindowController shop = OpenWindow<ShopWindowController>(WindowUtility.shopWindow);
 		ShopWindowTabController tabs = Field<ShopWindowTabController>(shop, "tabController");
@@ -199,7 +199,7 @@ public class ShippedDataTests
 	public void FrenchChosenInTheLanguageWindowLoadsAndTheNextStartIsFrench()
 	{
 		GameHost host = Boot();
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenCloseSettingsWindow);
+		PressHud(OpenWindowFromPanel.OpenCloseSettingsWindow);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.settingsWindow)), "no settings window");
 		WindowManager.instance.GetWindow<SettingsWindow>(WindowUtility.settingsWindow).OpenLanguageWindow();
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.chooseLangWindow)), "no language window");

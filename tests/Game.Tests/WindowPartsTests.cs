@@ -73,7 +73,7 @@ public class WindowPartsTests
 	public void Retention_FromTheHud_ShowsADayCardPerDayOfTheTable_TheDueDayPays()
 	{
 		GameHost host = Boot();
-		UnityEngine.Object.FindObjectOfType<ButtonManager>().OpenWindow(OpenWindowFromPanel.OpenRetentionWindow);
+		PressHud(OpenWindowFromPanel.OpenRetentionWindow);
 		host.Run(5, null);
 		RetentionItem[] days = OpenWindow<RetentionWindow>(WindowUtility.retentionWindow).GetComponentsInChildren<RetentionItem>();
 		Assert.Equal(new[] { "1", "2" }, days.Select(d => Field<UILabel>(d, "titleLabel").text.Split(' ').Last()));
