@@ -116,6 +116,8 @@ public class SceneGameDataManager : MonoBehaviour {
 			i++;
 		}
 
+		if (userJsonFile.Keys.Contains ("holdLevel"))
+			UserControllerManager.instance.backPackLevel = int.Parse (userJsonFile ["holdLevel"].ToString ());
 	}
 
 	public List<AdvertisingManager.RewardedMaterialsDailyCount> LoadAdvertising(){
