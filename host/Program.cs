@@ -1,5 +1,6 @@
-// Console start of the game: `dotnet run --project host -- [frames] [--prefs <file>]`.
+// Console start of the game: `dotnet run --project host -- [frames] [--prefs <file>] [--map-editor <name>]`.
 // With a frame limit it runs that many frames back to back; without one it runs at game speed until stopped.
+// `--map-editor <name>` starts the map editor's scene instead, saving the map as the island <name>.
 using System;
 
 namespace Host
@@ -10,17 +11,20 @@ namespace Host
 		{
 			int frames = -1;
 			string prefs = null;
+			string map = null;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--prefs" && i + 1 < args.Length)
 					prefs = args[++i];
+				else if (args[i] == "--map-editor" && i + 1 < args.Length)
+					map = args[++i];
 				else if (!int.TryParse(args[i], out frames))
 				{
-					Console.Error.WriteLine("usage: Host [frames] [--prefs <file>]");
+					Console.Error.WriteLine("usage: Host [frames] [--prefs <file>] [--map-editor <name>]");
 					return 2;
 				}
 			}
-			GameHost host = new GameHost(prefs);
+			GameHost host = new GameHost(prefs) { MapName = map };
 			host.RealTime = frames < 0;
 			Console.WriteLine("[host] prefs: " + host.PrefsPath);
 			bool stop = false;
@@ -29,10 +33,10 @@ namespace Host
 				e.Cancel = true;
 				stop = true;
 			};
-			host.Boot(frames, () => stop);
+			host.Boot(frames, () => stop, map == null ? GameHost.LoaderScene : GameHost.MapEditorScene);
 			UnityEngine.EngineLoop.Quit();
 			Console.WriteLine("[host] " + host.Frames + " frames; island live: " + host.IslandLive);
-			return host.IslandLive ? 0 : 1;
+			return host.IslandLive || map != null ? 0 : 1;
 		}
 	}
 }

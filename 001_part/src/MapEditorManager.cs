@@ -37,7 +37,8 @@ public class MapEditorManager : MonoBehaviour {
 
 	/// <summary>
 	/// Puts the editor's UI under the main panel and takes the editor and the two size fields
-	/// (named after the fields) from it; the map is saved under the model name.
+	/// (named after the fields) from it; the map is saved under the model name. Each palette
+	/// button (one calling ColorClick with its id) registers its colour for that id.
 	/// </summary>
 	void Awake() {
 		GameObject editorUI = NGUITools.AddChild(_mainPanel.gameObject, _mapEditorUIPrefab);
@@ -52,6 +53,13 @@ public class MapEditorManager : MonoBehaviour {
 				UIInputWidth = input;
 			} else if (input.name == "UIInputHeight") {
 				UIInputHeight = input;
+			}
+		}
+		foreach (UIButton button in editorUI.GetComponentsInChildren<UIButton>(true)) {
+			foreach (EventDelegate del in button.onClick) {
+				if (del.methodName == "ColorClick") {
+					AddBrushColor(int.Parse((string)del.parameters[0].value), button.GetComponent<UIWidget>().color);
+				}
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 // Stands in for NGUI's EventDelegate (global namespace): a callback kept in a list (UIButton.onClick,
-// UITweener.onFinished), either a C# delegate or a target behaviour plus the name of a parameterless method.
+// UITweener.onFinished), either a C# delegate or a target behaviour plus the name of a method and the parameters it is
+// called with (each read from a property of an object, as the inspector sets them).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -9,8 +10,22 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	/// <summary>An argument of the method: the named property of an object, read at each call.</summary>
+	[System.Serializable]
+	public class Parameter
+	{
+		public Object obj;
+		public string field;
+
+		public object value
+		{
+			get { return obj.GetType().GetProperty(this.field).GetValue(obj, null); }
+		}
+	}
+
 	[SerializeField] private MonoBehaviour mTarget;
 	[SerializeField] private string mMethodName;
+	[SerializeField] private Parameter[] mParameters;
 	private Callback mCallback;
 
 	public EventDelegate(Callback call)
@@ -24,6 +39,16 @@ public class EventDelegate
 		mMethodName = methodName;
 	}
 
+	public string methodName
+	{
+		get { return mMethodName; }
+	}
+
+	public Parameter[] parameters
+	{
+		get { return mParameters; }
+	}
+
 	/// <summary>Calls the delegate, or the named method on the target while the target still exists.</summary>
 	private void Invoke()
 	{
@@ -33,16 +58,17 @@ public class EventDelegate
 			return;
 		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return;
+		int count = mParameters != null ? mParameters.Length : 0;
 
 		for (System.Type t = mTarget.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
-				BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+			MethodInfo m = System.Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
+				BindingFlags.NonPublic | BindingFlags.DeclaredOnly), c => c.Name == mMethodName && c.GetParameters().Length == count);
 			if (m != null)
 			{
 				try
 				{
-					m.Invoke(m.IsStatic ? null : mTarget, null);
+					m.Invoke(m.IsStatic ? null : mTarget, count == 0 ? null : System.Array.ConvertAll(mParameters, p => p.value));
 				}
 				catch (TargetInvocationException e)
 				{
@@ -51,7 +77,7 @@ public class EventDelegate
 				return;
 			}
 		}
-		Debug.LogError("EventDelegate: " + mTarget.GetType() + " has no method " + mMethodName + "()");
+		Debug.LogError("EventDelegate: " + mTarget.GetType() + " has no method " + mMethodName + " of " + count + " parameters");
 	}
 
 	private bool Matches(Callback callback)

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -5,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>Issue 14: jobs that reach parts the scenes hold (the move marker, the minigame's entry and scene, the
-/// loader's statistics, the friends panel's home button), each run from the start.</summary>
+/// loader's statistics, the friends panel's home button), each run from the start; issue 22: the map editor's scene.</summary>
 public class ScenePartsTests
 {
 	[Fact]
@@ -95,6 +97,67 @@ public class ScenePartsTests
 		finally
 		{
 			FriendData.instance.ClearFriendData();
+		}
+	}
+
+	[Fact]
+	public void TheMapEditorStartedByNameSavesAMapOfTheTypedSizeWithThePaintedColoursTheIslandModelReads()
+	{
+		// the editor saves beside the folder the start is run from (Assets/Resources/GameData/Islands/): a temp one
+		string dir = Path.Combine(Path.GetTempPath(), "map-editor-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		string oldDirectory = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(dir);
+		try
+		{
+			GameHost host = new GameHost(StartClean()) { MapName = "TestIsland" };
+			host.Boot(2, null, GameHost.MapEditorScene);
+			MapEditor editor = MapEditorManager.instance.MapEditor; // the editor's UI under the main panel
+			Func<string, UIButton> button = name => editor.GetComponentsInChildren<UIButton>().Single(b => b.name == name);
+			Action<string, string> type = (width, height) =>
+			{
+				foreach (UIInput input in editor.GetComponentsInChildren<UIInput>())
+					input.value = input.name == "UIInputWidth" ? width : height;
+			};
+			// a size that is no number creates nothing
+			type("six", "4");
+			button("CreateMap").SendMessage("OnClick");
+			host.Run(2, null);
+			Assert.Empty(editor.GetComponentsInChildren<CellEdit>());
+			Assert.False(File.Exists("Assets/Resources/GameData/Islands/TestIsland.json"));
+			// 6 x 4, colour 1 with the big brush on (2, 1), colour 2 with the small one on (5, 3), saved
+			type("6", "4");
+			button("CreateMap").SendMessage("OnClick");
+			host.Run(2, null);
+			CellEdit[] cells = editor.GetComponentsInChildren<CellEdit>();
+			Assert.Equal(24, cells.Length);
+			Func<int, int, CellEdit> cell = (x, y) => cells.Single(c => c.transform.localPosition == new Vector3(x * 10f, -y * 10f, 0f));
+			button("1").SendMessage("OnClick");
+			button("Radius3").SendMessage("OnClick");
+			Message(cell(2, 1), "OnPress", true);
+			button("2").SendMessage("OnClick");
+			button("Radius1").SendMessage("OnClick");
+			Message(cell(5, 3), "OnPress", true);
+			button("SaveMap").SendMessage("OnClick");
+			host.Run(2, null);
+			// each cell shows its colour id's palette colour
+			Func<string, Color> colour = id => button(id).GetComponent<UISprite>().color;
+			Assert.Equal(colour("1"), cell(0, 0).GetComponent<UISprite>().color);
+			Assert.Equal(colour("2"), cell(5, 3).GetComponent<UISprite>().color);
+			Assert.Equal(colour("0"), cell(5, 0).GetComponent<UISprite>().color);
+
+			GameDataModel.IslandCellDataModel model = ScriptableObject.CreateInstance<GameDataModel.IslandCellDataModel>();
+			model.name = "TestIsland";
+			model.UpdateObject();
+			Assert.Equal(6, model.cells);
+			Assert.Equal(4, model.rows);
+			// column by column (cell (x, y) is entry x * rows + y): the big brush reached columns 0 to 4, column 5 holds the one 2
+			Assert.Equal(Enumerable.Repeat(1, 20).Concat(new[] { 0, 0, 0, 2 }), model.GetIslandCells());
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(oldDirectory);
+			Directory.Delete(dir, true);
 		}
 	}
 

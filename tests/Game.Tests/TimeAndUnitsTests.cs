@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -8,8 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: a field growing on the one-second Timer, a server answer handed to the game through MainThread, and
-/// the map editor's painted map read back by the island model.
+/// Issue 7: a field growing on the one-second Timer and a server answer handed to the game through MainThread.
 /// </summary>
 public class TimeAndUnitsTests : CleanEngineTest
 {
@@ -91,68 +89,5 @@ public class TimeAndUnitsTests : CleanEngineTest
 		DataAndSaveTests.RunUntil(() => ActionsFromServer.IsReady, 500);
 		int serverTime = PlayerPrefs.GetInt("ActionsUpdateTime", 0);
 		Assert.InRange(serverTime, asked, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-	}
-
-	[Fact]
-	public void MapEditorSavesAPaintedMapTheIslandModelReads()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "map-editor-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		string oldDirectory = Directory.GetCurrentDirectory();
-		// The editor and the model use project-relative paths (Assets/Resources/GameData/Islands/).
-		Directory.SetCurrentDirectory(dir);
-		try
-		{
-			// The editor's scene: the main panel, the editor UI prefab with its two size fields, the cell prefab.
-			UIPanel panel = new GameObject("MainPanel").AddComponent<UIPanel>();
-			GameObject editorUI = new GameObject("MapEditorUI");
-			editorUI.SetActive(false);
-			new GameObject("UIInputWidth").AddComponent<UIInput>().transform.parent = editorUI.transform;
-			new GameObject("UIInputHeight").AddComponent<UIInput>().transform.parent = editorUI.transform;
-			GameObject cellPrefab = new GameObject("CellEdit");
-			cellPrefab.SetActive(false);
-			cellPrefab.AddComponent<UISprite>();
-			cellPrefab.AddComponent<CellEdit>();
-
-			GameObject managerObject = new GameObject("MapEditorManager");
-			managerObject.SetActive(false);
-			MapEditorManager manager = managerObject.AddComponent<MapEditorManager>();
-			Set(manager, "_mainPanel", panel);
-			Set(manager, "_mapEditorUIPrefab", editorUI);
-			Set(manager, "_cellEditPrefab", cellPrefab);
-			Set(manager, "_modelName", "TestIsland");
-			managerObject.SetActive(true);
-
-			// Type 6 x 4, press "create", pick colour 5 with the big brush, paint, colour 9 with the small one, paint, save.
-			foreach (UIInput input in panel.GetComponentsInChildren<UIInput>(true))
-				input.value = input.name == "UIInputWidth" ? "6" : "4";
-			manager.CreateMap();
-			CellEdit[] cells = panel.GetComponentsInChildren<CellEdit>(true);
-			Assert.Equal(24, cells.Length);
-			Func<int, int, CellEdit> cell = (x, y) => cells.Single(c => c.transform.localPosition == new Vector3(x * 10f, -y * 10f, 0f));
-			MethodInfo colorClick = typeof(MapEditorManager).GetMethod("ColorClick", BindingFlags.Instance | BindingFlags.NonPublic);
-			colorClick.Invoke(manager, new object[] { "5" });
-			manager.Radius3();
-			cell(2, 1).Paint();
-			colorClick.Invoke(manager, new object[] { "9" });
-			manager.Radius1();
-			cell(5, 3).Paint();
-			manager.SaveMap();
-
-			GameDataModel.IslandCellDataModel model = ScriptableObject.CreateInstance<GameDataModel.IslandCellDataModel>();
-			model.name = "TestIsland";
-			model.UpdateObject();
-			Assert.Equal(6, model.cells);
-			Assert.Equal(4, model.rows);
-			// Column by column: cell (x, y) is entry x * rows + y.
-			List<int> map = model.GetIslandCells();
-			// The radius-3 brush at (2, 1) reached two cells every way (columns 0 to 4); column 5 holds the one 9.
-			Assert.Equal(Enumerable.Repeat(5, 20).Concat(new[] { 0, 0, 0, 9 }), map);
-		}
-		finally
-		{
-			Directory.SetCurrentDirectory(oldDirectory);
-			Directory.Delete(dir, true);
-		}
 	}
 }
