@@ -42,7 +42,7 @@ public class EngineTests : CleanEngineTest
 
 			// One sprite frame every 0.1 s of game time (3 or 4 engine frames).
 			EngineLoop.RunFrames(8);
-			Assert.Equal("flash:1507732821170", label.text);
+			Assert.Equal(Lang.localeDictionary["flash:1507732821170"], label.text);
 			Assert.Equal("Frame2", sprite.spriteName);
 
 			// OnDisable stops the coroutine by name: no frame changes while the object is off.

@@ -4,7 +4,7 @@ using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 16: what the shipped data holds for a new player (the island's units, the jam pack, the offers, the
+/// <summary>Issues 16 and 24: what the shipped data holds for a new player (the island's units, the jam pack, the offers, the
 /// quest chapter, the shop's decor and bakery, the locales), each reached from a fresh start.</summary>
 public class ShippedDataTests
 {
@@ -213,5 +213,73 @@ public class ShippedDataTests
 		host = IslandBoot.Boot(host.PrefsPath);
 		Assert.Equal("fr", PrefsManager.GetObj(PrefsTypes.CurrentLanguage));
 		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
+	}
+
+	/// <summary>Issue 24: the windows on the jobs' paths show the shipped texts, not their keys: the delete warning in
+	/// English, then, after German is chosen in the settings, the HUD and the closed zone's window.</summary>
+	[Fact]
+	public void TheDeleteWarningSpeaksEnglishAndTheHudAndTheZoneWindowGermanOnceChosen()
+	{
+		GameHost host = Boot();
+		// the orders board's delete button asks first; the player thinks better of it
+		Trade board = Object.FindObjectOfType<Trade>();
+		board.replace.PrepareForConstruction(false);
+		ConfirmReplacePanel.Instance.delete.MouseUp();
+		host.Run(5, null);
+		WarningDeleteWindow warning = OpenWindow<WarningDeleteWindow>(WindowUtility.warningDeleteWindow);
+		Assert.Equal("Attention", warning.titleLabel.text);
+		Assert.Equal("Do you really want to remove Orders board?", warning.messageLabel.text);
+		Assert.Equal("Remove", warning.deleteLabel.text);
+		Assert.Equal("Cancel", warning.noLabel.text);
+		warning.NotDeleteUnit();
+		ConfirmReplacePanel.Instance.cancel.MouseUp();
+		host.Run(10, null);
+
+		PressHud(OpenWindowFromPanel.OpenCloseSettingsWindow);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.settingsWindow)), "no settings window");
+		WindowManager.instance.GetWindow<SettingsWindow>(WindowUtility.settingsWindow).OpenLanguageWindow();
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.chooseLangWindow)), "no language window");
+		ChooseLangWindow languages = WindowManager.instance.GetWindow<ChooseLangWindow>(WindowUtility.chooseLangWindow);
+		Island first = Island.CurrentIsland;
+		languages.grid.GetComponentsInChildren<ChooseLangItem>().Single(i => i.langCode == "de").SetLang();
+		languages.ChooseLang();
+		Assert.True(host.Run(600, () => Island.CurrentIsland != null && Island.CurrentIsland != first && UnitPool.Instance.IsAllUnitsLoaded), "the island was not loaded again");
+		IslandBoot.Settle(host);
+
+		TopPanel hud = Object.FindObjectOfType<TopPanel>();
+		Assert.Equal("Lager", Field<UILabel>(hud, "stockLabel").text);
+		Assert.Equal("Laden", Field<UILabel>(hud, "shopLabel").text);
+		NoKeys(hud);
+
+		Island.CurrentIsland.BlockedUnitWasClicked(new Vector2(25, 5));
+		host.Run(5, null);
+		TerritoryBlockWindowController zone = OpenWindow<TerritoryBlockWindowController>(WindowUtility.territoryBlockWindow);
+		TerritoryBlockWindowNeedMaterialsState needs = zone.GetComponentInChildren<TerritoryBlockWindowNeedMaterialsState>();
+		Assert.Equal("Neues Land: East shore", Field<UILabel>(needs, "_title").text);
+		Assert.Equal("Öffnen", Field<UILabel>(needs, "_openButtonLabel").text);
+		NoKeys(zone);
+	}
+
+	/// <summary>Every flash: key the game's code reads has its text in each of the nine locales.</summary>
+	[Fact]
+	public void EachLocaleHoldsEveryFlashKeyTheCodeReads()
+	{
+		string root = GameHost.RepoRoot;
+		string[] keys = new[] { "001_part", "002_GameDataModel" }
+			.SelectMany(d => System.IO.Directory.GetFiles(System.IO.Path.Combine(root, d), "*.cs", System.IO.SearchOption.AllDirectories))
+			.SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), "flash:[0-9]+").Select(m => m.Value))
+			.Distinct().ToArray();
+		Assert.NotEmpty(keys);
+		foreach (string locale in new[] { "en", "de", "ru", "pl", "es", "fr", "it", "nl", "pt" })
+		{
+			Newtonsoft.Json.Linq.JObject texts = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(
+				System.IO.Path.Combine(root, "Assets", "AssetBundles", locale)))[locale]["data"]["localeDictionary"];
+			Assert.Empty(keys.Where(k => string.IsNullOrEmpty((string)texts[k])).Select(k => locale + " " + k));
+		}
+	}
+
+	static void NoKeys(Component shown)
+	{
+		Assert.DoesNotContain(shown.GetComponentsInChildren<UILabel>(true), l => l.text != null && l.text.Contains("flash:"));
 	}
 }
