@@ -70,7 +70,8 @@ namespace AssemblyCSharp
 		}
 
 		/// <summary>
-		/// The front entry opens when it has just been put in front, or when no window is shown.
+		/// The front entry opens when it has just been put in front, or when no window is open (one closed
+		/// and still sliding out, as the quest window does, is not).
 		/// </summary>
 		public static bool NeedOpenWindow(Dictionary<string, Window> windowsInstances, bool windowIsOnFirst)
 		{
@@ -81,7 +82,7 @@ namespace AssemblyCSharp
 
 			foreach (Window window in windowsInstances.Values)
 			{
-				if (window != null && window.gameObject.activeSelf)
+				if (window != null && window.gameObject.activeSelf && window.isWindowOpened)
 				{
 					return false;
 				}

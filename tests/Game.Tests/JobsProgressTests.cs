@@ -240,6 +240,15 @@ public class JobsProgressTests
 			Assert.InRange((int)quests[id]["finish"], 1, UnixTime.instance.GetNowTime());
 			Assert.Equal(1, (int)quests[id]["level"]);
 		}
+
+		// quest 2 ended chapter 0: its reward window is closed while the quest window slides out, and the chapter window
+		// follows; its button begins chapter 1, and after it a tap on the daily sender opens the daily quests
+		OpenWindow<QuestRewardWindow>(WindowUtility.questRewardWindow).CloseWindow();
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.questWindowChapter)), "no chapter window");
+		WindowManager.instance.GetWindow<QuestWindowChapter>(WindowUtility.questWindowChapter).BeginChapter();
+		Assert.True(QuestManager.instance.IsOpenQuest(4));
+		Tap(host, UnitPool.Instance.GetUnit(20));
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.dailyQuestWindow)), "no daily quests window");
 	}
 
 	[Fact]
