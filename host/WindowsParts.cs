@@ -41,9 +41,10 @@ namespace Host
 			page.saleScrollItems = Enumerable.Range(0, 4).Select(i =>
 			{
 				UISaleItem card = Child(page.gameObject, "SaleItem" + i).AddComponent<UISaleItem>();
-				// each of the offer's, buy and sold labels shows and hides with its own group
+				// each of the offer's, buy and sold labels shows and hides with its own group; the buy button sits in the buy label's
 				foreach (string label in new[] { "_oldPriceLabel", "_buyDescription", "_buyCount", "_soldLabel" })
 					Wire(card, Child(card.gameObject, label + "Group"), label);
+				Wire(card, card.transform.Find("_buyDescriptionGroup").gameObject, "_buyButton");
 				return WireAll(card);
 			}).ToArray();
 			WirePooledScroll(window, ((SalesWindow)window)._uiObjectsPool, page);

@@ -114,14 +114,25 @@ public class ShippedDataTests
 		premium.CloseWindow();
 		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
-		// the stock sale shows its wheat and eggs; ten wheat are bought for two gems
+		// the stock sale shows its wheat and eggs; ten wheat are bought for two gems, three times (its limit)
 		offers.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
 		host.Run(5, null);
 		UISaleItem[] items = OpenWindow<SalesWindow>(WindowUtility.salesWindow).GetComponentsInChildren<UISaleItem>().Where(i => i.gameObject.activeInHierarchy && i.sid != 0).ToArray();
 		Assert.Equal(new[] { 211, 411 }, items.Select(i => i.sid).OrderBy(sid => sid));
 		int gems = Count(Stock.GEMS), wheat = Count(211);
-		Field<UIButton>(items.Single(i => i.sid == 211), "_buyButton").SendMessage("OnClick");
-		Assert.Equal((gems - 2, wheat + 10), (Count(Stock.GEMS), Count(211)));
+		UIButton buy = Field<UIButton>(items.Single(i => i.sid == 211), "_buyButton");
+		for (int i = 0; i < 3; i++)
+			buy.SendMessage("OnClick");
+		Assert.Equal((gems - 6, wheat + 30), (Count(Stock.GEMS), Count(211)));
+		// the wheat ends a quest, whose reward window takes the sale's place; the sale opened again refuses a fourth pack
+		Assert.True(host.Run(60, () => WindowManager.instance.IsWindowOpen(WindowUtility.questRewardWindow)), "no reward window");
+		WindowManager.instance.GetWindow(WindowUtility.questRewardWindow).CloseWindow();
+		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
+		offers.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
+		host.Run(5, null);
+		OpenWindow<SalesWindow>(WindowUtility.salesWindow);
+		buy.SendMessage("OnClick");
+		Assert.Equal((gems - 6, wheat + 30), (Count(Stock.GEMS), Count(211)));
 
 		// the bank sale gives five gems more with the 15 gems pack
 		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
