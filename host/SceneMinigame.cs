@@ -106,13 +106,13 @@ namespace Host
 			return ship;
 		}
 
-		/// <summary>A prefab of something that flies at the player: drawn, with a box the player touches, tagged by its kind.</summary>
+		/// <summary>A prefab of something that flies at the player: drawn, with a trigger box the player touches, tagged by its kind.</summary>
 		GameObject Flier<T>(string kind) where T : MGGalaxyMovingObject
 		{
 			GameObject flier = Child(prefabs, kind);
 			flier.tag = kind;
 			flier.AddComponent<SpriteRenderer>();
-			flier.AddComponent<BoxCollider2D>();
+			flier.AddComponent<BoxCollider2D>().isTrigger = true;
 			flier.AddComponent<T>();
 			return flier;
 		}

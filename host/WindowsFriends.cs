@@ -85,9 +85,9 @@ namespace Host
 		}
 
 		/// <summary>The pinata window: the reward icons along its progress bar (a tip each), and the game: the blade
-		/// following the pointer on a body of its own, the pinata (a swinging body with its hit capsule), a prefab of
-		/// the pinata's look for each level (its animated parts each on a part of its own, balloons, tweens), and the
-		/// hit sparks and final explosion.</summary>
+		/// (a kinematic body with its trigger circle) following the pointer, the pinata (a kinematic body, held where it hangs,
+		/// with its hit capsule), a prefab of the pinata's look for each level (its animated parts each on a part of its
+		/// own, balloons, tweens), and the hit sparks and final explosion.</summary>
 		void WirePinataWindow(Window window)
 		{
 			Set(window, "icons", Enumerable.Range(0, 5).Select(i =>
@@ -100,15 +100,15 @@ namespace Host
 
 			Wire(game, "blade");
 			Blade blade = (Blade)FindField(typeof(PinataGameController), "blade").GetValue(game);
-			GameObject pointer = Child(blade.gameObject, "pointer");
-			pointer.AddComponent<Rigidbody2D>();
-			pointer.AddComponent<CircleCollider2D>();
-			Set(blade, "followTransform", pointer.transform);
+			blade.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+			blade.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+			Set(blade, "followTransform", blade.transform);
 
 			Wire(game, "pinataContoller");
 			PinataController controller = (PinataController)FindField(typeof(PinataGameController), "pinataContoller").GetValue(game);
 			GameObject body = Child(controller.gameObject, "Pinata");
 			Set(body.AddComponent<Pinata>(), "rb", body.AddComponent<Rigidbody2D>());
+			body.GetComponent<Rigidbody2D>().isKinematic = true;
 			body.GetComponent<Pinata>().collider = body.AddComponent<CapsuleCollider2D>();
 			Set(controller, "pinata", body.GetComponent<Pinata>());
 			Wire(controller, "particleController");

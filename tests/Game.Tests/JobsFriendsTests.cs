@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Host;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -213,11 +212,27 @@ public class JobsFriendsTests
 		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[month]);
 	}
 
+	/// <summary>A swipe of the pointer across a point of the screen: pressed left of it, moved over it and on to its right, a
+	/// frame each, and lifted.</summary>
+	static void Swipe(GameHost host, Vector3 screen)
+	{
+		Vector3 across = new Vector3(200f, 0f, 0f);
+		Input.PressPointer(screen - across);
+		host.Run(1, null);
+		Input.MovePointer(screen);
+		host.Run(1, null);
+		Input.MovePointer(screen + across);
+		host.Run(1, null);
+		Input.ReleasePointer();
+		host.Run(1, null);
+	}
+
 	[Fact]
 	public void Job25_ThePinataTakesTheCoinsItNeedsAndTenBlowsBreakItForItsRewardsBeforeACooldown()
 	{
 		GameHost host = Boot();
 		PressHud(OpenWindowFromPanel.OpenPinataWindow);
+		host.Run(5, null);
 		Assert.True(WindowManager.instance.IsWindowOpen(WindowUtility.pinataWindow));
 		PinataWindow window = (PinataWindow)WindowManager.instance.GetWindow(WindowUtility.pinataWindow);
 		PinataGameManager pinatas = PinataGameManager.instance;
@@ -230,22 +245,20 @@ public class JobsFriendsTests
 		Assert.Equal(UnixTime.instance.GetNowTime() + 3600, pinatas.CooldownEndTime);
 		Assert.False(pinatas.CanPlay);
 
-		// ten blows of the blade (the pinata holds 10, one per blow): the fifth gives the extra treasure (10 coins),
-		// the tenth breaks it for the final one (a gem)
+		// ten swipes of the pointer across the pinata, a blow each of the blade that follows it (the pinata holds 10, one
+		// per blow): the fifth gives the extra treasure (10 coins), the tenth breaks it for the final one (a gem)
 		PinataGameController game = Field<PinataGameController>(window, "pinataGameController");
 		Pinata body = Field<Pinata>(Field<PinataController>(game, "pinataContoller"), "pinata");
-		Collider2D blade = Field<Blade>(game, "blade").GetComponentInChildren<Collider2D>();
-		MethodInfo blow = typeof(Pinata).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic);
-		for (int i = 0; i < 10; i++)
-		{
-			blow.Invoke(body, new object[] { blade });
-			host.Run(3, null);
-		}
+		Vector3 pinata = UICamera.mainCamera.WorldToScreenPoint(body.transform.position);
+		for (int i = 0; i < 9; i++)
+			Swipe(host, pinata);
+		Assert.True(body.CanHit);
+		Swipe(host, pinata);
 		Assert.Equal(coins, Count(Stock.COINS));
 		Assert.Equal(gems + 1, Count(Stock.GEMS));
 		Assert.False(body.CanHit);
-		// another blow gives nothing
-		blow.Invoke(body, new object[] { blade });
+		// another swipe gives nothing
+		Swipe(host, pinata);
 		Assert.Equal(coins, Count(Stock.COINS));
 
 		// the cooldown's end is saved

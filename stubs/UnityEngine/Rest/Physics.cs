@@ -1,9 +1,10 @@
 // Stands in for Unity's physics module: Collider (+ Box/Capsule/Sphere), Collider2D (+ Box/Capsule/Circle),
 // Rigidbody, Rigidbody2D, ForceMode2D, Physics, Physics2D, RaycastHit and LayerMask. Colliders and bodies hold their
-// settings (the 2D step, Physics2DStep.cs, moves bodies and reports box contacts; the 3D step, PhysicsTriggerStep.cs,
-// reports trigger contacts). The queries test the active, enabled colliders of the loaded scenes on the layers of
-// the mask, in world space from their transforms: rays against boxes, spheres and capsules (nearest first; a ray
-// that starts inside a collider does not hit it, as in Unity), points against 2D boxes and circles.
+// settings (the 2D step, Physics2DStep.cs, moves bodies and reports trigger contacts of boxes, circles and capsules; the
+// 3D step, PhysicsTriggerStep.cs, reports trigger contacts). The queries test the active, enabled colliders of the
+// loaded scenes on the layers of the mask, in world space from their transforms: rays against boxes, spheres and
+// capsules (nearest first; a ray that starts inside a collider does not hit it, as in Unity), points against 2D boxes
+// and circles.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -259,10 +260,21 @@ namespace UnityEngine
 		private Vector2 m_Offset;
 
 		public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+		public bool isTrigger { get; set; }
 
 		internal virtual bool OverlapPoint(Vector2 point)
 		{
 			return false;
+		}
+
+		/// <summary>The 2D step's shape: a rectangle in world space (axis-aligned) widened by a radius on all sides.</summary>
+		internal virtual void Rounded(out Vector2 centre, out Vector2 half, out float radius)
+		{
+			Vector3 scale = transform.lossyScale;
+			Vector3 position = transform.position;
+			centre = new Vector2(position.x + offset.x * scale.x, position.y + offset.y * scale.y);
+			half = Vector2.zero;
+			radius = 0f;
 		}
 	}
 
@@ -278,10 +290,26 @@ namespace UnityEngine
 			Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
 			return Mathf.Abs(local.x - offset.x) <= Mathf.Abs(m_Size.x) / 2f && Mathf.Abs(local.y - offset.y) <= Mathf.Abs(m_Size.y) / 2f;
 		}
+
+		internal override void Rounded(out Vector2 centre, out Vector2 half, out float radius)
+		{
+			base.Rounded(out centre, out half, out radius);
+			Vector3 scale = transform.lossyScale;
+			half = new Vector2(Mathf.Abs(m_Size.x * scale.x) / 2f, Mathf.Abs(m_Size.y * scale.y) / 2f);
+		}
 	}
 
 	public sealed class CapsuleCollider2D : Collider2D
 	{
+		// Unity's default capsule (the code never sets one): upright, 0.5 wide and 1 high, so a segment of 0.5 with
+		// half circles of radius 0.25 at its ends, scaled by the transform.
+		internal override void Rounded(out Vector2 centre, out Vector2 half, out float radius)
+		{
+			base.Rounded(out centre, out half, out radius);
+			Vector3 scale = transform.lossyScale;
+			radius = 0.25f * Mathf.Abs(scale.x);
+			half = new Vector2(0f, Mathf.Max(0.5f * Mathf.Abs(scale.y) - radius, 0f));
+		}
 	}
 
 	public sealed class CircleCollider2D : Collider2D
@@ -294,6 +322,13 @@ namespace UnityEngine
 			float radius = 0.5f * Physics.MaxAbs(scale.x, scale.y);
 			return (point - new Vector2(center.x, center.y)).sqrMagnitude <= radius * radius;
 		}
+
+		internal override void Rounded(out Vector2 centre, out Vector2 half, out float radius)
+		{
+			base.Rounded(out centre, out half, out radius);
+			Vector3 scale = transform.lossyScale;
+			radius = 0.5f * Physics.MaxAbs(scale.x, scale.y);
+		}
 	}
 
 	// Its presence lets its colliders' trigger contacts be reported (PhysicsTriggerStep); it moves only with its transform.
@@ -301,8 +336,8 @@ namespace UnityEngine
 	{
 	}
 
-	// Holds its velocity; forces change the velocity at once, and the 2D step (Physics2DStep) moves the body.
-	// Its position is the transform's (setting it moves the object there).
+	// Holds its velocity; forces change the velocity at once, and the 2D step (Physics2DStep) moves the body unless it
+	// is kinematic. Its position is the transform's (setting it moves the object there).
 	public sealed class Rigidbody2D : Component
 	{
 		private const float mass = 1f;
@@ -314,6 +349,7 @@ namespace UnityEngine
 			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
 		}
 		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+		public bool isKinematic { get; set; }
 
 		public void AddForce(Vector2 force)
 		{
