@@ -32,19 +32,25 @@ public class ShippedDataTests
 	}
 
 	[Fact]
-	public void TheFoodPlantIsFedWheatAndGivesItsEgg()
+	public void TheFoodPlantIsFedWheatSpedUpForAGemAndGivesItsEgg()
 	{
 		GameHost host = Boot();
 		FoodPlant plant = (FoodPlant)UnitPool.Instance.GetUnit(23);
-		int wheat = Count(211), eggs = Count(411);
-		// a tap gives the feed hand (wheat); pulled over the plant it feeds it, and thirty seconds later the harvest hand
-		// pulled over it takes the egg
+		int wheat = Count(211), eggs = Count(411), gems = Count(Stock.GEMS);
+		// a tap gives the feed hand (wheat); pulled over the plant it feeds it
 		Tap(host, plant);
 		DragHand(host, plant);
 		Assert.Equal(wheat - 1, Count(211));
 		Assert.Equal(Unit.UnitState.Product, plant.unitState);
-		Pass(host, 32);
+		// while it grows, a tap opens its speed-up window: a gem makes it ready at once
+		Tap(host, plant);
+		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended)), "no speed-up window");
+		WindowManager.instance.GetWindow<SpeedWindowExtendedController>(WindowUtility.speedWindowExtended).SpeedUp();
+		Assert.Equal(gems - 1, Count(Stock.GEMS));
+		Pass(host, 2);
 		Assert.Equal(Unit.UnitState.NeedCollect, plant.unitState);
+		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended));
+		// the harvest hand pulled over it takes the egg
 		Tap(host, plant);
 		DragHand(host, plant);
 		Assert.Equal(eggs + 1, Count(411));
@@ -99,7 +105,7 @@ public class ShippedDataTests
 	}
 
 	[Fact]
-	public void AtLevelSixThePremiumSaleTheSaleAndTheBankSaleOpenWithTheirItems()
+	public void AtLevelSixThePremiumSaleTheSaleAndTheBankSaleOpenWithTheirItemsAndTheNextStartKeepsThem()
 	{
 		GameHost host = Boot();
 		ReachLevelSix(host);
@@ -123,9 +129,30 @@ public class ShippedDataTests
 		Field<UIButton>(items.Single(i => i.sid == 211), "_buyButton").SendMessage("OnClick");
 		Assert.Equal((gems - 2, wheat + 10), (Count(Stock.GEMS), Count(211)));
 
+		// the eggs are bought to their limit, two
+		UISaleItem eggs = items.Single(i => i.sid == 411);
+		Field<UIButton>(eggs, "_buyButton").SendMessage("OnClick");
+		Field<UIButton>(eggs, "_buyButton").SendMessage("OnClick");
+		Assert.Equal(gems - 2 - 6, Count(Stock.GEMS));
+
 		// the bank sale gives five gems more with the 15 gems pack
 		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
 		Assert.Equal(5, BankManager.instance.GetBankItemData(284).Extra);
+
+		// the next start keeps the promo, premium, big and stock sales on the panel; the stock sale's eggs are sold out,
+		// its wheat is still for sale
+		string[] panel = offers.Select(o => o.sid + "_" + o.actType).OrderBy(o => o).ToArray();
+		Assert.Equal(new[] { "1_sales", "3_bigsale", "5_actions", "6_actions" }, panel);
+		EngineLoop.Quit();
+		host = IslandBoot.Boot(host.PrefsPath);
+		Assert.True(host.Run(300, () => TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Count() == panel.Length), "the offers did not come back");
+		Assert.Equal(panel, TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Select(o => o.sid + "_" + o.actType).OrderBy(o => o));
+		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
+		WindowManager.instance.ClearQueue();
+		TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
+		host.Run(5, null);
+		items = OpenWindow<SalesWindow>(WindowUtility.salesWindow).GetComponentsInChildren<UISaleItem>().Where(i => i.gameObject.activeInHierarchy && i.sid != 0).ToArray();
+		Assert.Equal(new[] { (211, false), (411, true) }, items.OrderBy(i => i.sid).Select(i => (i.sid, Field<UILabel>(i, "_soldLabel").transform.parent.gameObject.activeSelf)));
 	}
 
 	[Fact]
