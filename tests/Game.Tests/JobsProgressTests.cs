@@ -116,20 +116,37 @@ public class JobsProgressTests
 	// ---------------- job 13: other timed or treasure map objects ----------------
 
 	[Fact]
-	public void TappingABoxPaysItsTreasureOnceAndTheBoxLeavesTheIsland()
+	public void TappingABoxPaysItsTreasureOnceTheBoxLeavesTheIslandAndItsDecorIsPlacedFromTheWarehouse()
 	{
 		GameHost host = IslandBoot.Boot();
 		Box box = (Box)UnitPool.Instance.GetUnit(16);
 		int coins = Count(Stock.COINS), eggs = Count(411);
 
-		// the box's treasure (box1301: 15 coins and an egg) goes through TreasuresManager.Generate into the stock;
-		// a second tap while it opens pays nothing more
+		// the box's treasure (box1301: 15 coins, an egg and a flower bed) goes through TreasuresManager.Generate into
+		// the stock; a second tap while it opens pays nothing more
 		Tap(host, box);
 		Tap(host, box);
 		Assert.Equal(coins + 15, Count(Stock.COINS));
 		Assert.Equal(eggs + 1, Count(411));
+		Assert.Equal(1, Count(1601));
 		Assert.True(host.Run(120, () => box == null), "the box stayed");
 		Assert.Null(SavedUnits()["16"]);
+
+		// the warehouse's Place cell puts the flower bed on the island in replace mode; settled on a free cell and
+		// confirmed, it stands there, saved, and has left the warehouse
+		PressHud(OpenWindowFromPanel.OpenStock);
+		host.Run(10, null);
+		OpenWindow<StockWindowController>(WindowUtility.stockWindow).GetComponentsInChildren<StockWindowItem>().Single(c => c.ItemSid == 1601).Place();
+		host.Run(10, null);
+		Replace placing = RaycastThrow.Instance.activeUnitForReplace.GetComponent<Replace>();
+		Assert.Equal(1601, placing.unit.sid);
+		placing.SetToPosition(new Vector2(12, 12));
+		placing.CheckPlace();
+		ConfirmReplacePanel.Instance.confirm.MouseUp();
+		host.Run(10, null);
+		Assert.False(AppManager.instance.replaceMode);
+		Assert.Equal(0, Count(1601));
+		Assert.Equal("1601", (string)SavedUnits()[placing.unit.unitData.id.ToString()]["sid"]);
 	}
 
 	[Fact]
