@@ -90,8 +90,8 @@ static class IslandBoot
 	/// <summary>A clean engine, and what a fresh start of the program begins without that the game's statics keep
 	/// through it: GameData's tables (destroyed with the last boot's bundles), the unit registry and its listeners,
 	/// the workers' registry (it empties itself when a scene unloads, a subscription the clean engine forgets), the bears'
-	/// observer (a hut's bear the last run made but had not yet set up stays subscribed to it), the
-	/// one-second clock's and the server clock's listeners (the last island's production states still counting for
+	/// observer (a hut's bear the last run made but had not yet set up stays subscribed to it), the bank sale's prompt
+	/// (shown once a run), the one-second clock's and the server clock's listeners (the last island's production states still counting for
 	/// destroyed units; one that throws stops the clock for all after it), the other static events' handlers on
 	/// destroyed objects (a hand made twice stays subscribed to the first-window event), and the MainThread object.</summary>
 	static void ForgetLastRun()
@@ -102,6 +102,7 @@ static class IslandBoot
 		typeof(UnitPool).GetField("OnAllUnitsLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(Personages.WorkersController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(Bears.BearMechanicsObserver).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(NotificationManager).GetField("_bankSaleShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		// the touch input's finger, and where it was last (the last run's press would read as a drag)
 		typeof(InputController).GetField("currentController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new TouchController());
 		typeof(TouchController).GetField("currentFingerID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);

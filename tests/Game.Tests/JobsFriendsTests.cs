@@ -206,9 +206,14 @@ public class JobsFriendsTests
 		int month = UnixTime.instance.DateTimeFromUnixTime().Month;
 		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[month]);
 
-		// the next start reads both days back from the save
+		// the next start reads both days back from the save (the bank sale of level 6 runs: the start opens the gems bank,
+		// which the player closes)
 		Dictionary<int, List<int>> before = CalendarManager.GetCalendarDataToSave();
-		host = Restart(host);
+		EngineLoop.Quit();
+		host = IslandBoot.Boot(host.PrefsPath);
+		Assert.True(host.Run(300, () => WindowManager.instance.IsWindowOpen(WindowUtility.bankWindow)), "the gems bank did not open");
+		WindowManager.instance.GetWindow(WindowUtility.bankWindow).CloseWindow();
+		IslandBoot.Settle(host);
 		Assert.NotSame(before, CalendarManager.GetCalendarDataToSave());
 		Assert.Equal(new[] { today, other }, CalendarManager.GetCalendarDataToSave()[month]);
 	}
