@@ -144,14 +144,14 @@ public class ShippedDataTests
 		UISaleItem eggs = items.Single(i => i.sid == 411);
 		Field<UIButton>(eggs, "_buyButton").SendMessage("OnClick");
 		Field<UIButton>(eggs, "_buyButton").SendMessage("OnClick");
-		Assert.Equal(gems - 2 - 6, Count(Stock.GEMS));
+		Assert.Equal(gems - 6 - 6, Count(Stock.GEMS));
 
 		// the bank sale gives five gems more with the 15 gems pack
 		Assert.Equal(new[] { "7" }, SalesManager.Instance._bankActions);
 		Assert.Equal(5, BankManager.instance.GetBankItemData(284).Extra);
 
-		// the next start keeps the promo, premium, big and stock sales on the panel; the stock sale's eggs are sold out,
-		// its wheat is still for sale
+		// the next start keeps the promo, premium, big and stock sales on the panel; the stock sale's wheat and eggs stay
+		// sold out
 		string[] panel = offers.Select(o => o.sid + "_" + o.actType).OrderBy(o => o).ToArray();
 		Assert.Equal(new[] { "1_sales", "3_bigsale", "5_actions", "6_actions" }, panel);
 		EngineLoop.Quit();
@@ -163,7 +163,7 @@ public class ShippedDataTests
 		TopPanelBridge.UIPanel.GetSalesPresenter().SaleScrollItems.Single(o => o.sid == "1" && o.actType == "sales").OnClick();
 		host.Run(5, null);
 		items = OpenWindow<SalesWindow>(WindowUtility.salesWindow).GetComponentsInChildren<UISaleItem>().Where(i => i.gameObject.activeInHierarchy && i.sid != 0).ToArray();
-		Assert.Equal(new[] { (211, false), (411, true) }, items.OrderBy(i => i.sid).Select(i => (i.sid, Field<UILabel>(i, "_soldLabel").transform.parent.gameObject.activeSelf)));
+		Assert.Equal(new[] { (211, true), (411, true) }, items.OrderBy(i => i.sid).Select(i => (i.sid, Field<UILabel>(i, "_soldLabel").transform.parent.gameObject.activeSelf)));
 	}
 
 	[Fact]
