@@ -46,8 +46,7 @@ static class IslandBoot
 	{
 		if (tutorialPlayed == null || DateTime.UtcNow - tutorialPlayedAt > TimeSpan.FromSeconds(20))
 		{
-			string prefs = NewPrefs();
-			PlayTutorial(Boot(prefs));
+			string prefs = FirstStart().PrefsPath;
 			EngineLoop.Quit();
 			ForgetLastRun();
 			if (tutorialPlayed != null)
@@ -73,6 +72,14 @@ static class IslandBoot
 		choose.SelectMale();
 		choose.Choose();
 		Assert.True(host.Run(600, () => QuestManager.instance.IsComplete(801) && Object.FindObjectOfType<CutsceneController>() == null), "the tutorial's cut-scene did not end");
+	}
+
+	/// <summary>A new player's first start (fresh prefs), the tutorial played through, the session going on.</summary>
+	public static GameHost FirstStart()
+	{
+		GameHost host = Boot(NewPrefs());
+		PlayTutorial(host);
+		return host;
 	}
 
 	static string NewPrefs()

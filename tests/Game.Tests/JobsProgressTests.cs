@@ -193,10 +193,12 @@ public class JobsProgressTests
 	[Fact]
 	public void AChangerTurnsIntoItsNewUnitOnTheIsland()
 	{
-		GameHost host = IslandBoot.Boot();
+		GameHost host = IslandBoot.FirstStart();
 
-		// the changer (1304, unit 19) puts a box (1301) in its place as it starts
+		// the changer (1304, unit 19) puts a box (1301) in its place, on its grid cell, as it starts
 		Assert.True(host.Run(120, () => UnitsManager.instance.FindAllBySid(1301).Any(u => u && u.replace.positionInGrid == new Vector2(16, 14))), "no box came");
+		Unit box = UnitsManager.instance.FindAllBySid(1301).Single(u => u && u.replace.positionInGrid == new Vector2(16, 14));
+		Assert.True(Island.ConvertToUnityDimention(new Vector2(16, 14)) == (Vector2)box.transform.position, "the box stands at " + box.transform.position); // the island at the origin
 		Assert.Null(UnitsManager.instance.FindBySid(1304));
 		JObject saved = SavedUnits();
 		Assert.Null(saved["19"]);
