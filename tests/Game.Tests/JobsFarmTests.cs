@@ -10,7 +10,7 @@ public class JobsFarmTests
 	[Fact]
 	public void Job1_PlantAFieldLetItRipenAndHarvest()
 	{
-		Host.GameHost host = Boot();
+		Host.GameHost host = IslandBoot.Settle(IslandBoot.FirstStart());
 		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2), other = (FieldTile)UnitPool.Instance.GetUnit(3);
 		int coins = Stock.instance.GetMaterialCount(Stock.COINS);
 		int wheat = Stock.instance.GetMaterialCount(211), exp = Stock.instance.GetMaterialCount(Stock.EXP);

@@ -1,5 +1,5 @@
 // Stands in for the trigger contacts of Unity's 3D physics engine, reported in its step after each FixedUpdate:
-// when two colliders (enabled, on active objects, not on one body) start to overlap, one of them a trigger
+// when two colliders (enabled, on active scene objects, not on one body) start to overlap, one of them a trigger
 // (isTrigger) and one of them with a Rigidbody on its object or above, the scripts on each collider's object get
 // OnTriggerEnter with the other collider, and OnTriggerExit when they stop overlapping (none when one of them is
 // disabled, deactivated or destroyed, as in Unity). Shapes are their world-space bounds (Collider.bounds); nothing
@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		static bool Live(Collider collider)
 		{
-			return !collider.destroyed && collider.enabled && collider.gameObject.activeInHierarchy;
+			return !collider.destroyed && collider.enabled && collider.gameObject.IsLive;
 		}
 
 		static bool Touch(Collider a, Collider b)
