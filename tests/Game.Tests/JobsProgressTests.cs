@@ -164,26 +164,29 @@ public class JobsProgressTests
 	[Fact]
 	public void FeedingAnInvaderEachLevelsFoodPaysItsTreasureUntilItLeaves()
 	{
-		GameHost host = IslandBoot.Boot();
+		GameHost host = IslandBoot.Settle(IslandBoot.FirstStart());
 		Invader invader = (Invader)UnitPool.Instance.GetUnit(18);
 		int wheat = Count(211), coins = Count(Stock.COINS), gems = Count(Stock.GEMS);
 
-		// a tap gives the feed hand; pulled over the invader it feeds the first level's food (one wheat)
+		// a tap gives the feed hand; pressed and pulled over the invader it feeds the first level's food (one wheat)
 		Tap(host, invader);
-		Assert.Equal(Hand.HandStates.InvaderFeed, (Hand.HandStates)typeof(Hand).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Hand.instance));
-		invader.OnFeed(211);
+		DragHand(host, invader);
 		Assert.Equal(wheat - 1, Count(211));
 		Assert.Equal(coins + 10, Count(Stock.COINS));
 		Assert.Equal(1, (int)SavedUnits()["18"]["level"]);
 
 		// the second level wants ten stones: with six, nothing is taken and the stones' purchase window opens
-		invader.OnFeed(501);
+		Tap(host, invader);
+		DragHand(host, invader);
 		Assert.Equal(6, Count(501));
 		Assert.Equal(gems, Count(Stock.GEMS));
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.purchaseWindow)), "no purchase window");
+		WindowManager.instance.GetWindow(WindowUtility.purchaseWindow).CloseWindow();
+		host.Run(30, () => WindowManager.instance.IsQueueEmpty());
 
 		Stock.instance.Add(501, 4);
-		invader.OnFeed(501);
+		Tap(host, invader);
+		DragHand(host, invader);
 		Assert.Equal(0, Count(501));
 		Assert.Equal(gems + 1, Count(Stock.GEMS));
 		Assert.True(host.Run(120, () => invader == null), "the invader stayed");

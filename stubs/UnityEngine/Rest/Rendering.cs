@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -464,7 +465,7 @@ namespace UnityEngine
 		}
 
 		// Sorting layers come from the project's tag manager (not at hand): "Default" is 0 and every other
-		// name gets its own id the first time it is used.
+		// name gets its own id the first time it is used; an id set by number is named after it.
 		public string sortingLayerName
 		{
 			get { return m_SortingLayerName; }
@@ -484,6 +485,14 @@ namespace UnityEngine
 						sortingLayers[m_SortingLayerName] = id;
 					}
 					return id;
+				}
+			}
+			set
+			{
+				lock (sortingLayers)
+				{
+					m_SortingLayerName = sortingLayers.FirstOrDefault(layer => layer.Value == value).Key ?? "SortingLayer" + value;
+					sortingLayers[m_SortingLayerName] = value;
 				}
 			}
 		}
