@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -175,7 +174,7 @@ public class JobsProgressTests
 		Assert.Equal(coins + 10, Count(Stock.COINS));
 		Assert.Equal(1, (int)SavedUnits()["18"]["level"]);
 
-		// the second level wants ten stones: with six, nothing is taken and the stones' purchase window opens
+		// the second level wants ten stones: with six, nothing is taken and the stones' purchase window opens; the player closes it
 		Tap(host, invader);
 		DragHand(host, invader);
 		Assert.Equal(6, Count(501));
