@@ -237,20 +237,26 @@ public class ShippedDataTests
 	public void FrenchChosenInTheLanguageWindowLoadsAndTheNextStartIsFrench()
 	{
 		GameHost host = Boot();
+		ChooseLanguage(host, "fr");
+		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
+
+		host = IslandBoot.Boot(host.PrefsPath);
+		Assert.Equal("fr", PrefsManager.GetObj(PrefsTypes.CurrentLanguage));
+		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
+	}
+
+	/// <summary>The settings' language window: a tap on the language and the choice; the island loads again in it.</summary>
+	static void ChooseLanguage(GameHost host, string code)
+	{
 		PressHud(OpenWindowFromPanel.OpenCloseSettingsWindow);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.settingsWindow)), "no settings window");
 		WindowManager.instance.GetWindow<SettingsWindow>(WindowUtility.settingsWindow).OpenLanguageWindow();
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.chooseLangWindow)), "no language window");
 		ChooseLangWindow languages = WindowManager.instance.GetWindow<ChooseLangWindow>(WindowUtility.chooseLangWindow);
 		Island first = Island.CurrentIsland;
-		languages.grid.GetComponentsInChildren<ChooseLangItem>().Single(i => i.langCode == "fr").SetLang();
+		languages.grid.GetComponentsInChildren<ChooseLangItem>().Single(i => i.langCode == code).SetLang();
 		languages.ChooseLang();
 		Assert.True(host.Run(600, () => Island.CurrentIsland != null && Island.CurrentIsland != first && UnitPool.Instance.IsAllUnitsLoaded), "the island was not loaded again");
-		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
-
-		host = IslandBoot.Boot(host.PrefsPath);
-		Assert.Equal("fr", PrefsManager.GetObj(PrefsTypes.CurrentLanguage));
-		Assert.Equal("Pièces", Lang.GetTitle(Stock.COINS));
 	}
 
 	/// <summary>Issue 24: the windows on the jobs' paths show the shipped texts, not their keys: the delete warning in
@@ -273,15 +279,7 @@ public class ShippedDataTests
 		ConfirmReplacePanel.Instance.cancel.MouseUp();
 		host.Run(10, null);
 
-		PressHud(OpenWindowFromPanel.OpenCloseSettingsWindow);
-		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.settingsWindow)), "no settings window");
-		WindowManager.instance.GetWindow<SettingsWindow>(WindowUtility.settingsWindow).OpenLanguageWindow();
-		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.chooseLangWindow)), "no language window");
-		ChooseLangWindow languages = WindowManager.instance.GetWindow<ChooseLangWindow>(WindowUtility.chooseLangWindow);
-		Island first = Island.CurrentIsland;
-		languages.grid.GetComponentsInChildren<ChooseLangItem>().Single(i => i.langCode == "de").SetLang();
-		languages.ChooseLang();
-		Assert.True(host.Run(600, () => Island.CurrentIsland != null && Island.CurrentIsland != first && UnitPool.Instance.IsAllUnitsLoaded), "the island was not loaded again");
+		ChooseLanguage(host, "de");
 		IslandBoot.Settle(host);
 
 		TopPanel hud = Object.FindObjectOfType<TopPanel>();
