@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
@@ -73,6 +75,25 @@ public class ShippedDataTests
 		hen.GetComponent<CameraMoveToUnitComponent>().OpenWindowTweenEvent();
 		Assert.Equal(eggs + 2, Count(411));
 		Assert.Equal(coins + 5, Count(Stock.COINS));
+	}
+
+	[Fact]
+	public void AtTheEndOfItsLifeTheDreamsAnimalTurnsIntoASpherePayingItsTreasureAndEggs()
+	{
+		// the island as a session three days ago saved it, the hen then new: its three days of life end now
+		JObject world = JObject.Parse(IslandBoot.TutorialPlayedEntry("143"));
+		world["143"]["units"]["143"]["24"]["crafted"] = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		GameHost host = IslandBoot.Settle(IslandBoot.Boot(saved: new Dictionary<string, string> { { "143", world.ToString(Newtonsoft.Json.Formatting.None) } }));
+		Pass(host, 3);
+		Assert.True(UnitPool.Instance.GetUnit(24) == null, "the hen is still there");
+		GivingRewardSphere sphere = (GivingRewardSphere)UnitsManager.instance.FindBySid(273);
+		int eggs = Count(411), coins = Count(Stock.COINS);
+		// a tap: once the camera has flown to it, it pays
+		Tap(host, sphere);
+		Assert.True(host.Run(60, () => Count(411) == eggs + 2), "no eggs");
+		Assert.Equal(coins + 5, Count(Stock.COINS));
+		// and it disappears
+		Assert.Contains(sphere.GetComponent<Animator>().parameters, p => p.name == "Disappear");
 	}
 
 	[Fact]
