@@ -149,9 +149,7 @@ public class WindowPartsTests
 	public void Hold_GoodsDraggedOnAndOffMoveThroughTheCountDialog_AndItsUpgradeIsBuilt()
 	{
 		GameHost host = Boot();
-		Tap(host, Object.FindObjectOfType<Tent>());
-		host.Run(5, null);
-		ShipWindow ship = OpenWindow<ShipWindow>(WindowUtility.shipWindow);
+		ShipWindow ship = OpenHold(host);
 
 		// the four wheat dragged onto the hold: the count dialog offers one, the player adds two and moves three
 		ShipDragDropItem wheat = ship.stockGrid.GetComponentsInChildren<ShipItem>().Single(i => i.sid == 211).GetComponent<ShipDragDropItem>();
