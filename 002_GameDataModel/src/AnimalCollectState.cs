@@ -36,8 +36,10 @@ public class AnimalCollectState : AnimalState
         _reward = new Dictionary<int,int>();
         _treasures.Generate(_animalData.Treasure, false, ref _reward);
         var currentOut = _animalData.Outs.First();
-        // Add throws if the treasure already contains the output sid.
-        _reward.Add(currentOut.Key, currentOut.Value);
+        // The output amount is added to any amount the treasure already holds for the sid.
+        int existing;
+        _reward.TryGetValue(currentOut.Key, out existing);
+        _reward[currentOut.Key] = existing + currentOut.Value;
     }
 
     public override void Click()
