@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class AnimalController
 {
-	private AnimalController _instance;
+	private static AnimalController _instance;
 	
 	private AnimalController()
 	{
 	}
 	
-	public AnimalController Instance
+	public static AnimalController Instance
 	{
 		get 
 		{ 
