@@ -80,9 +80,11 @@ public class AssetBundleLoader : MonoBehaviour {
         {
             CustomLogger.DebugLogger.Error(this, www.error);
         }
-        
-        ParseManifest(www.text);
-        SaveToPlayerPrefs();
+        else
+        {
+            ParseManifest(www.text);
+            SaveToPlayerPrefs();
+        }
         StartCoroutine(CheckAssetBundlesAvailability());
     }
 
@@ -295,11 +297,12 @@ public class AssetBundleLoader : MonoBehaviour {
             else
             {
                 Debug.LogError(www.error);
+                loadedBundles.Remove(assetBundleName);
             }
         }
 
 
-        while (!loadedBundles[assetBundleName])
+        while (loadedBundles.ContainsKey(assetBundleName) && !loadedBundles[assetBundleName])
         {
             yield return null;
         }
@@ -371,11 +374,12 @@ public class AssetBundleLoader : MonoBehaviour {
                 else
                 {
                     Debug.LogError("Error in action bundles load: " + www.error);
+                    loadedBundles.Remove(assetName);
                 }
             }
 
 
-            while (!loadedBundles[assetName])
+            while (loadedBundles.ContainsKey(assetName) && !loadedBundles[assetName])
             {
                 yield return null;
             }
