@@ -41,16 +41,18 @@ public class BearPathService
 
     public Vector2 FindNearestVisibleNode(Vector2Int position, GridNode[,] grid, List<Vector2> closedZone)
     { 
+        int gridSideSize = (int)Mathf.Sqrt(grid.Length);
         int delta = 1;
         List<Vector2> nodes; 
             do
             {
-                // Same ring search, skipping tiles in closedZone; also loops forever if none
+                // Same ring search, skipping tiles in closedZone; returns position if none
                 // qualify.
                 nodes = FindNearestFreeGridNodes(position, grid, delta).Where(n => !closedZone.Contains(n)).ToList();
                 delta++;
             }
-            while (nodes.Count == 0);
+            while (nodes.Count == 0 && !(position.x - delta < 0 && position.y - delta < 0 && position.x + delta >= gridSideSize && position.y + delta >= gridSideSize));
+        if (nodes.Count == 0) return position;
         return nodes[UnityEngine.Random.Range(0, nodes.Count)];
     }
 

@@ -149,6 +149,11 @@ namespace UnityEngine
 			return m_X.GetHashCode() ^ (m_Y.GetHashCode() << 2);
 		}
 
+		public static implicit operator Vector2(Vector2Int v)
+		{
+			return new Vector2(v.m_X, v.m_Y);
+		}
+
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", m_X, m_Y);
