@@ -17,6 +17,8 @@ public class BearWindowMaterialsContainer : UIContainerHighlightable
     [SerializeField]
     private List<BearWindowMaterialGridItem> materialItems;
 
+    private int _activeCount;
+
     #endregion
 
     #region Public
@@ -47,6 +49,7 @@ public class BearWindowMaterialsContainer : UIContainerHighlightable
         // Clears highlights from the previous page before the cells are refilled.
         materialItems.ForEach(m=> m.IsGlowEnable = false);
         var materials = data.Cast<BearWindowMaterialData>().ToArray();
+        _activeCount = data.Count;
         for (var i = 0; i < data.Count; i++)
         {
             materialItems[i].Initialize(materials[i]);
@@ -62,14 +65,14 @@ public class BearWindowMaterialsContainer : UIContainerHighlightable
     
     public override bool ContainsItem(int sid)
     {
-        // An inactive cell keeps the MaterialSid of its last fill, so it can still match here.
-        var any = materialItems.Exists(item => item.MaterialSid == sid);
+        // An inactive cell keeps the MaterialSid of its last fill, so only the filled cells are searched.
+        var any = materialItems.Take(_activeCount).Any(item => item.MaterialSid == sid);
         return any;
     }
 
     public override void HightlightItem(int sid)
     {
-        BearWindowMaterialGridItem item = materialItems.FirstOrDefault(i => i.MaterialSid == sid);
+        BearWindowMaterialGridItem item = materialItems.Take(_activeCount).FirstOrDefault(i => i.MaterialSid == sid);
         
         if (item == null)
         {
