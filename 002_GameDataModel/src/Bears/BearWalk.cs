@@ -121,16 +121,17 @@ namespace Bears
         }
 
         /// <summary>
-        /// Clears the callback before nulling it only after invoking. A callback that starts a new
-        /// move has its own callback nulled here.
+        /// Clears the stored callback before invoking it. A callback that starts a new
+        /// move keeps its own callback.
         /// </summary>
         private void OnWalkStopped()
         {
             _walk.FinishWalk -= OnWalkStopped;
             if (_moveCallback != null)
             {
-                _moveCallback();
+                var callback = _moveCallback;
                 _moveCallback = null;
+                callback();
             }
         }
     }
