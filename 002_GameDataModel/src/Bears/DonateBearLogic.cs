@@ -81,7 +81,7 @@ namespace Bears
             if (CurrentStatusData == null)
                 Debug.LogError(CurrentStatusData + " is null");
             // With no saved status, the deadline is now plus LifeTime.
-            if (_unit.unitData.extraInfo != null && CurrentStatusData != null)
+            if (_unit.unitData.extraInfo != null && CurrentStatusData != null && CurrentStatusData.DieTime != 0)
                     _dieTime = CurrentStatusData.DieTime;
                 else
                     _dieTime = _unixTime.GetNowTime() + _bearData.LifeTime;
