@@ -26,8 +26,7 @@ public class Bigsale : AbstractOffer {
 
         int currentTime = UnixTime.instance.GetNowTime();
 
-        // The loop ends at the break, so only the first bigsale matching the platform and start
-        // time is checked; later ones are never added or removed.
+        // Every bigsale matching the platform and start time is checked in turn.
         foreach (var action in offersInfo._bigsaleData) {
             string sid = action.ID;
             if (action.socialPlatform != CurrentSocialNetwork) {
@@ -80,7 +79,7 @@ public class Bigsale : AbstractOffer {
                     SalesManager.Instance._offers.Remove(sid + "_" + type.ToString());
                 }
             }
-            break;
+            continue;
         }
     }
 
