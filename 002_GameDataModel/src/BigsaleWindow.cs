@@ -60,8 +60,10 @@ public class BigsaleWindow :
         // The window opens with bigSaleId as given; GetBigsale's result is used right away, so an
         // unknown id fails here.
         titleLabel.text = bigSaleData.title;
-        // Without an archive entry endTime and leftTime stay at their previous values (0 on the
-        // first open), so the window closes on the first tick.
+        // Without an archive entry endTime and leftTime are reset to 0, so the window closes on
+        // the first tick.
+        endTime = 0;
+        leftTime = 0;
         if (SalesManager.Instance._bigsaleArchive.ContainsKey(bigSaleId))
         {
             // duration is in hours: a start of 1000000 with duration 24 gives endTime 1086400.
