@@ -236,8 +236,8 @@ public class BonusItemResource : Cloud
             iTween.ScaleTo(gameObject, iTween.Hash("scale", itemScale, "time", 4));
         }
 
-        // Destroys the item after 3 s, before the 4 s tween's oncomplete fires.
-        Destroy(gameObject,3f);
+        // Destroys the item after 4 s, once the 4 s tween has run its length.
+        Destroy(gameObject,4f);
 
         yield return null;
     }
