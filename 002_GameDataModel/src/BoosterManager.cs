@@ -172,6 +172,7 @@ public class BoosterManager : MonoBehaviour {
         DecreaseTime();
 
 
+#if UNITY_EDITOR
         if (Input.GetKeyDown("1")) {
             SetMaterialCount(BoosterCometDisableID, 10);
             OnUseBooser(BoosterCometDisableID);
@@ -189,6 +190,7 @@ public class BoosterManager : MonoBehaviour {
         if (Input.GetKeyDown("3")) {
             SetMaterialCount(3, 10);
         }
+#endif
     }
 
     /// <summary>
