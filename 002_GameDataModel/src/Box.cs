@@ -38,6 +38,7 @@ public class Box : Unit {
 		    else
 		    {
 		        Collect(false);
+		        QuestManager.instance.CheckAction(type, "open", sid, 1, 0.5f);
 		        OpenBoxSprite();
 		    } 
         }
