@@ -552,6 +552,7 @@ public class Builder : Unit, IProduct
 		// A boost shortens remaining time and moves the craft time back equally, so the finish and
 		// the saved unit stay consistent.
 		workTime -= boostTime;
+		finishTime -= boostTime;
 		crafted -= boostTime;
 		lastCrafted = crafted;
 		materialSampleQueue.TakeOffProductTime(boostTime);
