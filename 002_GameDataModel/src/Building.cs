@@ -721,6 +721,7 @@ public class Building : Unit, EventDrivenCore.IProduct
     public void TakeAwayProductLeftTime(int boostTime)
     {
         workTime -= boostTime;
+        finishTime -= boostTime;
         crafted -= boostTime;
         lastCrafted = crafted;
         materialSampleQueue.TakeOffProductTime(boostTime);
