@@ -95,7 +95,10 @@ public class CalendarManager : MonoBehaviour
 		{
 			for (int i = 1; i < _currentDay; i++)
 			{
-				openedMonth[_currentMonth].Add(i);
+				if (!openedMonth[_currentMonth].Contains(i))
+				{
+					openedMonth[_currentMonth].Add(i);
+				}
 			}
 
 			
