@@ -145,9 +145,8 @@ public class CallFriendsWindow : Window
         }
 
         // Fills the last container with empty items up to 8 slots. This counts on fullPrefs being
-        // the last page's fill, so the loop condition against all pages lets it add more than the
-        // page's 8.
-        while (fullPrefs < containersCount * 8)
+        // the last page's fill.
+        while (fullPrefs < 8)
         {
             GameObject item = NGUITools.AddChild(container, friendItem);
             emptyFriends.Add(item);
