@@ -10,24 +10,24 @@ public class ClickManager : MonoBehaviour
 
     public void MouseUp(GameObject unit)
     {
-        // The handler picked by the tag is looked up on this object, so it must carry that
+        // The handler picked by the tag is looked up on the clicked unit, so it must carry that
         // component.
         switch (unit.tag)
         {
             case "ConfirmReplaceBar":
-                GetComponent<ConfirmReplace>().MouseUp();
+                unit.GetComponent<ConfirmReplace>().MouseUp();
                 break;
             case "Cloud":
-                GetComponent<MaterialSample>().MouseUp();
+                unit.GetComponent<MaterialSample>().MouseUp();
                 break;
             case "ConstructConfirm":
-                GetComponent<ConstructConfirm>().MouseUp();
+                unit.GetComponent<ConstructConfirm>().MouseUp();
                 break;
             case "BonusItemResource":
-                GetComponent<BonusItemResource>().MouseUp();
+                unit.GetComponent<BonusItemResource>().MouseUp();
                 break;
             case "BonusItem":
-                GetComponent<BonusItem>().MouseUp();
+                unit.GetComponent<BonusItem>().MouseUp();
                 break;
         }
     }
