@@ -39,6 +39,7 @@ public class ConstructConfirm : Cloud
     public void Initialization(int leftTime)
     {
         this.leftTime = leftTime;
+        productTime = leftTime;
         if (leftTime <= 0)
         {
             CompleteProduct();
@@ -54,8 +55,7 @@ public class ConstructConfirm : Cloud
         if (leftTime > 0)
         {
             leftTime--;
-            // productTime is never assigned here, so it stays 0. Dividing by 0f gives infinity or
-            // NaN, not an exception.
+            // productTime holds the time left at initialization, so progress rises from 0 to 1.
             float progress = 1f - leftTime / (float)productTime;
             progressBar.SetProgress(progress);
         }
