@@ -83,7 +83,9 @@ namespace Core.GameServices
         
         private static void InvokeCallback(bool result)
         {
-            OnConnectionResponse(result);
+            var handlers = OnConnectionResponse;
+            OnConnectionResponse = delegate{};
+            handlers(result);
         }
 
         private static string GetUserName()
