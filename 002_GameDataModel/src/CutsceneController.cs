@@ -407,11 +407,12 @@ public class CutsceneController : CutsceneBase
                 currentAct.OnComplete -= StartNext;
             }
 
-			// Steps tied to an already completed quest (QID >= 0) trigger an advance here, yet the
-			// current step is still built and executed below.
+			// Steps tied to an already completed quest (QID >= 0) trigger an advance here, and the
+			// current step is not built or executed.
 			if (parametersList[currentAction].QID >= 0 && QuestManager.instance.IsComplete(parametersList[currentAction].QID))
 			{
 				StartNext();
+				yield break;
 			}
 
             var waitForSeconds = new WaitForSeconds(stepWaitTargetTime);
