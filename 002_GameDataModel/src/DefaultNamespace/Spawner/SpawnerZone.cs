@@ -137,7 +137,7 @@ namespace DefaultNamespace.Spawner
 
                         foreach (var cell in cellsOffZone)
                         {
-                            if (island.checkPlace(cell, size))
+                            if (island.checkPlace(cell, size) && island.IsOpenZone(island.GetUnitZoneId(cell)))
                             {
                                 SpawnUnit(sidToSpawn, island, cell, size);
                                 yield break;
