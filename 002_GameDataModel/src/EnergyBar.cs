@@ -184,10 +184,10 @@ public class EnergyBar : MonoBehaviour
     {
         // When friend energy would overflow the bar, the stock part shrinks by the excess; for
         // example, 10 required, 8 from stock and 5 from a friend leaves 5 from stock.
-        if ( _requredEnergyCount - EnergyFromStock < energyCount )
+        if ( _requredEnergyCount - EnergyFromStock - _energyNotFromStock < energyCount )
         {
-            int takeFromStock = energyCount - ( _requredEnergyCount - EnergyFromStock );
-            EnergyFromStock -= takeFromStock;
+            int takeFromStock = energyCount - ( _requredEnergyCount - EnergyFromStock - _energyNotFromStock );
+            EnergyFromStock -= Math.Min( takeFromStock, EnergyFromStock );
         }
         _energyNotFromStock += energyCount;
         SetProgressBarValue();
