@@ -18,6 +18,7 @@ public class EnergyButton : MonoBehaviour
     public void OnPointerDown()
     {
         _isPointerDown = true;
+        StopAllCoroutines();
         StartCoroutine(PoinerDownCoroutine());
     }
 
