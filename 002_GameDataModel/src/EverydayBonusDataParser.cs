@@ -54,13 +54,12 @@ public class EverydayBonusDataParser
             catch
             {
                 UnityEngine.Debug.LogWarning("Error bonus");
-                // Any bad pair discards the whole bonus, so Bonus may be null.
-                dataModel.Bonus = null;
+                // Any bad pair discards the whole bonus, so Bonus is left empty.
+                dataModel.Bonus = new DictInt_Int();
             }
 
-            // Re-reads the raw day instead of dataModel.Day, so a bad day throws here despite the
-            // fallback above; duplicate days throw on Add.
-            ebData.Add(int.Parse(((object)ebJsonData[i]["day"]).ToString()), dataModel);
+            // Uses dataModel.Day, so a bad day takes the fallback above; duplicate days throw on Add.
+            ebData.Add(dataModel.Day, dataModel);
         }
         return ebData;
     }
