@@ -176,8 +176,8 @@ public class FacebookManager : MonoBehaviour
         writer.WriteArrayEnd();
         
         // Each page is parsed before the next is fetched, so ParseFriend and ReadNextFriend
-        // alternate until a response has no paging.next link. Only then do completion and save
-        // syncing run.
+        // alternate until a response has no paging.next link or the next page fails to load. Only
+        // then do completion and save syncing run.
         StartCoroutine(ReadNextFriend(data));
         
     }
@@ -189,10 +189,13 @@ public class FacebookManager : MonoBehaviour
         {
             WWW www = new WWW(jsonData["paging"]["next"].ToString());
             yield return www;
-            if (!string.IsNullOrEmpty(www.text))
+            if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
+            {
                 ParseFriend(www.text);
+                yield break;
+            }
+            DebugLogger.Log(this, "Error Response:\n" + www.error, LogColor.Magenta);
         }
-        else
         {
             // This flag is never reset here, so the sync request below is sent at most once per
             // instance. FriendsReadComplete still fires every time the last page is reached.
@@ -283,7 +286,7 @@ public class FacebookManager : MonoBehaviour
             {
                 FB.AppRequest(message,
                                 actionType,
-                                string.Empty,
+                                objectID,
                                 to,
                                 data,
                                 title,
