@@ -75,6 +75,11 @@ public class FeedSample : Cloud, IHandCaller
 	/// </summary>
 	private void Tick()
 	{
+		if (this == null)
+		{
+			Timer.OnTick -= Tick;
+			return;
+		}
 		if (leftTime > 0)
 		{
 			leftTime--;
