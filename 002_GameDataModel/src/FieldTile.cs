@@ -149,7 +149,10 @@ public class FieldTile : Unit, IHandCaller, IDuplicated, IProduct
 
         var parameterObj = param as OnHelpParameter;
         if (parameterObj == null)
+        {
             Debug.LogError("Field Help: help parameter is null");
+            return;
+        }
 
         // A collect request always clicks through. Other requests are ignored while the plot
         // cannot be clicked.
@@ -290,10 +293,16 @@ public class FieldTile : Unit, IHandCaller, IDuplicated, IProduct
                 dict.Add(kvp.Key, kvp.Value);
             }
 
+            var reqCheckDict = new Dictionary<int, int>();
+            foreach (KeyValuePair<int, int> kvpReq in plDataModel.Require)
+            {
+                reqCheckDict.Add(kvpReq.Key, kvpReq.Value);
+            }
+
 			// If the price cannot be paid, a shortfall in currency 2 takes precedence and shows
 			// its own message. Otherwise the purchase window opens for the first other missing
 			// material. Nothing is taken in either case.
-			if (!Stock.instance.CheckMaterial(dict))
+			if (!Stock.instance.CheckMaterial(dict) || (!WorldManager.instance.IsFriendWorld && !Stock.instance.CheckMaterial(reqCheckDict)))
 			{
 			    bool needStarsMessage = false;
                 foreach(var kvp in dict)
