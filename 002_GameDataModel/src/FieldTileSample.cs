@@ -127,6 +127,15 @@ public class FieldTileSample : Cloud , IHandCaller{
         Destroy(gameObject);
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Timer.OnTick -= Tick;
+        RaycastThrow.OnMouseDownEmpty -= MouseDown;
+        RaycastThrow.OnMouseDownUnit -= MouseDown;
+        RaycastThrow.OnMouseDownHand -= MouseDown;
+    }
+
     private void SetProgress(float progress)
     {
         var currentProgress = Mathf.Clamp01(progress);
