@@ -56,7 +56,7 @@ public class FingerSlideTipController : TipController
     {
         // A destroyed tip object compares equal to null in Unity, so a tip removed elsewhere is
         // not destroyed again.
-        if (tip.gameObject != null)
+        if (tip != null && tip.gameObject != null)
         {
             GameObject.Destroy(tip.gameObject);
         }
