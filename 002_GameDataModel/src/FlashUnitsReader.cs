@@ -51,7 +51,7 @@ public class FlashUnitsReader : MonoBehaviour
 		// past bad fields instead of aborting.
 		settings.Error = (o, e) =>
 		{
-			Debug.Log("Deserialize error: " + e.ErrorContext.Error.InnerException.Message);
+			Debug.Log("Deserialize error: " + (e.ErrorContext.Error.InnerException ?? e.ErrorContext.Error).Message);
 			Debug.Log("Member: " + e.ErrorContext.Member);
 			Debug.Log("object: " + e.ErrorContext.OriginalObject);
 			e.ErrorContext.Handled = true;
