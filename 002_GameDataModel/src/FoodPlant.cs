@@ -124,6 +124,7 @@ public class FoodPlant : Unit, IHandCaller
         // UnitInfo.Time, e.g. crafted 1000, boost 300, Time 600 gives crafted 700 and startTime
         // 100.
         crafted -= boostTime;
+        workTime -= boostTime;
         startTime = (crafted - UnitInfo.Time);
         upgrade = crafted;
         // Saved before the marker is updated so the stored finish time matches the shortened
