@@ -46,6 +46,15 @@ public class FriendItem : MonoBehaviour
 
   private FriendDTO _data;
 
+  private void OnEnable()
+  {
+    if (_data != null && _data.RealoadTime > 0)
+    {
+      Timer.OnTick -= TickReloadTime;
+      Timer.OnTick += TickReloadTime;
+    }
+  }
+
   private void OnDisable()
   {
     SafeTimerUnsubscrube();
