@@ -65,6 +65,8 @@ public class FriendsPresenter : MonoBehaviour
             pool.pooledObjects.Add(item); 
         }
 
+        // Reverses the pool's order once. Tiles are then filled from the reversed list.
+        pool.pooledObjects.Reverse();
         // The pool's first and last tiles must be fixed before Update reads pool.First and
         // pool.Last.
         pool.SetExtremeObjects();
@@ -182,12 +184,10 @@ public class FriendsPresenter : MonoBehaviour
         // width minus 130.
         scroll.enabled = _neighbors.Count > (scroll.gameObject.GetComponentInParent<UISprite>().width - 130)/cellWidth ;
         int index = 0;
-        // Reverses the pool's order on each call. Tiles are then filled from the reversed list, so
-        // repeated calls change which tile holds index 0.
-        pool.pooledObjects.Reverse();
+        // Tiles are filled from the list reversed once in InitFriendsPanel.
         foreach (var friend in pool.pooledObjects)
         {
-            // Tiles beyond the friend count keep their previous content.
+            // Tiles beyond the friend count are blanked.
             if (_neighbors.Count >= index + 1)
             {
                 friend.GetComponent<FriendScrollItem>().Initialization(_neighbors[index].Id,_neighbors[index].Data);
@@ -195,7 +195,7 @@ public class FriendsPresenter : MonoBehaviour
             }
             else
             {
-                break;
+                friend.GetComponent<FriendScrollItem>().ResetToBlank();
             }
         }
         if (WorldManager.instance.IsFriendWorld)
