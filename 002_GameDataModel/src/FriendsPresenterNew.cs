@@ -88,6 +88,7 @@ public class FriendsPresenterNew : MonoBehaviour {
         if ( _sharpScroll != null ) {
             _sharpScroll.InitializeScroll();
             // UpdatePool recycles rows whenever SharpScroll changes page.
+            _sharpScroll.OnScrollAction -= UpdatePool;
             _sharpScroll.OnScrollAction += UpdatePool;
         }
 
