@@ -32,6 +32,7 @@ public class FriendsViralScrollFriendItem : MonoBehaviour {
          }));
       }
       needItemSprite.sprite2D = SpriteManager.instance.GetSprite(friendData.sid);
+      StopAllCoroutines();
       StartCoroutine(WaitLoad(friendData.friendData.photoLink));
       SetUIState(actionType);
    }
@@ -77,7 +78,8 @@ public class FriendsViralScrollFriendItem : MonoBehaviour {
       friendName.text = "Пусто";
       friendLevel.text = "0";
       UID = string.Empty;
-      // Adds a handler on each call and does not clear the earlier ones.
+      // Clears the earlier handlers, then adds the current one.
+      addFriendButton.onClick.Clear();
       addFriendButton.onClick.Add(new EventDelegate(delegate {
          addFriendAction.Invoke();
       }));
