@@ -387,6 +387,7 @@ public class FriendsViralWindowController : Window
 
     private void Reset()
     {
+        UpdateTabs((int)FriendsViralTabType.askForHelp);
         currentTabType = FriendsViralTabType.askForHelp;
         friendsData[FriendsViralTabType.helpToFriend] = new List<FriendsViralFriendData>();
         friendsData[FriendsViralTabType.askForHelp] = new List<FriendsViralFriendData>();
