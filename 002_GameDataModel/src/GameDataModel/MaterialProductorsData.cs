@@ -24,8 +24,9 @@ namespace GameDataModel
     public class MaterialProductorsDataModels : ScriptableObject, IUpdatebleScriptableObject
     {
         /// <summary>
-        /// This field has no SerializeField attribute, so Unity does not save it with the asset.
+        /// This field has the SerializeField attribute, so Unity saves it with the asset.
         /// </summary>
+        [SerializeField]
         private MaterialProductorsDataCollection _materialData;
         public int testSid;
 
