@@ -17,7 +17,12 @@ namespace GameServices
 
         public static void ConnectToService(System.Action<bool> callback = null)
         {
-            if (IsConnected()) return;
+            if (IsConnected())
+            {
+                if (callback != null)
+                    callback(true);
+                return;
+            }
 
             _service.ConnectToGameService(connect =>
             {
