@@ -108,8 +108,10 @@ public class GivingRewardSphereOurWorldState : SphereOurWorldState
         // entry on top.
         TreasuresManager.instance.Generate(_deadAnimalData.Treasure, false, ref treasures, TreasuresManager.TreasureType.SIMPLE);
         var savedOut = _deadAnimalData.Outs.First();
-        // Dictionary.Add throws if the generated treasure already holds this item id.
-        treasures.Add(savedOut.Key, savedOut.Value);
+        // If the generated treasure already holds this item id, the amounts are summed.
+        int existing;
+        treasures.TryGetValue(savedOut.Key, out existing);
+        treasures[savedOut.Key] = existing + savedOut.Value;
         Stock.instance.AddAll(treasures);
         _bonusItem.MakeBonus(treasures);
         // The Disappear animation plays after the rewards are already in stock.
