@@ -131,8 +131,9 @@ public class GuestActionRewardWindow : Window
 		}
 
 		// Fill is measured from the last reached count, e.g. made 7, last 5, max 10 gives 2/5 =
-		// 0.4. Equal max and last count divides by zero.
-		var fillValue = (float) (madeActions - _lastTargetCount) / (max - _lastTargetCount);
+		// 0.4. Equal max and last count gives a full bar.
+		var span = max - _lastTargetCount;
+		var fillValue = span != 0 ? (float) (madeActions - _lastTargetCount) / span : 1f;
 		progressBar.fillAmount = fillValue;
 		// Label is clamped so it never shows more than max, e.g. 12 made of 10 shows 10/10.
 		progressBarStatusLabel.text = Mathf.Min(madeActions, max) + "/" + max;
