@@ -6,15 +6,18 @@ public class GuestBonusButton : MonoBehaviour
 	private UILabel buttonLabel;
 
 	/// <summary>
-	/// Subscribes in Awake but unsubscribes in OnDisable, so a re-enabled button no longer receives
+	/// Subscribes in OnEnable and unsubscribes in OnDisable, so a re-enabled button keeps receiving
 	/// view updates.
 	/// </summary>
 	void Awake()
 	{
-		GuestBonusManager.instance.OnButtonViewUpdate += UpdateView;
-		
 		buttonLabel = GetComponentInChildren<UILabel>();
 		buttonSprite = GetComponentInChildren<UI2DSprite>();
+	}
+
+	void OnEnable()
+	{
+		GuestBonusManager.instance.OnButtonViewUpdate += UpdateView;
 	}
 
 	public void UpdateView(ButtonUpdateParametr param)
