@@ -311,7 +311,7 @@ public class Hand : Cloud
         }
         else
         {
-            _itemSprite.sprite = SpriteManager.instance.GetSprite(inSid);
+            _itemSprite.sprite = SpriteManager.instance.GetSprite(sid);
         }
         // The icon starts transparent and fades in over 0.3 seconds after a 0.1 second delay.
         SpriteManager.MakeSpritePerfect(_itemSprite, IconPerfectSize, IconPerfectSize);
