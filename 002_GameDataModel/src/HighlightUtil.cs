@@ -163,12 +163,12 @@ public class HighlightUtil
     {
         // The shared material is kept so the reset can put it back; the outline material is
         // shared, so its texture and yellow color apply to every user.
-        base_mat = target.GetComponent<SpriteRenderer>().sharedMaterial;
+        base_mat = target.GetComponentInChildren<SpriteRenderer>().sharedMaterial;
         outline_mat = MaterialManager.instance.outlineMaterial;
         Texture tex = base_mat.GetTexture("_MainTex");
         outline_mat.SetTexture("_MainTex", tex);
         outline_mat.color = new Color(1.0f, 1.0f, 0.0f, 1f);
-        target.GetComponent<SpriteRenderer>().material = outline_mat;
+        target.GetComponentInChildren<SpriteRenderer>().material = outline_mat;
     }
 
     public static void MarkWithArrow(GameObject markObject)
@@ -271,7 +271,7 @@ public class HighlightUtil
         }
         if (withColor && target != null)
         {
-            target.GetComponent<SpriteRenderer>().material = base_mat;
+            target.GetComponentInChildren<SpriteRenderer>().material = base_mat;
         }
         if (increasedCollider && target != null)
         {
