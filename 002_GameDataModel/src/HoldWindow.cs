@@ -195,6 +195,13 @@ public class HoldWindow : Window
 
 	private void Click(SimpleArgs.button arg)
 	{
+		Resources.UnloadAsset(sprite);
+
+		for(int i = 0; i < buttonsGO.Count; i++)
+		{
+			Destroy(buttonsGO[i]);
+		}
+
 		// Closing through the base class skips this class's CloseWindow, so a click does not also
 		// send CANCEL.
 		base.CloseWindow(false);
@@ -242,8 +249,8 @@ public class HoldWindow : Window
 	}
 	
 	/// <summary>
-	/// Closing through this method, not a button, reports CANCEL to all listeners and destroys the
-	/// generated buttons.
+	/// Closing through this method, not a button, reports CANCEL to all listeners; both ways destroy
+	/// the generated buttons.
 	/// </summary>
 	public override void CloseWindow(bool CascadeClose = false)
 	{
