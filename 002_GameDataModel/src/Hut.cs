@@ -170,6 +170,7 @@ public class Hut : Unit
     private void OnDestroy()
     {
         Timer.OnTick -= SetLastCraftedMaterialIco;
+        UserManager.UserLvlUp -= UnlockBearByLevel;
         _bearMechanicsObserver.HutPositionRequired -= OnHutPositionRequired;
         _bearMechanicsObserver.BearDie -= RemoveBearFromBearList;
         _bearMechanicsObserver.BearNeedsUpdate -= OnBearNeedsUpdate;
@@ -444,13 +445,13 @@ public class Hut : Unit
     }
 
     /// <summary>
-    /// Skips unlocking once more than one bear is present; the level string must parse as an int or
-    /// this throws.
+    /// Skips unlocking once more than one non-donate bear is present; the level string must parse
+    /// as an int or this throws.
     /// </summary>
     private void UnlockBearByLevel(string level)
     {
-        List<bool> notDonates = _bears
-            .Select(b => b.sid != donateBearSid)
+        List<Bear> notDonates = _bears
+            .Where(b => b.sid != donateBearSid)
             .ToList();
 
         if (notDonates.Count > 1) return;
