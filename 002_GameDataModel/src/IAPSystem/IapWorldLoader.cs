@@ -10,8 +10,9 @@ public static class IapWorldLoader {
         add
         {
             _stockLoadFinish += value;
-            // Each subscription also hooks UnitPool.OnAllUnitsLoad; removing a handler leaves that
+            // Subscribing also hooks UnitPool.OnAllUnitsLoad, once only; removing a handler leaves that
             // hook in place.
+            UnitPool.OnAllUnitsLoad -= UnitPoolOnOnAllUnitsLoad;
             UnitPool.OnAllUnitsLoad += UnitPoolOnOnAllUnitsLoad;
         }
         remove { _stockLoadFinish -= value; }
