@@ -216,16 +216,16 @@ public abstract class JsonParserHelper {
     }
 
     /// <summary>
-    /// The data argument is ignored; this converts the helper's own dataToSearch.
+    /// Converts the given data node rather than the helper's own dataToSearch.
     /// </summary>
     public DictInt_Int GetDictIntFromJson(JsonData data) {
         DictInt_Int dictToReturn = new DictInt_Int();
 
-        if (dataToSearch.IsArray) {
-            dictToReturn = JsonMapper.ToObject<DictInt_Int>(dataToSearch.ToJson());
+        if (data.IsArray) {
+            dictToReturn = JsonMapper.ToObject<DictInt_Int>(data.ToJson());
         } else {
-            foreach (string itemId in dataToSearch.Keys)
-                dictToReturn.Add(int.Parse(itemId), int.Parse(dataToSearch[itemId].ToString()));
+            foreach (string itemId in data.Keys)
+                dictToReturn.Add(int.Parse(itemId), int.Parse(data[itemId].ToString()));
         }
 
         return dictToReturn;
