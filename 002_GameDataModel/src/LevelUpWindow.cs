@@ -134,8 +134,8 @@ public class LevelUpWindow : Window
 
 
         GameDataModel.StorageDataModel storage = GameData.GetModel<GameDataModel.StorageDataModel>();
-        // shopUnit is declared outside the loop. An item with no shop entry therefore reuses the
-        // previous item's shopUnit.
+        // shopUnit is declared outside the loop and set again for every item. An item with no
+        // shop entry therefore has no shopUnit.
         GameDataModel.ShopUnitData shopUnit = null;
         GameDataModel.ShopUnitDataModel sud = GameData.GetModel<GameDataModel.ShopUnitDataModel>();
         userLevel = level;
@@ -147,8 +147,7 @@ public class LevelUpWindow : Window
             string type = GameData.GetModel<GameDataModel.StorageDataModel>().GetStorageType(sData.sID);
 
             // Getting Shop Data
-            if (sud.Contains(sData.sID))
-                shopUnit = sud.GetShopUnit(sData.sID);
+            shopUnit = sud.Contains(sData.sID) ? sud.GetShopUnit(sData.sID) : null;
 
             //Getting unit level
             int unitlevel = 0;
