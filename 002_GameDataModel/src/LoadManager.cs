@@ -273,7 +273,7 @@ public class LoadManager : MonoBehaviour
 
     /// <summary>
     /// Compares dot-separated numeric parts, at most four, left to right. A lower app part fails
-    /// unless the previous part was higher, e.g. app 1.2.0 vs game 1.1.5 passes and 1.1.0 vs 1.2.0
+    /// unless an earlier part was higher, e.g. app 1.2.0 vs game 1.1.5 passes and 1.1.0 vs 1.2.0
     /// fails. Non-numeric parts throw from int.Parse.
     /// </summary>
     public static bool CheckVersion(string gameVersion)
@@ -287,6 +287,11 @@ public class LoadManager : MonoBehaviour
         {
             var appVersionPart = int.Parse(appVersionSplit[i]);
             var gameVersionPart = int.Parse(gameVersionSplit[i]);
+
+            if (appVersionPart > gameVersionPart)
+            {
+                return true;
+            }
 
             if (appVersionPart < gameVersionPart)
             {
