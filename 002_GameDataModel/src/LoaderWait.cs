@@ -53,7 +53,7 @@ public class LoaderWait : MonoBehaviour
 
 	void HideThisWindow()
 	{
-        // Only OnAllUnitsLoad is unsubscribed, so OnUnitsCheck keeps a reference to this destroyed
+        // Both UnitPool events are unsubscribed, so neither keeps a reference to this destroyed
         // component.
         Unscribe();
 		Destroy(gameObject);
@@ -68,6 +68,7 @@ public class LoaderWait : MonoBehaviour
     void Unscribe()
     {
         UnitPool.OnAllUnitsLoad -= HideThisWindow;
+        UnitPool.OnUnitsCheck -= UpdateUnitPlace;
     }
 
     /// <summary>
