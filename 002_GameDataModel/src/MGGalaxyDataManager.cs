@@ -259,7 +259,7 @@ public class MGGalaxyDataManager : MonoBehaviour {
     /// </summary>
     public void StartGame() {
       Score = 0;
-      TimeLeft = _mgGalaxyData.initialTime;
+      TimeLeft = mgGlaxyData.initialTime;
       CheckLevel();
       _state = MGGalaxyGameState.Play;
       OnGameStart();
@@ -298,14 +298,14 @@ public class MGGalaxyDataManager : MonoBehaviour {
     }
 
     void setLevels() {
-        Levels = new int[_mgGalaxyData.levels.Length];
+        Levels = new int[mgGlaxyData.levels.Length];
         for (int i = 0; i < _mgGalaxyData.levels.Length; i++) {
             Levels[i] = _mgGalaxyData.levels[i].points;
         }
     }
 
     void OnLevelChange(int level) {
-        GameDataModel.MGGalaxyLevelData levelData = _mgGalaxyData.levels[level];
+        GameDataModel.MGGalaxyLevelData levelData = mgGlaxyData.levels[level];
         EFrozenStarDuration = levelData.frozenStar.duration;
         ESunBusterDuration = levelData.sunBuster.duration;
         #region dmgdurationload
