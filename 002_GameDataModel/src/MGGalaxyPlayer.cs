@@ -47,6 +47,9 @@ public class MGGalaxyPlayer : MonoBehaviour {
     private void OnDestroy() {
         MGGalaxyDataManager.OnEnableEffect -= OnEnableEffect;
         MGGalaxyDataManager.OnDisableEffect -= OnDisableEffect;
+        MGGalaxyDataManager.OnGameStart -= OnStartGame;
+        MGGalaxyDataManager.OnGameEnd -= OnEndGame;
+        MGGalaxyDataManager.OnTimeUp -= OnEndGame;
     }
 
     void OnTriggerEnter2D(Collider2D col) {
