@@ -15,6 +15,12 @@ public class MGGalaxyStar : MGGalaxyMovingObject
         MGGalaxyDataManager.OnDisableEffect += OnDisableBooster;
     }
 
+    void OnDestroy()
+    {
+        MGGalaxyDataManager.OnEnableEffect -= OnEnableBooster;
+        MGGalaxyDataManager.OnDisableEffect -= OnDisableBooster;
+    }
+
     /// <summary>
     /// The glow reacts only to the ESunBuster effect; other effects are ignored.
     /// </summary>
