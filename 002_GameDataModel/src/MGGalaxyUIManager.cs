@@ -128,7 +128,21 @@ public class MGGalaxyUIManager : MonoBehaviour {
 
     private void OnGameStart()
     {
+       MGGalaxyDataManager.OnTimeUp -= OnTimeUp;
        MGGalaxyDataManager.OnTimeUp += OnTimeUp;
+    }
+
+    void OnDestroy()
+    {
+        MGGalaxyDataManager.OnGameStart -= OnGameStart;
+        MGGalaxyDataManager.OnLevel -= OnLevel;
+        MGGalaxyDataManager.OnEnableEffect -= OnEnableEffect;
+        BoosterManager.OnBoosterCountChange -= OnBoosterCountChange;
+        MGGalaxyDataManager.OnAddScore -= OnAddScore;
+        MGGalaxyDataManager.OnSubScore -= OnSubScore;
+        MGGalaxyDataManager.OnAddTime -= OnAddTime;
+        MGGalaxyDataManager.OnSubTime -= OnSubTime;
+        MGGalaxyDataManager.OnTimeUp -= OnTimeUp;
     }
 
     public void OnStartButton()
