@@ -33,7 +33,7 @@ public class MaterialsDataParser
 
             // Only an enabled value of exactly "0" excludes an entry, so a missing or other value
             // still passes this check. Types other than Material and Luckybag are dropped.
-            if (jsonObject["enabled"].ToString() == "0" || (!isBag && !isMaterial)) continue;
+            if ((jsonObject.Keys.Contains("enabled") && jsonObject["enabled"].ToString() == "0") || (!isBag && !isMaterial)) continue;
 
             var materialsData = new MaterialsData();
             // LuckyBagItems stays null for plain materials, so readers must check for null before
