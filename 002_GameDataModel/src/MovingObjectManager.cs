@@ -34,6 +34,14 @@ public abstract class MovingObjectManager<T,K> : MonoBehaviour where T:MGGalaxyM
         MGGalaxyDataManager.OnGameStart += OnGameStart;
     }
 
+    protected void OnDestroy()
+    {
+        MGGalaxyDataManager.OnLevel -= OnLevelChange;
+        MGGalaxyDataManager.OnGameEnd -= OnGameEnd;
+        MGGalaxyDataManager.OnGameStart -= OnGameStart;
+        MGGalaxyDataManager.OnTimeUp -= OnTimeUp;
+    }
+
     protected void Update()
     {
         foreach (var mgGalaxyStar in objList)
