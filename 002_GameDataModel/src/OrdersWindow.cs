@@ -148,9 +148,9 @@ public class OrdersWindow : Window
 		if (!item.OrderVO.isOpen)
 		{
 			_RequiredLevelLabel.enabled = true;
-			// A locked slot shows its order index as the level needed; updateItems opens slot i
+			// A locked slot shows the level needed to open it; updateItems opens slot i
 			// once userLevel reaches i + 1.
-			_RequiredLevelLabel.text = Locale.Concat ("flash:1382952380233") + " " + item.OrderVO.order.ToString();
+			_RequiredLevelLabel.text = Locale.Concat ("flash:1382952380233") + " " + (item.OrderVO.order + 1).ToString();
 			_CancelButton.gameObject.SetActive(false);
 			_RewardLabel.gameObject.SetActive(false);
 			_RequireGrid.gameObject.SetActive(false);
