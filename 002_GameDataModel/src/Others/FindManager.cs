@@ -415,11 +415,10 @@ namespace Others
              Unit closestTarget = null;
                 float distance = 1000000000;
                 float curDistance;
-                // Only the nearest ready-to-collect field is checked; if it grows something else,
-                // nothing else is tried.
+                // The nearest ready-to-collect field that grows the target is chosen.
                 foreach (FieldTile unit in filterFields)
                 {
-                    if (unit.unitState != Unit.UnitState.NeedCollect)
+                    if (unit.unitState != Unit.UnitState.NeedCollect || unit.outSid != target)
                         continue;
                     
                     curDistance = Vector2.Distance(unit.transform.position, Camera.main.transform.position);
