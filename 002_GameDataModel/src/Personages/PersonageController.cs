@@ -168,8 +168,8 @@ namespace Personages
                     view.ResetAnimation();
                 else
                 {
-                    model.attachedResource = model.resourcesQueue.Dequeue();
-                    OnCollectingProcessFinish();
+                    model.resourcesQueue.Dequeue();
+                    StartCollectResource();
                 }
             }
         }
