@@ -187,8 +187,9 @@ namespace Personages
         #endregion
 
         /// <summary>
-        /// Waits 10–15 s, then re-schedules itself while walking is blocked. walk.StartWalk still
-        /// runs on this pass as well.
+        /// Waits 10–15 s, then re-schedules itself outside the tutorial (IsWalkStoped and IsWalked
+        /// together cover every walk state). walk.StartWalk runs only when the worker is not already
+        /// walking and not being placed from shop or stock.
         /// </summary>
         public IEnumerator StartWalk()
         {
@@ -197,6 +198,7 @@ namespace Personages
             if (walk.IsWalkStoped || walk.IsWalked || _model.replace.fromShopOrStock)
             {
                 if (!WorldManager.instance.IsTutorial) StartCoroutine(StartWalk());
+                if (walk.IsWalked || _model.replace.fromShopOrStock) yield break;
             }
 
             walk.StartWalk();
@@ -247,7 +249,8 @@ namespace Personages
             walk.SwitchAnimatorTrigger("StartWorkCycle");
 
             var stateBehaviour = animator.GetBehaviour<GrabbingBehaviour>();
-            // Subscribes to the behaviour on each sit-down, so repeated cycles add handlers again.
+            // Subscribes to the behaviour on each sit-down, removing the earlier handler first.
+            stateBehaviour.OnGrabbingBegin -= OnGrabbingAnimationBegin;
             stateBehaviour.OnGrabbingBegin += OnGrabbingAnimationBegin;
         }
 
@@ -263,6 +266,7 @@ namespace Personages
             yield return new WaitForSeconds(10 - Mathf.Ceil(_animationStartDelay)); //10 - cycle's length!
             walk.SwitchAnimatorTrigger("StandUp");
             var stateBehaviour = animator.GetBehaviour<StandUpBehaviour>();
+            stateBehaviour.OnEmptyStateEnter -= OnStandUpAnimationFinish;
             stateBehaviour.OnEmptyStateEnter += OnStandUpAnimationFinish;
         }
 
