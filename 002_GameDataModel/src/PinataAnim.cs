@@ -22,6 +22,14 @@ class PinataAnim : MonoBehaviour {
         CheckAndSetState();
         ResourcesFromFriendsManager.instance.OnRefreshFromServer += CheckAndSetState;
     }
+
+    void OnDestroy()
+    {
+        if (ResourcesFromFriendsManager.instance != null)
+        {
+            ResourcesFromFriendsManager.instance.OnRefreshFromServer -= CheckAndSetState;
+        }
+    }
     
     private void CheckAndSetState()
     {
