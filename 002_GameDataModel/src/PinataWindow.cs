@@ -40,6 +40,8 @@ public class PinataWindow : Window
         friendMailButton.onClick.Add(new EventDelegate(OpenFriensViralWindow));
         testButton.onClick.Add(new EventDelegate(() =>
         {
+            if (!Debug.isDebugBuild)
+                return;
             Stock.instance.Add(351, 10);
             Init();
         }));

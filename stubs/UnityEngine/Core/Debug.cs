@@ -20,6 +20,12 @@ namespace UnityEngine
 			}
 		}
 
+		// The start plays a release player.
+		public static bool isDebugBuild
+		{
+			get { return false; }
+		}
+
 		public static void Log(object message)
 		{
 			Write(null, message);
