@@ -34,10 +34,10 @@ public class PlantItem : UIDragDropItem, ISortable, IPressableItem {
 			if (!is_active) {
 				var _widget = GetComponent<UIWidget>();
 				_widget.alpha = 0.5f;
-
-				var collider = GetComponent<Collider>();
-				collider.enabled = value;
 			}
+
+			var collider = GetComponent<Collider>();
+			collider.enabled = value;
 		}
 	}
 	
@@ -136,7 +136,7 @@ public class PlantItem : UIDragDropItem, ISortable, IPressableItem {
 	    
 	    GameDataModel.PlantData data = GameData.GetModel<GameDataModel.PlantDataModel>().GetPlant(int.Parse(fId));
 	    
-	    _titleLabel.text = Lang.GetTitle(sid);
+	    _titleLabel.text = Lang.GetTitle(this.sid);
 	    
 	    // Only the first key of Price and of Outs is used. Empty dictionaries leave price or
 	    // outData at 0.
