@@ -92,9 +92,8 @@ public class ProductionWindowPoolView : MonoBehaviour
         // gives 3 pages.
         _totalPagesCount = Mathf.CeilToInt((float)_poolModel.GetTotalCount() / (float)ItemsPerPage);
 
-        // The upper bound is the page count, not count minus one, so the page index can end up one
-        // past the last page.
-        _currentPage = Mathf.Clamp(_currentPage, 0, _totalPagesCount);
+        // The upper bound is the last page index, so the page index stays within the page count.
+        _currentPage = Mathf.Clamp(_currentPage, 0, Mathf.Max(0, _totalPagesCount - 1));
 
         SetPage(_currentPage);
     }
