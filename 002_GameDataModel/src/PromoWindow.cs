@@ -190,6 +190,14 @@ public class PromoWindow : Window {
 		Invoke("ScaleComplete", 0.75f);
 
 		_saleId = saleId;
+		for (var node = tempSales.First; node != null; node = node.Next)
+		{
+			if (node.Value.GetComponent<SaleScrollItem>().sid == saleId)
+			{
+				_curTemp = node;
+				break;
+			}
+		}
 		// Old item cells must be cleared before GenerateWindow adds the new offer's cells.
 		ClearObjects();
 		GenerateWindow();
@@ -241,7 +249,7 @@ public class PromoWindow : Window {
 		StartCoroutine(GridReposition());
 
 		// The linked list is built over the scroll items so PrevNextPromo can step around them.
-		// _curTemp ends on the item matching _saleId, or null if none matches.
+		// _curTemp ends on the item matching _saleId, or on the first item if none matches.
 		tempSales = new LinkedList<GameObject>(_salesList);
 		_curTemp = tempSales.First;
 
@@ -254,6 +262,9 @@ public class PromoWindow : Window {
 			else
 				break;
 		}
+
+		if (_curTemp == null)
+			_curTemp = tempSales.First;
 	}
 
 	/// <summary>
