@@ -288,4 +288,9 @@ public class PurchaseItem : MonoBehaviour, ISortable
     {
         AdvertisingManager.Instance.OnStatusChange -= OnAdsStatusChange;
     }
+
+    private void OnDestroy()
+    {
+        Timer.OnTick -= Timer_OnTick;
+    }
 }
