@@ -136,7 +136,7 @@ public class SaleScrollItem : MonoBehaviour, ISortable
 			{
 				// The first item sid picks the icon; 0 means none was found and no item sprite is
 				// set below.
-				materialSid = sale.items.Keys.First();
+				materialSid = sale.items.Keys.FirstOrDefault();
 			}
 		}
 
