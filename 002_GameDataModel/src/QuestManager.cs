@@ -345,7 +345,7 @@ public class QuestManager : MonoBehaviour
 		for(int i=0; i< questDataModel.GetCount();i++)
 		{
 			GameDataModel.QuestData quest = questDataModel._questData[i];
-			if(IsOpenQuest(quest.ID))
+			if(IsOpenQuest(quest.ID) || questDataDictionary.ContainsKey(quest.ID))
 				continue;
 			if(quest.parentID == qId)
 			{
@@ -499,8 +499,8 @@ public class QuestManager : MonoBehaviour
 					QuestItemData item2 = new QuestItemData(0,missionAndCount, quest.ID);
 					openQuests.Insert(0,item2);
 					// Dictionary.Add throws if the ID is already recorded, for example a completed
-					// quest whose parent completes again. The IsOpenQuest check above does not
-					// guard against that.
+					// quest whose parent completes again. The check above skips quests that are
+					// already recorded, open or completed.
 					questDataDictionary.Add(quest.ID,item2);
 
 					AddQuestToNewMarked(quest.ID);
