@@ -40,6 +40,7 @@ public class QuestSkipWindow : Window
     {
         btnLabel.text = Lang.localeDictionary["flash:1382952379751"];
         notEnoug = new System.Collections.Generic.Dictionary<int, int>();
+        price = 0;
 
         questId = qId;
         GameDataModel.QuestData quest = GameData.GetModel<GameDataModel.QuestDataModel>().GetQuest(qId);
