@@ -68,7 +68,7 @@ public class QuestTipsController : TipController
                 WindowManager.instance.AddWindowToQueue(WindowUtility.shopWindow, WindowPriority.Normal);
                 Helper.GoToShop(shopID);
             }
-            else
+            else if (unit != null)
             {
                 RaycastThrow.Instance.pickedUnit = unit.gameObject;
                 unit.OnHelp(string.Empty);
