@@ -16,6 +16,7 @@ public class QuestTipsControllerManager : MonoBehaviour
 
     private QuestTipsFactory questFactory;
     private SaleTipsFactory saleFactory;
+    private SalesPresenter salesPresenter;
 
     public event EventHandler<TipEventArgs> TipEvent;
 
@@ -70,8 +71,19 @@ public class QuestTipsControllerManager : MonoBehaviour
 
         SalesPresenter presenter = TopPanelBridge.UIPanel.GetSalesPresenter();
         presenter.SaleItemAddEvent += saleAddHandler;
+        salesPresenter = presenter;
         
         SubscribeOnQuestWindow();
+    }
+
+    private void OnDestroy()
+    {
+        QuestManager.OnQuestComplete -= questCompleteHandler;
+        if (salesPresenter != null)
+        {
+            salesPresenter.SaleItemAddEvent -= saleAddHandler;
+            salesPresenter = null;
+        }
     }
 
     private void questAddHandler(object sender, QuestEventArgs e)
