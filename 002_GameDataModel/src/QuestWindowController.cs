@@ -40,8 +40,14 @@ public class QuestWindowController : Window
 
 	private void Awake()
 	{
-		// Subscribed in Awake but removed in OnDisable, so after the first close this window no
-		// longer closes itself when a quest completes.
+		// Subscribed in Awake and removed in OnDisable; OnEnable adds it back each time the window
+		// is shown again.
+		QuestManager.OnQuestComplete += OnQuestComplete;
+	}
+
+	private void OnEnable()
+	{
+		QuestManager.OnQuestComplete -= OnQuestComplete;
 		QuestManager.OnQuestComplete += OnQuestComplete;
 	}
 
