@@ -96,18 +96,18 @@ public class RaycastSingle
         {
             row = 0;
         }   
-        else if(row > columns)
+        else if(row < -columns)
         {
-            row = columns;
+            row = -columns;
         } 
 
         if(col > 0)
         {
             col = 0;
         } 
-        else if(col > rows)
+        else if(col < -rows)
         {
-            col = rows;
+            col = -rows;
         }
 
 
