@@ -202,8 +202,8 @@ public class RaycastThrow : MonoBehaviour
             curSpamTime = 0;
 
             #region NewEvents
-            // These events fire before CastRay below, so they still see the clickObject left by
-            // the previous press.
+            // These events fire after CastRay, so they see the object under the pointer now.
+            CastRay();
             if (clickObject != null)
             {
                 if (DownGameObject != null)
@@ -491,6 +491,7 @@ public class RaycastThrow : MonoBehaviour
 
     private Vector2 CastRayToGround()
     {
+        point = CastEmptyRay();
         Collider2D col = Physics2D.OverlapPoint(point,1<<LayerMask.NameToLayer("Ground"));
         if(col != null)
         {
