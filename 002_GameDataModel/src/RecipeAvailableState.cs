@@ -63,9 +63,9 @@ public class RecipeAvailableState : RecipeState
 		int oldSize;
 		_recipeModel.Initialize(_recipeData.MaterialList, out oldSize, out newSize);
 
-		// Rows are rebuilt only when the material count changes. Otherwise the existing rows are
+		// Rows are rebuilt when the material count changes or no result item exists yet. Otherwise the existing rows are
 		// filled again by index, which assumes the same order of materials.
-		if (newSize != oldSize)
+		if (newSize != oldSize || _recipeWindowItemResult == null)
 		{
 			// logic for count swich
 
@@ -88,8 +88,9 @@ public class RecipeAvailableState : RecipeState
 			_recipeWindowItemResult = RecipeGrid.gameObject.AddChild(ResultItem_Prefab);
 
 			_recipeWindowItemResult.OnCraftButonClick += RecipeWindowItem_OnCreate;
-			// The first row drops its sign, which needs at least one material row.
-			_recipeWindowItems[0].DeleteSign();
+			// The first row, if there is one, drops its sign.
+			if (_recipeWindowItems.Count > 0)
+				_recipeWindowItems[0].DeleteSign();
 		} else
 		{
 			for (int i = 0; i < _recipeData.MaterialList.Count; i++)
