@@ -542,9 +542,9 @@ public class Resource : Unit{
 		var materials = new Dictionary <int,int>();
 		var dropBonusItems = new Dictionary <int, int>();
 		float timeToWait;
+		var creditedMaterials = new Dictionary <int, int>();
 		// Each point of damage repeats one collection. The materials totals accumulate across
-		// iterations and AddAll runs on the running total every pass, so earlier rolls are
-		// credited again.
+		// iterations, and each pass adds only its new amounts to stock.
 		for (var i = 0; i < damage; i++) {
 			var bonusallMaterials = new Dictionary <int, int>();
 			TreasuresManager.instance.Generate(unitInfo.Treasure, false, ref bonusallMaterials, TreasuresManager.TreasureType.SIMPLE);
@@ -584,7 +584,16 @@ public class Resource : Unit{
 					dropBonusItems.Add(bonus.Key, TreasuresManager.instance.FindDropCount(bonus.Value*3, true));
 				}
 			}
-			Stock.instance.AddAll(materials);
+			var stepMaterials = new Dictionary <int, int>();
+			foreach (var total in materials) {
+				int previous;
+				creditedMaterials.TryGetValue(total.Key, out previous);
+				if (total.Value != previous) {
+					stepMaterials.Add(total.Key, total.Value - previous);
+				}
+				creditedMaterials[total.Key] = total.Value;
+			}
+			Stock.instance.AddAll(stepMaterials);
 			// On the last unit, the remaining loop iterations are abandoned and the object is
 			// destroyed after a 0.5–0.7 s delay.
 			if (capacity > 1) {
