@@ -4,7 +4,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Scene singleton that caches friend gifts per friend id, merges repeated fetches and reports
+/// Scene singleton that caches friend gifts per friend id, replaces the cache on each fetch and reports
 /// availability to listeners.
 /// </summary>
 public class ResourcesFromFriendsManager : MonoBehaviour
@@ -58,10 +58,11 @@ public class ResourcesFromFriendsManager : MonoBehaviour
 		// A null or empty list still falls through so the pending completion callback runs.
 		if (resourcesFromServer != null && resourcesFromServer.Count != 0)
 		{
+			friendsResources.Clear();
 			foreach(ResourcesFromFriendsData item in resourcesFromServer)
 			{
-				// The same friend id arriving again adds its amounts to the cached entry instead
-				// of replacing it.
+				// The same friend id arriving again within one reply adds its amounts to the cached
+				// entry instead of replacing it.
 				if(friendsResources.ContainsKey(item.FID))
 				{
 					friendsResources[item.FID].AddResources(item.Resources);
