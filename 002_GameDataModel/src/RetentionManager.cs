@@ -303,5 +303,6 @@ public class RetentionManager : MonoBehaviour{
         public void OnDestroy() {
             QuestManager.OnQuestComplete -= QuestCompleteEventDelayed;
             WindowManager.OnCloseLastWindow -= OpenWindowAndRunDelayed;
+            Timer.OnTick -= Timer_OnTick;
         }
 }
