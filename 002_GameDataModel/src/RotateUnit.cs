@@ -311,7 +311,8 @@ public class RotateUnit : IPanelEvents
         UnitsManager.instance.InvokedOnAllUnitsLoad -= FirstInit;
         LoadData();
         FlipAllChilds(load: true);
-        FlipCollider();
+        if (_curRotate == -1)
+            FlipCollider();
         LoadLength();
     }
 
