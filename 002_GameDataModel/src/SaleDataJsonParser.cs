@@ -58,7 +58,7 @@ public class SaleDataJsonParser
             action.duration = int.Parse(obj[Consts.JSON.DURATION].ToString());
             action.startTime = int.Parse(obj[Consts.JSON.TIME].ToString());
             // The unlock quest is optional; when absent or empty it stays 0.
-            if(obj[Consts.JSON.UNLOCK][Consts.JSON.QUEST] != null && !string.IsNullOrEmpty(obj[Consts.JSON.UNLOCK][Consts.JSON.QUEST].ToString()))
+            if(obj[Consts.JSON.UNLOCK].Keys.Contains(Consts.JSON.QUEST) && obj[Consts.JSON.UNLOCK][Consts.JSON.QUEST] != null && !string.IsNullOrEmpty(obj[Consts.JSON.UNLOCK][Consts.JSON.QUEST].ToString()))
             {
                 action.unlockQuest = int.Parse(obj[Consts.JSON.UNLOCK][Consts.JSON.QUEST].ToString());
             }            

@@ -467,7 +467,7 @@ public class SalesManager : MonoBehaviour
             }
 
             int? result = null;
-            if (!string.IsNullOrEmpty(saleData["unlock"][type].ToString())) {
+            if (saleData["unlock"].Keys.Contains(type) && !string.IsNullOrEmpty(saleData["unlock"][type].ToString())) {
                 result = Int32.Parse(saleData["unlock"][type].ToString());
             }
 
