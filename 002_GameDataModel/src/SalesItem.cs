@@ -4,6 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Saved state of one offer: id, type, start time in seconds and whether it was bought.
 /// </summary>
+[Serializable]
 public class SalesItem
 {
 	public string sid;
