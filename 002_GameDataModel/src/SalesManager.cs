@@ -683,12 +683,9 @@ public class SalesManager : MonoBehaviour
 	#endregion
 
 	public void BuyAction(string saleId){
-		// Without "more" this returns before UpdateOffers and the event. Any "more" other than "0"
+		// Without "more", or with "more" of "0", the action is marked bought. Any "more" other than "0"
 		// leaves the offer listed.
-		if (!_actions[saleId].Keys.Contains("more"))
-		    return;
-
-		string val = _actions[saleId]["more"].ToString();
+		string val = _actions[saleId].Keys.Contains("more") ? _actions[saleId]["more"].ToString() : "0";
 		if (val == "0")
 		{
 			_actionsArchive[saleId].buyed = true;
