@@ -227,8 +227,8 @@ namespace SearchUnit
                         List<Unit> fieldTiles = UnitsManager.instance.FindAllBySid(firstUnit.sid);
                         foreach (var fieldTile in fieldTiles)
                         {
-                            // int.Parse throws when matSid is empty or not a number.
-                            if (((FieldTile)fieldTile).outSid == int.Parse(matSid))
+                            // An empty matSid skips this pass; int.Parse throws when matSid is not a number.
+                            if (!string.IsNullOrEmpty(matSid) && ((FieldTile)fieldTile).outSid == int.Parse(matSid))
                             {
                                 res = new UnitSearchResult();
                                 res.unit = fieldTile;
