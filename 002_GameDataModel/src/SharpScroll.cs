@@ -54,7 +54,11 @@ public class SharpScroll : MonoBehaviour
         scroll.centerOnChild.onCenter += (centeredObject) =>
         {
             if (items.Count > 0 && scroll.centerOnChild.centeredObject)
+            {
                 curr_item = items.Find(scroll.centerOnChild.centeredObject.transform);
+                if (curr_item != null)
+                    Index = IndexOfNode(curr_item);
+            }
         };
         scroll.onPress += onPressHandler;
 
@@ -66,6 +70,7 @@ public class SharpScroll : MonoBehaviour
     /// </summary>
     public void SetToDefault(int page = -1)
     {
+        Index = 0;
         if (page == -1)
             curr_item = items.First;
         else
@@ -77,6 +82,7 @@ public class SharpScroll : MonoBehaviour
                 if (index == page)
                 {
                     curr_item = node;
+                    Index = index;
                     break;
                 }
 
@@ -167,7 +173,8 @@ public class SharpScroll : MonoBehaviour
             if (time < .5f)
             {
                 ScrollInput();
-                scroll.centerOnChild.CenterOn(curr_item.Value);
+                if (curr_item != null)
+                    scroll.centerOnChild.CenterOn(curr_item.Value);
             }
             else
             {
@@ -183,5 +190,13 @@ public class SharpScroll : MonoBehaviour
             time += Time.deltaTime;
             yield return null;
         }
+    }
+
+    private int IndexOfNode(LinkedListNode<Transform> target)
+    {
+        var index = 0;
+        for (var node = items.First; node != null && node != target; node = node.Next)
+            index++;
+        return index;
     }
 }
