@@ -256,7 +256,7 @@ public class SocialNetworkingManager : MonoBehaviour
     {
         var response = e.resultString;
 
-        if(response != string.Empty) {
+        if(response != string.Empty && response != "ERROR") {
             
             JsonData serverJson = JsonMapper.ToObject(response)["data"]["json"];
             if(serverJson.Keys.Contains("fk") && serverJson["fk"] != null && serverJson["fk"].ToString() != string.Empty)
@@ -645,6 +645,9 @@ public class SocialNetworkingManager : MonoBehaviour
 
     private void WebRequestPost_RequestComplete2(object sender, WebRequestResult e)
     {
+        if (string.IsNullOrEmpty(e.resultString) || e.resultString == "ERROR") {
+            return;
+        }
         SceneGameDataManager.instance.userJsonFile = JsonMapper.ToObject(e.resultString);
         if(SceneGameDataManager.instance.userJsonFile.Keys.Contains("data")) {
             SceneGameDataManager.instance.userJsonFile = SceneGameDataManager.instance.userJsonFile["data"];
