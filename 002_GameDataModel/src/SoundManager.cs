@@ -219,7 +219,7 @@ public class SoundManager : MonoBehaviour
         // The combined flag is on if either effects or music was saved as on.
         _playSound = IsPlaySoundEfx || IsPlaySoundMusic;
         
-        birdsSource.Play();
+        if (birdsSource != null) birdsSource.Play();
 
         AudioClips = new Dictionary<string, AudioClip>();
         if (audioClipArray != null)
