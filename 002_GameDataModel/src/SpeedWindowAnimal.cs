@@ -137,8 +137,8 @@ public class SpeedWindowAnimal : Window
 
    public void SpeedUp()
    {
-      // Affordability is checked against Skip while the amount taken below is SpeedUp.
-      if (_stock.GetMaterialCount(3) >= _currentAnimalData.Skip)
+      // Affordability is checked against SpeedUp, the same amount taken below.
+      if (_stock.GetMaterialCount(3) >= _currentAnimalData.SpeedUp)
       {
          _onSpeedUp();
          StatData data = new StatData
