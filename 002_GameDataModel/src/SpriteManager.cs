@@ -175,7 +175,7 @@ public class SpriteManager : MonoBehaviour
         // This only shrinks. A sprite already within both limits keeps its native pixel size.
         if (spriteToRemake.height > maxHeight || spriteToRemake.width > maxWidth)
         {
-            if (spriteToRemake.height > spriteToRemake.width)
+            if (spriteToRemake.height * maxWidth > spriteToRemake.width * maxHeight)
             {
                 spriteToRemake.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
                 spriteToRemake.SetDimensions(10, maxHeight);
