@@ -76,23 +76,23 @@ public class StatisticsCollector : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for the time source, then keeps stored counters only if the last logged day is today;
-    /// any older log triggers an upload attempt after a fresh day is opened.
+    /// Waits for the time source, then restores stored counters; an older log keeps them under its
+    /// own day and triggers an upload attempt.
     /// </summary>
     private IEnumerator AwakeCoro()
     {
         yield return StartCoroutine(UnixTime.WaitTimeGet());
         if (_statLog.Count > 0)
         {
-            // The stored counters are only restored when the newest stamp equals today, otherwise
-            // they stay in prefs until upload.
+            // The stored counters are restored; when the newest stamp is older than today they stay
+            // under that day until upload.
             if (_statLog[_statLog.Count-1] == UnixTime.instance.GetTodayTime())
             {
                 ReadFromPlayerPrefs();
             }
             else
             {
-                CreateNewStatLog();
+                ReadFromPlayerPrefs();
             }
             TrySentDataInvoke();
         }
@@ -352,7 +352,7 @@ public class StatisticsCollector : MonoBehaviour
         if (_isBusy || _statLog.Count <= 0)
             return; 
 
-        // Each log entry sends the single saved counter set, tagged with that entry's day stamp.
+        // The single saved counter set is sent once, tagged with the first entry's day stamp.
         foreach (var logentry in _statLog)
         {
             if (string.IsNullOrEmpty(PrefsManager.GetObj(PrefsTypes.CurStatLog).ToString()))
@@ -374,6 +374,7 @@ public class StatisticsCollector : MonoBehaviour
                 select PackStatisticsToRequest(logentry, concreteStatData, statName)).ToList();
 
             SendQueueToServer(queueDataToSend);
+            break;
         }
     }
 
