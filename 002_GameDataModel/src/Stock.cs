@@ -259,10 +259,12 @@ public class Stock
         }
 
         // For an objects stat, materials are recorded once under objects and then again under
-        // actions. This changes the caller's statData, so later sids in a TakeAll loop skip the
-        // objects record.
+        // actions. The caller's statData is switched to actions for these calls and restored
+        // afterwards.
+        bool wasObjects = false;
         if (statData.StatType == StatisticType.objects)
         {
+            wasObjects = true;
 
             // В статистике действий, но не в статистике по объектам,
             // записываем материалы в отдельные файлы в папке objects.
@@ -277,6 +279,9 @@ public class Stock
         StatisticsCollector.instance.AddToStat(statData, count, sid.ToString());
         // Each material is recorded twice. The second call passes the extra true flag.
         StatisticsCollector.instance.AddToStat(statData, count, sid.ToString(), true);
+
+        if (wasObjects)
+            statData.StatType = StatisticType.objects;
     }
 
     #region Check methods
