@@ -177,7 +177,7 @@ public class StockWindowController : Window
 			_currentPage = 0;
 		}
 
-		if(_startTab == tab)
+		if(_startTab == tab && !_highlightMode)
 		{
 			_startPage = _currentPage;
 		}
