@@ -50,7 +50,7 @@ public class TerritoryGrid
     }
     
     /// <summary>
-    /// Each unit is added to a cell once. isWall is set to takePlace, so passing false registers
+    /// Each unit is added to a cell once. isWall is set when takePlace is true, so passing false registers
     /// the unit without blocking the cell.
     /// </summary>
     public void TakePlaceOnIsland(Vector2 positionInGrid, Vector2 lengthXwidth, Unit addUnit, bool takePlace = true)
@@ -62,7 +62,7 @@ public class TerritoryGrid
                 if (!grid[i, j].obj.Contains(addUnit))
                     grid[i, j].obj.Add(addUnit);
 
-                grid[i, j].isWall = takePlace;
+                grid[i, j].isWall |= takePlace;
             }
         }
     }
