@@ -77,7 +77,7 @@ public class TimeConverter : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// After removing whole hours only the minutes and seconds are left. At exactly N days,
+	/// After removing whole days the hours, minutes and seconds are left. At exactly N days,
 	/// timeToCuts(0) appends "0" plus the seconds word.
 	/// </summary>
 	public static string timeToDaysWithHours(int time)
@@ -87,7 +87,7 @@ public class TimeConverter : MonoBehaviour {
 		if (hours >= 24)
 		{
 			timeString = (hours / 24) + " " + Lang.localeDictionary["flash:1382952379727"];
-			time -= hours.HoursToSeconds();
+			time -= ((hours / 24) * 24).HoursToSeconds();
 			timeString += " " + timeToCuts(time);
 		}
 		else
