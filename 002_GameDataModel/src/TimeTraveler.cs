@@ -172,12 +172,15 @@ public class TimeTraveler : MonoBehaviour
         request.Add("act", "time");
         request.Add("uID", UserManager.instance.userID);
 
-        WWW www = null;
-        yield return www;
-        
-        if (string.IsNullOrEmpty(www.error))
+        var res = WebRequestPost.StartSocketWebRequest(request);
+        while (!res.finish)
         {
-            JsonData responseData = JsonMapper.ToObject(www.text);
+            yield return new WaitForSeconds(WebRequestPost.WAIT);
+        }
+        
+        if (res.resultString != "ERROR")
+        {
+            JsonData responseData = JsonMapper.ToObject(res.resultString);
             serverTime = responseData["data"]["__time"].ToString();
 
             int diffTime = (int)PrefsManager.GetObj(PrefsTypes.ServerTimeDifference);
@@ -204,7 +207,7 @@ public class TimeTraveler : MonoBehaviour
         }
         else
         {
-            Debug.LogError(www.error);
+            Debug.LogError("CheckTimeError");
             //при ошибке сравнивать серверное время с сохраненным последним
             if (data.Count != 0 && UnixTime.instance.GetNowTime() < data[data.Count - 1])
             {
