@@ -272,8 +272,8 @@ public class TopPanelTreasure : MonoBehaviour, UserInterfacePanel
 	}
 
 	/// <summary>
-	/// For other sids this returns the island stock position in screen pixels, like
-	/// GetPixelPosition, while the four counters return world positions.
+	/// For other sids this returns the island stock world position, like the world
+	/// positions returned for the four counters.
 	/// </summary>
 	public Vector3 GetPosition(int sid)
     {
@@ -288,7 +288,7 @@ public class TopPanelTreasure : MonoBehaviour, UserInterfacePanel
             case Stock.ENERGY_SID:
                 return energyPos;
             default:
-                return islandStockPixelPos;
+                return islandStock.transform.position;
         }
 	}
 		
