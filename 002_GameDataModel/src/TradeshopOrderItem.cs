@@ -217,7 +217,7 @@ public class TradeshopOrderItem : MonoBehaviour
 		answer = answer["data"]["slot"];
 		int count = int.Parse(answer["sid"].ToString());
 		int scount = int.Parse(answer["count"].ToString());
-		int ssid = int.Parse(answer["sid"].ToString());
+		int ssid = cost[number];
 		
 		// Takes the sold materials from stock and adds the payment to resource 2.
 		Stock.instance.Take(count, scount);
