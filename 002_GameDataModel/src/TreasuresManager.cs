@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using GameDataModel;
 
@@ -94,35 +95,36 @@ public class TreasuresManager : MonoBehaviour
             }
         }
 
+        var items = currentTreasure != null ? currentTreasure.Items.ToList() : null;
         if (needAdditional && currentTreasure != null && additionalTreasure != null)
         {
-            currentTreasure.Items.AddRange(additionalTreasure.Items);
+            items.AddRange(additionalTreasure.Items);
         }
 
         // score of generated items
         if (currentTreasure == null)
             return treasureInfo;
 
-        for (int i = 0; i < currentTreasure.Items.Count; i++)
+        for (int i = 0; i < items.Count; i++)
         {
             // Each Try is an independent roll. Every hit adds its Count and its own entry, so the
             // list can hold the same id several times.
-            for (int j = 0; j < currentTreasure.Items[i].Try; j++)
+            for (int j = 0; j < items[i].Try; j++)
             {
                 // Range(0, 1000) yields 0–999. Probability 25 passes on rolls 0–250, which is 251
                 // of 1000, and even 0 passes on a roll of 0.
-                if (currentTreasure.Items[i].Probability*10 >= UnityEngine.Random.Range(0, 1000))
+                if (items[i].Probability*10 >= UnityEngine.Random.Range(0, 1000))
                 {
-                    if (bonus.ContainsKey(currentTreasure.Items[i].Id))
+                    if (bonus.ContainsKey(items[i].Id))
                     {
-                        bonus[currentTreasure.Items[i].Id] += currentTreasure.Items[i].Count;
+                        bonus[items[i].Id] += items[i].Count;
                     }
                     else
                     {
-						bonus.Add(currentTreasure.Items[i].Id, currentTreasure.Items[i].Count);
+						bonus.Add(items[i].Id, items[i].Count);
                     }
 
-                    treasureInfo.Add(new TreasuresItemVO(currentTreasure.Items[i].Id, currentTreasure.Items[i].Count));
+                    treasureInfo.Add(new TreasuresItemVO(items[i].Id, items[i].Count));
                 }
             }
         }
