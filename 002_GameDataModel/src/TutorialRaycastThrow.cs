@@ -207,9 +207,9 @@ public class TutorialRaycastThrow : MonoBehaviour
             return;
         }
         
-        // These calls need IClickable and ITutorialUnit on go itself.
-        go.GetComponent<IClickable>().MouseDown();
-        go.GetComponent<ITutorialUnit>().MouseDown();
+        // IClickable and ITutorialUnit may sit on go itself or on a parent.
+        go.GetComponentInParent<IClickable>().MouseDown();
+        itu.MouseDown();
     }
 
     private void InputUpHandle(TutorialUnit targetUnit = null)
@@ -244,7 +244,7 @@ public class TutorialRaycastThrow : MonoBehaviour
             itu.MouseUp();
         }
 
-        go.GetComponent<IClickable>().MouseUp();
+        go.GetComponentInParent<IClickable>().MouseUp();
         go = null;
         if (btn != null)
         {
