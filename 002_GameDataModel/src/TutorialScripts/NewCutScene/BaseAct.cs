@@ -159,6 +159,11 @@ namespace TutorialScripts.NewCutScene
                 // completion.
                 if (parameters.waitForNextActComplete)
                 {
+                    if (expireCoroutine != null)
+                    {
+                        StopCoroutine(expireCoroutine);
+                        expireCoroutine = null;
+                    }
                     CutsceneBase.OnActComplete += SelfDestroy;
                 }
                 else
