@@ -84,6 +84,12 @@ namespace TutorialScripts.NewCutScene.Click
                 LockTarget(windowObject);
             }
 
+            if (windowObject == null)
+            {
+                OnClick();
+                return;
+            }
+
             // Assumes the item path exists; a missing child fails here.
             var itemTransform = windowObject.gameObject.transform.FindChildByPath(itemName);
             var newTtorialUnit = itemTransform.gameObject.AddComponent<TutorialUnit>();
@@ -119,6 +125,7 @@ namespace TutorialScripts.NewCutScene.Click
         {
             _blockTarget = targetObject;
             SetLockTargetWithChildren(targetObject,true);
+            UnlockCollidersInTutorialUnits(tutorialUnits);
         }
 
         private void UnlockTarget(GameObject targetObject)
