@@ -198,12 +198,12 @@ namespace TutorialScripts.NewCutScene.Mark
         public IEnumerator Rewind()
         {
             yield return new WaitForSeconds(QuestManager.instance.currentQuestCompleteDelay);
+            if (_pointWasAchieved)
+                yield break;
             if (CutsceneController.CurrentScene != null && dragParams.rewind)
             {
                 CutsceneController.CurrentScene.Rewind(dragParams.rewindNum);
             }
-            if (_pointWasAchieved)
-                yield break;
 
             OnDestroyEvent();
             Destroy(this);
@@ -258,8 +258,11 @@ namespace TutorialScripts.NewCutScene.Mark
         {
             if (_needTargetBlock)
                 UnlockTarget(_blockTarget);
-            unit.OnMouseDownUnit -= OnMouseDownHandler;
-            unit.OnMouseUpUnit -= OnMouseUpHandeler;
+            if (unit != null)
+            {
+                unit.OnMouseDownUnit -= OnMouseDownHandler;
+                unit.OnMouseUpUnit -= OnMouseUpHandeler;
+            }
             
             Destroy(unit);
             Destroy(targetHit);
