@@ -95,6 +95,7 @@ namespace TutorialScripts.NewCutScene.Mark
 
         public override void OnDestroyEvent()
         {
+            if (instantiateArrow == null) return;
             iTween.Stop(instantiateArrow);
             Destroy(instantiateArrow);
         }
