@@ -46,6 +46,10 @@ namespace TutorialScripts.NewCutScene.Tween
                     {
                         StartCoroutine(this.TweenPositionTarget());
                     }
+                    else
+                    {
+                        checkSequenceComplete();
+                    }
 
                     break;
 
@@ -53,6 +57,10 @@ namespace TutorialScripts.NewCutScene.Tween
                     if (((TweenParameters)this.parameters).ToVector3 != Vector3.zero)
                     {
                         StartCoroutine(this.TweenScaleTarget());
+                    }
+                    else
+                    {
+                        checkSequenceComplete();
                     }
 
                     break;
