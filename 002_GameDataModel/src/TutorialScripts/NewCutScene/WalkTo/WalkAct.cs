@@ -81,6 +81,7 @@ namespace TutorialScripts.NewCutScene.WalkTo
 
         void FinishWalk()
         {
+            targetsWalk.FinishWalk -= FinishWalk;
             switch (((WalkParameteres)this.parameters).FinishDir)
             {
                 case FinishDirection.Left:
