@@ -39,6 +39,6 @@ public class TweenPlayerOnAnchored : MonoBehaviour
 
         // MoveFrom starts at currentX + fromX and ends at the current position, over one second.
         iTween.MoveFrom(gameObjectToTween,
-                        iTween.Hash("x", currentX + fromX, "time", 1f));
+                        iTween.Hash("x", currentX + fromX, "time", 1f, "islocal", true));
     }
 }
