@@ -8,6 +8,7 @@ public class UIAttachedParticle : MonoBehaviour
 {
     public ParticleSystem ParticleSystem;
     private Transform _attachedTransform;
+    private int _followVersion;
 
     public bool IsPlay { get { return ParticleSystem.isPlaying; } }
 
@@ -27,7 +28,8 @@ public class UIAttachedParticle : MonoBehaviour
     /// </summary>
     public IEnumerator UpdateTransformChange()
     {
-        while (true)
+        int version = _followVersion;
+        while (version == _followVersion)
         {
             gameObject.transform.position = _attachedTransform.transform.position;
             yield return new WaitForEndOfFrame();
@@ -44,7 +46,7 @@ public class UIAttachedParticle : MonoBehaviour
         {
             ParticleSystem.Stop();
         }
-        // StopCoroutine is given a new iterator instance here.
-        StopCoroutine(UpdateTransformChange());
+        // Ends any running follow loop, wherever it was started.
+        _followVersion++;
     }
 }
