@@ -64,6 +64,7 @@ public class UIContainersPool : MonoBehaviour
         // to stop moving.
         if (!_isScrolling)
         {
+            scrollView.onStoppedMoving -= ChangeContainersPosition;
             scrollView.onStoppedMoving += ChangeContainersPosition;
         }
 
