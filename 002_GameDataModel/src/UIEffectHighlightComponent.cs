@@ -11,8 +11,12 @@ public class UIEffectHighlightComponent : UIEffectBaseComponent
     public bool PlayEffect(Transform child)
     {
         base.PlayEffect(null);
-        // Refuses hidden targets; the caller gets false and the added component stays in place.
-        if (!child.gameObject.activeSelf || !child.gameObject.activeInHierarchy) return false;
+        // Refuses hidden targets; the caller gets false and the added component is removed.
+        if (!child.gameObject.activeSelf || !child.gameObject.activeInHierarchy)
+        {
+            DestroyThisEffect();
+            return false;
+        }
         StartCoroutine(HighLight(child));
         return true;
     }
