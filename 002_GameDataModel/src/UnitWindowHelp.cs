@@ -171,9 +171,9 @@ public class UnitWindowHelp
         }
         float offsetX = 0f;
 
-        // Items past index 2 are centred on directly. For the last items, the offset of the third
+        // Items past index 2, other than the last items, are centred on directly. For the last items, the offset of the third
         // child from the end is used, so the scroll does not run past the content.
-        if (index > 2)
+        if (index > 2 && index <= items_count - 3)
         {
             offsetX = needW.CalculateBounds(scroll.transform).center.x;
         }
