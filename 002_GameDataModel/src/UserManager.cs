@@ -30,7 +30,7 @@ public class UserManager : MonoBehaviour
         if (this.userLevel > 1)
         {
             // Level 1 has no previous threshold, so prevNeedExp is left unchanged there.
-            this.prevNeedExp = GameData.GetModel<GameDataModel.LevelsDataModels>().GetLevel(this.userLevel - 1).Experience;
+            this.prevNeedExp = GameData.GetModel<GameDataModel.LevelsDataModels>().GetLevel(this.userLevel).Experience;
         }
         this.needExp = GameData.GetModel<GameDataModel.LevelsDataModels>().GetLevel(this.userLevel + 1).Experience;
         Stock.instance.RefreshEnergyLimit();
