@@ -758,8 +758,9 @@ public class Walk : MonoBehaviour
         var stepY = (int)curTarget.y + multiply * radius;
         if (stepX < 0) stepX = 0;
         if (stepY < 0) stepY = 0;
-        // Only x is clamped above, and to cells rather than cells-1.
-        if (stepX > UnitIsland.cells) stepX = UnitIsland.cells;
+        // Both axes are clamped above to the last cell and row.
+        if (stepX > UnitIsland.cells - 1) stepX = UnitIsland.cells - 1;
+        if (stepY > UnitIsland.rows - 1) stepY = UnitIsland.rows - 1;
 
         var beginPos = new Vector2(stepX, stepY);
 
