@@ -192,7 +192,10 @@ public class WalkGolden : Unit
     {
         // _states stays null when states were never configured, for example when the unit is
         // destroyed while still in the shop or stock.
-        UnsubscribeEvents();
+        if (_states != null)
+        {
+            UnsubscribeEvents();
+        }
     }
 
     /// <summary>
