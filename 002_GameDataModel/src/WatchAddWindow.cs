@@ -187,7 +187,7 @@ public class WatchAddWindow : Window
             if(item != null && item.itemNumber != itemNumber)
             {
                 // Rerolls every chest except the one chosen, using the Third pool.
-                item.Initialization(RewardPool.Third, item.itemNumber, unitSid);
+                item.Initialization(RewardPool.Third, item.itemNumber, unitSid, false);
             }
         }
     }
@@ -275,7 +275,10 @@ public class WatchAddWindow : Window
                 // Gives the pending reward of the first chest that has one before closing.
                 if (item.isShownFromSecondPool || item.isThisItemRewarded)
                 {
-                    item.HardGiveRewardItem();
+                    if (!item.isThisItemRewarded)
+                    {
+                        item.HardGiveRewardItem();
+                    }
                     backRewarded = item.isShownFromSecondPool || item.isThisItemRewarded;
                     break;
                 }
