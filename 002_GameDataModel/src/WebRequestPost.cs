@@ -68,10 +68,10 @@ public class WebRequestPost
         Debug.LogWarning("__________________________");
         Debug.LogWarning(wObj.PostData.ToString());
         
-        webRequest.BeginGetRequestStream(GetRequestStreamCallback, wObj);
-
         var newWR = new WebRequestResult { id = wObj.id };
         wrResultList.Add(newWR);
+
+        webRequest.BeginGetRequestStream(GetRequestStreamCallback, wObj);
         return newWR;
     }
 
