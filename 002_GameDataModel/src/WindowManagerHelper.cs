@@ -64,8 +64,8 @@ public class WindowManagerHelper {
 				break;
 			default:
 				MaterialsData material = GameData.GetModel<GameDataModel.MaterialsDataModel>().GetMaterial(sid);
-				// The material's Preview and Title are locale keys, resolved here.
-				table.Add("view", Lang.localeDictionary[material.Preview]);
+				// The material's Title is a locale key, resolved here; Preview is the view identifier.
+				table.Add("view", material.Preview);
 				table.Add("title", Lang.localeDictionary[material.Title]);
 				break;
 			}
