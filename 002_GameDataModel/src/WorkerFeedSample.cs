@@ -17,6 +17,8 @@ public class WorkerFeedSample : Cloud
 
 
     private const float animationTime = 5f;
+
+    private Coroutine pendingIconChange;
    
     public void Initialize(Personages.WorkerStatus status)
     {
@@ -26,7 +28,7 @@ public class WorkerFeedSample : Cloud
         {
             MakeHungryStartIcon();
         }
-        else
+        else if (!status.Equals(Personages.WorkerStatus.Crafting))
         {
             MakeFedIcon();
         }
@@ -94,7 +96,8 @@ public class WorkerFeedSample : Cloud
 
     private void Invoke(Action action, float delay)
     {
-        StartCoroutine(InvokeCoroutine(action, delay));
+        if (pendingIconChange != null) StopCoroutine(pendingIconChange);
+        pendingIconChange = StartCoroutine(InvokeCoroutine(action, delay));
     }
 
     private static IEnumerator InvokeCoroutine(Action action, float delay)
