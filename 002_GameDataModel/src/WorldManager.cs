@@ -409,7 +409,7 @@ public class WorldManager : MonoBehaviour
         }
         else
         {
-            if (unitJsonData["extraInfo"] != null)
+            if (unitJsonData.Keys.Contains("extraInfo") && unitJsonData["extraInfo"] != null)
             {
                 if (unitJsonData["extraInfo"].IsArray)
                 {
