@@ -87,6 +87,8 @@ public class ZoneView : MonoBehaviour
 	}
 	private void Awake()
 	{
+		sr = GetComponent<SpriteRenderer>();
+		zoneColor = sr.color;
 	}
 
 	private static bool IsMultiTouchNow()
