@@ -579,6 +579,12 @@ public class UnitMiningState : UnitSimpleState
     }
     private void OnTick()
     {
+        if (_unit == null)
+        {
+            Timer.OnTick -= OnTick;
+            UnixTime.OnServerTimeSync -= RefreshTime;
+            return;
+        }
         // _currentProductionTime counts up one per tick from the server time toward crafted;
         // reaching it ends one item.
         if (_currentProductionTime < _unitData.crafted)
@@ -599,6 +605,12 @@ public class UnitMiningState : UnitSimpleState
     /// </summary>
     private void RefreshTime()
     {
+        if (_unit == null)
+        {
+            Timer.OnTick -= OnTick;
+            UnixTime.OnServerTimeSync -= RefreshTime;
+            return;
+        }
         _currentProductionTime = _unixTime.GetNowTime();
     }
     private void StartCraftIteration()
