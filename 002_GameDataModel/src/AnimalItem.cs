@@ -68,6 +68,7 @@ public class AnimalItem : MonoBehaviour
 
   public void SetEmptyState()
   {
+    _data = null;
     ChangeState(false);
   }
 
