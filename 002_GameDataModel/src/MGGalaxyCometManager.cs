@@ -15,6 +15,11 @@ public class MGGalaxyCometManager : MovingObjectManager<MGGalaxyComet, GameDataM
         BoosterManager.OnUseBooser += OnCometDisable;
         BoosterManager.OnEndBooster += OnCometEnable;
     }
+    void OnDestroy() {
+        base.OnDestroy();
+        BoosterManager.OnUseBooser -= OnCometDisable;
+        BoosterManager.OnEndBooster -= OnCometEnable;
+    }
     public override void InitializeObject(MGGalaxyComet newObject) {
         newObject.Initialize(getRandomPosition(), new Vector2(UnityEngine.Random.Range(levelData.speed.min, levelData.speed.max), 0));
     }
