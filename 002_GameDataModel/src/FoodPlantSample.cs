@@ -77,6 +77,12 @@ public class FoodPlantSample : Cloud , IHandCaller {
         Timer.OnTick += Tick;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Timer.OnTick -= Tick;
+    }
+
     public void CompleteProduct()
     {
         Timer.OnTick -= Tick;
