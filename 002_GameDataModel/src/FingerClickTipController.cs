@@ -19,7 +19,8 @@ public class FingerClickTipController: TipController
     }
 
     public override void UnHandle() {
-        GameObject.Destroy(tip.gameObject);
+        if (tip != null)
+            GameObject.Destroy(tip.gameObject);
         GameObject.Destroy(this);
     }
 }
