@@ -15,7 +15,11 @@ public class UIEffectMarkComponent : UIEffectBaseComponent
     public bool PlayEffect(Transform child, float time, Vector2 shift, Vector2 scale)
     {
         base.PlayEffect(null);
-        if (!child.gameObject.activeSelf || !child.gameObject.activeInHierarchy) return false;
+        if (!child.gameObject.activeSelf || !child.gameObject.activeInHierarchy)
+        {
+            DestroyThisEffect();
+            return false;
+        }
         StartCoroutine(Mark(child, time, shift, scale));
         return true;
     }
