@@ -160,6 +160,7 @@ public class Golden : Unit
 
     protected override void OnDestroy()
     {
-        UnsubscribeStateEvents();
+        if (_states != null)
+            UnsubscribeStateEvents();
     }
 }
