@@ -182,10 +182,8 @@ public class BearWindowMaterialsPanel : MonoBehaviour
 
         public void SetPage(int page)
         {
-            // The upper clamp is the page count itself, one past the last index. With 3 pages,
-            // page 3 is allowed and then neither arrow rule sees the last page, so Next stays
-            // visible.
-            _currentPage = Mathf.Clamp(page, 0, _totalPagesCount);
+            // The upper clamp is the last page index, so the page stays within the page count.
+            _currentPage = Mathf.Clamp(page, 0, Mathf.Max(0, _totalPagesCount - 1));
             CheckArrows(_currentPage);
         }
 
