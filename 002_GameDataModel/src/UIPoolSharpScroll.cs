@@ -31,8 +31,8 @@ public class UIPoolSharpScroll : SharpScroll
         else
         {
             ScrollInput();
-            // curr_item must be set by UpdatePages and centering first, or this throws.
-            scroll.centerOnChild.CenterOn(curr_item.Value);
+            if (curr_item != null)
+                scroll.centerOnChild.CenterOn(curr_item.Value);
         }
     }
 }
