@@ -1,24 +1,38 @@
-using System;
-using System.Collections.Generic;
+using UnityEngine;
 
 namespace GameDataModel
 {
     /// <summary>
-    /// An invader entry; its Id field is separate from the ID inherited from UnitDataObj.
+    /// Read-only lookup over invader entries keyed by their numeric ID.
     /// </summary>
-    [Serializable]
-    public class InvaderData : UnitDataObj
+    public class InvaderDataModel : ScriptableObject, IUpdatebleScriptableObject
     {
-        public int Id;
-        public DevelData Devel;
-        public int Level;
-        public int CountOnMap;
-        public int Time;
-        public List<string> treasures;
-        public int Market;
-		public int Duration;
+        public InvaderDataCollection invaderData;
+
+        public int GetCount()
+        {
+            return invaderData.Count;
+        }
+
+        public bool Contains(int ID)
+        {
+            if (invaderData.ContainsKey(ID)) return true;
+
+            return false;
+        }
+
+        /// <summary>
+        /// Indexes directly, so an ID that is not in the collection throws rather than returning
+        /// null.
+        /// </summary>
+        public InvaderData GetInvader(int ID)
+        {
+            if (invaderData == null) Debug.LogError("Error");
+            return invaderData[ID];
+        }
+
+        public void UpdateObject()
+        {
+        }
     }
 }
-
-[Serializable]
-public class InvaderDataCollection : SerializableDictionary<int, GameDataModel.InvaderData> {}
