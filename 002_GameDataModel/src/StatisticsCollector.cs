@@ -86,14 +86,7 @@ public class StatisticsCollector : MonoBehaviour
         {
             // The stored counters are restored; when the newest stamp is older than today they stay
             // under that day until upload.
-            if (_statLog[_statLog.Count-1] == UnixTime.instance.GetTodayTime())
-            {
-                ReadFromPlayerPrefs();
-            }
-            else
-            {
-                ReadFromPlayerPrefs();
-            }
+            ReadFromPlayerPrefs();
             TrySentDataInvoke();
         }
         else
