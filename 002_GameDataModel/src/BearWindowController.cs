@@ -360,8 +360,8 @@ public class BearWindowController : Window
     {
         BearStatusData bearStatus = _bearReplaceIdAndStatusData.Values.First(sd => sd.OrderInHut == orderInHut);
         BearMiningSlot slot = bearStatus.MiningSlots.First(s => s.Id == slotId);
-        // A bear with DieTime 0 is never reported hungry; for any other bear a slot costing more
-        // than its current food triggers BearHungry instead of filling.
+        // Only a bear with DieTime 0 (a simple bear, the only kind that eats) is reported hungry
+        // when a slot costs more than its current food; a donate bear always fills the slot.
         if (slot.UsePrice > bearStatus.CurrentFood && bearStatus.DieTime == 0)
         {
             CustomLogger.DebugLogger.Log(null, "Not enouht jam in this bear", CustomLogger.LogColor.red);
