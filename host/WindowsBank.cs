@@ -1,4 +1,4 @@
-// The start's part for the bank (jobs 16-17): what the bank window's prefab holds beyond what WindowPrefabs
+// The start's part for the bank: what the bank window's prefab holds beyond what WindowPrefabs
 // wires, its grid and its pack row.
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-// The start's part for the windows written from their callers (the admin gift of job 27, the building sale of
-// job 18): what their prefabs hold beyond what WindowPrefabs wires, their grids and item cards.
+// The start's part for the windows written from their callers (the admin gift, the building sale):
+// what their prefabs hold beyond what WindowPrefabs wires, their grids and item cards.
 using UnityEngine;
 
 namespace Host

@@ -1,4 +1,4 @@
-// The start's part for the windows whose prefabs hold more than WindowPrefabs wires (issue 15): the speed-up
+// The start's part for the windows whose prefabs hold more than WindowPrefabs wires: the speed-up
 // window's tip and price button, the offers' rows (premium sale extras, the stock sale's pooled pages), the
 // retention days, the sync window's saves, the friends-viral tabs and pooled friends, the hold's count dialog,
 // and the dialogs and lists other callers open (hold-or-OK buttons, cross-promotion tween, update news items,
