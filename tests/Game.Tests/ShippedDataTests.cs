@@ -47,10 +47,13 @@ public class ShippedDataTests
 		// while it grows, a tap opens its speed-up window: a gem makes it ready at once
 		Tap(host, plant);
 		Assert.True(host.Run(30, () => WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended)), "no speed-up window");
+		int at = UnixTime.instance.GetNowTime();
 		WindowManager.instance.GetWindow<SpeedWindowExtendedController>(WindowUtility.speedWindowExtended).SpeedUp();
 		Assert.Equal(gems - 1, Count(Stock.GEMS));
 		Pass(host, 2);
 		Assert.Equal(Unit.UnitState.NeedCollect, plant.unitState);
+		// the save has the crop finished at the moment of the speed-up
+		Assert.InRange((int)SavedUnits()["23"]["crafted"], at, UnixTime.instance.GetNowTime());
 		Assert.False(WindowManager.instance.IsWindowOpen(WindowUtility.speedWindowExtended));
 		// the harvest hand pulled over it takes the egg
 		Tap(host, plant);
