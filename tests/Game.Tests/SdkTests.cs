@@ -39,4 +39,23 @@ public class SdkTests : CleanEngineTest
 		island.UpdatePathGrid();
 		Assert.Null(BearPathService.Instance.GetPathToTargetZone(new Vector2(0, 0), new Vector2(6, 0), island.aStar, island.grid));
 	}
+
+	[Fact]
+	public void ABearsSpawnSearchEndsAtItsStartWhenEveryFreeTileIsInTheHutsClosedZone()
+	{
+		// A free 3 x 3 grid that the hut's closed zone covers whole: the ring search runs out of grid and gives the start back.
+		GridNode[,] grid = new GridNode[3, 3];
+		List<Vector2> closedZone = new List<Vector2>();
+		for (int x = 0; x < 3; x++)
+			for (int y = 0; y < 3; y++)
+			{
+				grid[x, y] = new GridNode(0, false);
+				closedZone.Add(new Vector2(x, y));
+			}
+
+		var search = System.Threading.Tasks.Task.Run(() => BearPathService.Instance.FindNearestVisibleNode(new Vector2Int(1, 1), grid, closedZone));
+
+		Assert.True(search.Wait(TimeSpan.FromSeconds(10)), "the search did not end");
+		Assert.Equal((1f, 1f), (search.Result.x, search.Result.y));
+	}
 }
