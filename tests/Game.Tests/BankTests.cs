@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The bank (jobs 16-17): packs of coins and gems sold for real money, from the booted island; and a promo
+/// <summary>The bank: packs of coins and gems sold for real money, from the booted island; and a promo
 /// paid through the same store.</summary>
 public class BankTests
 {

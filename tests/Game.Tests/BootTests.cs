@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: the start boots through the loader scene into island 143.</summary>
+/// <summary>The start boots through the loader scene into island 143.</summary>
 public class BootTests
 {
 	[Fact]

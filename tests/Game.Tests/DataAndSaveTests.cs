@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the data tables filled from the bundle files, PrefsManager's keys in the prefs file, and the
+/// The data tables filled from the bundle files, PrefsManager's keys in the prefs file, and the
 /// user save that SaveManager writes and SceneGameDataManager reads back.
 /// </summary>
 public class DataAndSaveTests : CleanEngineTest

@@ -4,11 +4,11 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 1-5 of jobs.md §2 (the farm): fields, animals, map resources, factories, construction.</summary>
+/// <summary>The farm: fields, animals, map resources, factories, construction.</summary>
 public class JobsFarmTests
 {
 	[Fact]
-	public void Job1_PlantAFieldLetItRipenAndHarvest()
+	public void PlantAFieldLetItRipenAndHarvest()
 	{
 		Host.GameHost host = IslandBoot.Settle(IslandBoot.FirstStart());
 		FieldTile field = (FieldTile)UnitPool.Instance.GetUnit(2), other = (FieldTile)UnitPool.Instance.GetUnit(3);
@@ -52,7 +52,7 @@ public class JobsFarmTests
 	}
 
 	[Fact]
-	public void Job2_FeedAnAnimalAndCollectItsProduct()
+	public void FeedAnAnimalAndCollectItsProduct()
 	{
 		Host.GameHost host = Boot();
 		Animal hen = (Animal)UnitPool.Instance.GetUnit(4);
@@ -73,7 +73,7 @@ public class JobsFarmTests
 	}
 
 	[Fact]
-	public void Job3_WorkerClearsATreeTapByTap()
+	public void WorkerClearsATreeTapByTap()
 	{
 		Host.GameHost host = Boot();
 		Resource tree = (Resource)UnitPool.Instance.GetUnit(5);
@@ -94,7 +94,7 @@ public class JobsFarmTests
 	}
 
 	[Fact]
-	public void Job4_BakeryCraftsARecipeAndItsProductIsTaken()
+	public void BakeryCraftsARecipeAndItsProductIsTaken()
 	{
 		Host.GameHost host = Boot();
 		Building bakery = (Building)UnitPool.Instance.GetUnit(7);
@@ -124,7 +124,7 @@ public class JobsFarmTests
 	}
 
 	[Fact]
-	public void Job5_BuildingIsConstructedWithMaterialsAndOpensForProduction()
+	public void BuildingIsConstructedWithMaterialsAndOpensForProduction()
 	{
 		Host.GameHost host = Boot();
 		Building site = (Building)UnitPool.Instance.GetUnit(13);

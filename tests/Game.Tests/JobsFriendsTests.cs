@@ -8,7 +8,7 @@ using SaveManagerNamespace;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 21-25 (jobs.md §2): Facebook login, friends, visits, friends' help, daily rewards, pinata; each run from the start.</summary>
+/// <summary>Friends: Facebook login, friends, visits, friends' help, daily rewards, pinata; each run from the start.</summary>
 public class JobsFriendsTests
 {
 	/// <summary>The start (IslandBoot), then run until the island has settled.</summary>
@@ -38,7 +38,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job21_InvitingFromTheFriendsStripAsksForAFacebookLoginThatEndsNotSignedInAndLinksNothing()
+	public void InvitingFromTheFriendsStripAsksForAFacebookLoginThatEndsNotSignedInAndLinksNothing()
 	{
 		GameHost host = Boot();
 		int links = Requests(host, "user/link"), pushes = Requests(host, "sync/push");
@@ -63,7 +63,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job22_VisitingTheKeeperSpendsGuestActionsOnItsUnitsForTreasureAndTheGuestBonus()
+	public void VisitingTheKeeperSpendsGuestActionsOnItsUnitsForTreasureAndTheGuestBonus()
 	{
 		GameHost host = Boot();
 		try
@@ -109,7 +109,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job23_AFriendsHelpAskedForArrivesAtTheNextStartAndIsTakenFromTheGiftsWindowBeforeThePinata()
+	public void AFriendsHelpAskedForArrivesAtTheNextStartAndIsTakenFromTheGiftsWindowBeforeThePinata()
 	{
 		GameHost host = Boot();
 		string me = SystemInfo.deviceUniqueIdentifier, friend = "friend-" + Guid.NewGuid().ToString("N");
@@ -149,7 +149,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job24_TheDailyGiftComesAtTheNextStartOnceADayAndGivesTheDaysCoins()
+	public void TheDailyGiftComesAtTheNextStartOnceADayAndGivesTheDaysCoins()
 	{
 		// the gift is for players from level 2: the player reaches it and quits (the game saves)
 		GameHost host = Boot();
@@ -177,7 +177,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job24_TheCalendarGivesTodaysCellFreeOnceAndSellsAnotherDayForAGem()
+	public void TheCalendarGivesTodaysCellFreeOnceAndSellsAnotherDayForAGem()
 	{
 		GameHost host = Boot();
 		// reaching level 6 (300 experience), the calendar's, opens it after the level-up windows the player closes
@@ -233,7 +233,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void Job25_ThePinataTakesTheCoinsItNeedsAndTenBlowsBreakItForItsRewardsBeforeACooldown()
+	public void ThePinataTakesTheCoinsItNeedsAndTenBlowsBreakItForItsRewardsBeforeACooldown()
 	{
 		GameHost host = Boot();
 		PressHud(OpenWindowFromPanel.OpenPinataWindow);

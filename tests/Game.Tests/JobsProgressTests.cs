@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 12-15 (jobs.md §2): bears, timed and treasure objects, quests, level up; each run from the start.</summary>
+/// <summary>Progress: bears, timed and treasure objects, quests, level up; each run from the start.</summary>
 public class JobsProgressTests
 {
 	static int Requests(GameHost host, string ctrAct)
@@ -17,7 +17,7 @@ public class JobsProgressTests
 			return host.Server.Received.Count(r => r.ContainsKey("ctr") && r.ContainsKey("act") && r["ctr"] + "/" + r["act"] == ctrAct);
 	}
 
-	// ---------------- job 12: bears: hut, mining slots and mines ----------------
+	// ---------------- bears: hut, mining slots and mines ----------------
 
 	[Fact]
 	public void AHutsBearIsFedSentToMineAndItsHarvestIsCollectedAtTheHut()
@@ -112,7 +112,7 @@ public class JobsProgressTests
 		Assert.True(host.Run(60, () => !WindowManager.instance.IsWindowOpen(WindowUtility.miningWindow)), "the window stayed");
 	}
 
-	// ---------------- job 13: other timed or treasure map objects ----------------
+	// ---------------- other timed or treasure map objects ----------------
 
 	[Fact]
 	public void TappingABoxPaysItsTreasureOnceTheBoxLeavesTheIslandAndItsDecorIsPlacedFromTheWarehouse()
@@ -224,7 +224,7 @@ public class JobsProgressTests
 		Assert.Contains(saved.Properties(), p => (string)p.Value["sid"] == "1301" && (int)p.Value["x"] == 16 && (int)p.Value["z"] == 14);
 	}
 
-	// ---------------- job 14: quests, chapters and daily quests ----------------
+	// ---------------- quests, chapters and daily quests ----------------
 
 	[Fact]
 	public void GettingTheMaterialsCompletesTheQuestOpensItsChildAndTheQuestWindowSkipsThatForGems()
@@ -292,7 +292,7 @@ public class JobsProgressTests
 		Assert.Equal(UnixTime.instance.GetTommorowTime().ToString(), PlayerPrefs.GetString("DailyQuests"));
 	}
 
-	// ---------------- job 15: level up and rewards ----------------
+	// ---------------- level up and rewards ----------------
 
 	[Fact]
 	public void ExperienceRaisesTheLevelsPaysTheirBonusesRefillsEnergyAndShowsTheWindow()

@@ -7,7 +7,7 @@ using UnityAds;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 16-20 (jobs.md §2): consumables for gems or a video, in-app purchase, sales and offers, an animal
+/// <summary>The shop: consumables for gems or a video, in-app purchase, sales and offers, an animal
 /// made with friends' energy, and rewarded videos; each run from the start.</summary>
 public class JobsShopTests
 {
@@ -30,7 +30,7 @@ public class JobsShopTests
 		return JObject.Parse(PlayerPrefs.GetString("User"));
 	}
 
-	// ---------------- job 16: consumables for gems, or for a video ----------------
+	// ---------------- consumables for gems, or for a video ----------------
 
 	[Fact]
 	public void EnergyPackForGems_IsBoughtInThePurchaseWindow_TheVideoPackGivesNothingWhileNoAdIsReady()
@@ -87,7 +87,7 @@ public class JobsShopTests
 			bank.GetComponentsInChildren<BankItem>().Select(p => p.GetIapType().IapName));
 	}
 
-	// ---------------- job 18: sales, offers and big sale ----------------
+	// ---------------- sales, offers and big sale ----------------
 
 	[Fact]
 	public void SaleOffer_UnlocksAtItsLevel_ShowsInTheSalesPanel_OpensItsWindow_UnpaidBuyGrantsNothing_IsSaved()
@@ -143,7 +143,7 @@ public class JobsShopTests
 		promo.CloseWindow();
 	}
 
-	// ---------------- job 19: an animal made with friends' energy ----------------
+	// ---------------- an animal made with friends' energy ----------------
 
 	[Fact]
 	public void CreateAnimal_WithTheKeepersAndTheStocksEnergy_PlacesIt_PaysOnPlacing_TheKeeperRests()
@@ -195,7 +195,7 @@ public class JobsShopTests
 		Assert.Equal(("400", 12, 20), ((string)placed["sid"], (int)placed["x"], (int)placed["z"]));
 	}
 
-	// ---------------- job 20: rewarded videos ----------------
+	// ---------------- rewarded videos ----------------
 
 	[Fact]
 	public void Cinema_ListsItsRewards_TheVideoIsNeverReady_TheWindowStaysBeforeTheVideo_NothingIsGranted()

@@ -15,7 +15,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The game's pipelines of issue 8: a tutorial cut-scene played act by act, and the Facebook start-up
+/// The game's pipelines: a tutorial cut-scene played act by act, and the Facebook start-up
 /// state machine (the in-app purchase is PurchaseTests', from the start).
 /// </summary>
 public class PipelineTests : IDisposable

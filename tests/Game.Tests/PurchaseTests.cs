@@ -9,7 +9,7 @@ using NativeBilling;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>The big sale (jobs 17-18): an offer of bundles sold for real money, from the sales panel of the booted
+/// <summary>The big sale: an offer of bundles sold for real money, from the sales panel of the booted
 /// island through the device's billing to the server's order check and the reward.</summary>
 public class PurchaseTests
 {

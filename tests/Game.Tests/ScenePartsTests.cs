@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Issue 14: jobs that reach parts the scenes hold (the move marker, the minigame's entry and scene, the
-/// loader's statistics, the friends panel's home button), each run from the start; issue 22: the map editor's scene.</summary>
+/// <summary>Jobs that reach parts the scenes hold (the move marker, the minigame's entry and scene, the
+/// loader's statistics, the friends panel's home button), each run from the start; and the map editor's scene.</summary>
 public class ScenePartsTests
 {
 	[Fact]

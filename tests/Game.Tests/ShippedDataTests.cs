@@ -283,7 +283,7 @@ public class ShippedDataTests
 		Assert.True(host.Run(600, () => Island.CurrentIsland != null && Island.CurrentIsland != first && UnitPool.Instance.IsAllUnitsLoaded), "the island was not loaded again");
 	}
 
-	/// <summary>Issue 24: the windows on the jobs' paths show the shipped texts, not their keys: the delete warning in
+	/// <summary>The windows on the jobs' paths show the shipped texts, not their keys: the delete warning in
 	/// English, then, after German is chosen in the settings, the HUD and the closed zone's window.</summary>
 	[Fact]
 	public void TheDeleteWarningSpeaksEnglishAndTheHudAndTheZoneWindowGermanOnceChosen()

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: a field growing on the one-second Timer and a server answer handed to the game through MainThread.
+/// A field growing on the one-second Timer and a server answer handed to the game through MainThread.
 /// </summary>
 public class TimeAndUnitsTests : CleanEngineTest
 {

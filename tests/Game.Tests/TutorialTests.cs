@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 28 of jobs.md §2 from a new player's first start: the video, the hero's choice, the cut-scene.</summary>
+/// <summary>The tutorial from a new player's first start: the video, the hero's choice, the cut-scene.</summary>
 public class TutorialTests
 {
 	[Fact]

@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The windows whose prefabs the host wires beyond their serialized parts (issue 15), and the speed-up of the
-/// hen and the expedition hold's moves and upgrade (issue 17 items 1 and 9); each opened as its game caller opens it.</summary>
+/// <summary>The windows whose prefabs the host wires beyond their serialized parts, and the speed-up of the
+/// hen and the expedition hold's moves and upgrade; each opened as its game caller opens it.</summary>
 public class WindowPartsTests
 {
 	static GameHost Boot()

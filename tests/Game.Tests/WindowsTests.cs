@@ -6,8 +6,8 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The windows written from their callers: the admin gift a popped server save carries (job 27) and the
-/// building sale offer (job 18); each run from the start.</summary>
+/// <summary>The windows written from their callers: the admin gift a popped server save carries and the
+/// building sale offer; each run from the start.</summary>
 public class WindowsTests
 {
 	[Fact]
