@@ -325,7 +325,7 @@ public class ShippedDataTests
 	public void EachLocaleHoldsEveryFlashKeyTheCodeReads()
 	{
 		string root = GameHost.RepoRoot;
-		string[] keys = new[] { "001_part", "002_GameDataModel" }
+		string[] keys = new[] { "src" }
 			.SelectMany(d => System.IO.Directory.GetFiles(System.IO.Path.Combine(root, d), "*.cs", System.IO.SearchOption.AllDirectories))
 			.SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), "flash:[0-9]+").Select(m => m.Value))
 			.Distinct().ToArray();
