@@ -70,16 +70,17 @@ public class FeedSample : Cloud, IHandCaller
 
 	}
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		Timer.OnTick -= Tick;
+	}
+
 	/// <summary>
 	/// Completes one tick after reaching zero, so leftTime 3 completes on the fourth tick.
 	/// </summary>
 	private void Tick()
 	{
-		if (this == null)
-		{
-			Timer.OnTick -= Tick;
-			return;
-		}
 		if (leftTime > 0)
 		{
 			leftTime--;
