@@ -579,12 +579,8 @@ public class UnitMiningState : UnitSimpleState
     }
     private void OnTick()
     {
-        if (_unit == null)
-        {
-            Timer.OnTick -= OnTick;
-            UnixTime.OnServerTimeSync -= RefreshTime;
+        if (ReleaseIfUnitDestroyed())
             return;
-        }
         // _currentProductionTime counts up one per tick from the server time toward crafted;
         // reaching it ends one item.
         if (_currentProductionTime < _unitData.crafted)
@@ -605,13 +601,20 @@ public class UnitMiningState : UnitSimpleState
     /// </summary>
     private void RefreshTime()
     {
-        if (_unit == null)
-        {
-            Timer.OnTick -= OnTick;
-            UnixTime.OnServerTimeSync -= RefreshTime;
+        if (ReleaseIfUnitDestroyed())
             return;
-        }
         _currentProductionTime = _unixTime.GetNowTime();
+    }
+    /// <summary>
+    /// A destroyed unit keeps no handlers: both are removed, and the caller returns.
+    /// </summary>
+    private bool ReleaseIfUnitDestroyed()
+    {
+        if (_unit != null)
+            return false;
+        Timer.OnTick -= OnTick;
+        UnixTime.OnServerTimeSync -= RefreshTime;
+        return true;
     }
     private void StartCraftIteration()
     {
