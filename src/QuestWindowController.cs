@@ -38,16 +38,10 @@ public class QuestWindowController : Window
 		}
 	}
 
-	private void Awake()
-	{
-		// Subscribed in Awake and removed in OnDisable; OnEnable adds it back each time the window
-		// is shown again.
-		QuestManager.OnQuestComplete += OnQuestComplete;
-	}
-
+	// Subscribed in OnEnable and removed in OnDisable, so the window closes itself on a completed
+	// quest each time it is shown.
 	private void OnEnable()
 	{
-		QuestManager.OnQuestComplete -= OnQuestComplete;
 		QuestManager.OnQuestComplete += OnQuestComplete;
 	}
 
