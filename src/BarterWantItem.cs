@@ -33,8 +33,8 @@ public class BarterWantItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The buy button appears only when stock is short, and its price covers the full requested
-	/// count, not just the missing part. Example: count 5, price 3, any shortfall shows 15.
+	/// The buy button appears only when stock is short, and its price covers the missing part
+	/// alone. Example: count 5, 3 in stock, price 3 shows 6.
 	/// </summary>
 	private void CheckButtonState()
 	{
@@ -42,7 +42,7 @@ public class BarterWantItem : MonoBehaviour
 		if (count > Stock.instance.GetMaterialCount(sid))
 		{
 			NGUITools.SetActive(button, true);
-			buyAllPrice = count * buyOnePrice;
+			buyAllPrice = (count - Stock.instance.GetMaterialCount(sid)) * buyOnePrice;
 			buttonLabel.text = (buyAllPrice).ToString();
 		}
 		else
@@ -78,7 +78,7 @@ public class BarterWantItem : MonoBehaviour
 			StatType = StatisticType.objects, 
 			Controller = "stock", 
 			Action = "buy", 
-			CountStat = count, 
+			CountStat = count - Stock.instance.GetMaterialCount(sid), 
 			Sid = sid.ToString()
 		};
 		PurchaseTip.InitHint(button.transform, (-buyAllPrice));
